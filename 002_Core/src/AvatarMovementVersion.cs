@@ -1,0 +1,7 @@
+using UnityEngine;
+
+
+public enum AvatarMovementVersion
+{
+    v1, v2
+}

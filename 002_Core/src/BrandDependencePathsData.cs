@@ -1,0 +1,9 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+[System.Serializable]
+public struct BrandDependencePathsData
+{
+    public BrandBuild brand;
+    public List<string> path;
+}

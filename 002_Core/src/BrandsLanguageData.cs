@@ -1,0 +1,10 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+[System.Serializable]
+public struct BrandsLanguageData
+{
+    public BrandBuild brand;
+    public List<LanguageData> languageData;
+
+}

@@ -1,0 +1,5 @@
+using UnityEngine;
+public enum CompleteSocialProfileResponseCode
+{
+    None, Success, Fail, AccountAlreadyPresent, TooManyAccounts
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public enum DeepLinkType
+{
+    None, Quamelin, Firebase, Google, InAppClick, OneSignal, Clip
+}

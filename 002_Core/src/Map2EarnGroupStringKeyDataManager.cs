@@ -1,0 +1,93 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// Area manager for MapToEarn keys. Its inspector list gives fallback texts per key and language.
+/// </summary>
+public class Map2EarnGroupStringKeyDataManager : GroupStringKeyData
+{
+    public List<Map2EarnStringKeyTextArea> mapToEarnStringKeyTextArea = new List<Map2EarnStringKeyTextArea>();
+    public bool updateNames = false;
+    /// <summary>
+    /// The area type is forced on every inspector change. Ticking updateNames renames each entry
+    /// after its key and each per-language text after its language, then clears the tick.
+    /// </summary>
+    protected void OnValidate()
+    {
+        _groupStringKeyDataType = GroupStringKeyDataType.MapToEarn;
+        if(updateNames)
+        {
+			int i1 = 0;
+			foreach( Map2EarnStringKeyTextArea t1 in new List<Map2EarnStringKeyTextArea>( mapToEarnStringKeyTextArea ) )
+			{
+				// The entry is written back by index after editing, which keeps the change whether
+				// the element type is a struct or a class.
+				Map2EarnStringKeyTextArea t2 = t1;
+				t2.name = t1.key.ToString();
+				
+				List<StringTextAreaPerLanguage> list2 = new List<StringTextAreaPerLanguage>( t2.stringsTextAreasPerLanguage );
+				int i2 = 0;
+				foreach( StringTextAreaPerLanguage t3 in list2 )
+				{
+					StringTextAreaPerLanguage t4 = t3;
+					t4.name = t4.language.ToString();
+					t2.stringsTextAreasPerLanguage[i2] = t4;
+					
+					i2++;
+				}
+				mapToEarnStringKeyTextArea[i1] = t2;
+				i1++;
+			}
+            updateNames = false;
+        }
+    }
+
+    /// <summary>
+    /// The loader's text comes first. Only when it is null or empty is the inspector text for the
+    /// chosen language used. A key of another type throws on the cast result.
+    /// </summary>
+    public override string GetString(StringKeyData stringKeyData)
+	{
+        Map2EarnStringKeyData mapToEarnStringKeyData = stringKeyData as Map2EarnStringKeyData;
+		Language lang = mapToEarnStringKeyData.language;
+		if( lang == Language.None )
+		{
+			lang = LanguagesManager.main.ActualLanguage;
+		}
+		string text = GetStringUni( mapToEarnStringKeyData.mapToEarnStringKey, lang);
+		if( string.IsNullOrEmpty( text ) )
+		{
+			text = GetFromTextArea( mapToEarnStringKeyData.mapToEarnStringKey, lang );
+		}
+		return text;
+	}
+
+    /// <summary>
+    /// The language argument is ignored; the loader is asked by key name alone.
+    /// </summary>
+    protected string GetStringUni(Map2EarnStringKey stringText, Language language)
+	{
+		return XMLLangLoader.main.GetString( stringText.ToString() );
+	}
+	   
+	/// <summary>
+	/// First matching key and language wins; no match gives an empty string, not null.
+	/// </summary>
+	protected string GetFromTextArea(Map2EarnStringKey mapToEarnStringKey, Language language)
+    {
+        foreach (Map2EarnStringKeyTextArea gst in mapToEarnStringKeyTextArea)
+        {
+            if( gst.key == mapToEarnStringKey )
+            {
+				foreach (StringTextAreaPerLanguage st in gst.stringsTextAreasPerLanguage)
+				{
+					if (st.language == language)
+					{
+						return st.text;
+					}
+				}
+			}
+        }
+        return "";
+    }
+}

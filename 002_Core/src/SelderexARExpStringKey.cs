@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public enum SelderexARExpStringKey
+{
+	OpenNewContentTitle,
+	OpenNewContent,
+	ShareHexagonText
+}

@@ -1,0 +1,36 @@
+using UnityEngine;
+
+public enum SelderexExperiencesStringKey
+{
+	SELDEREXExperiences,
+	Featured,
+	MostVisited,
+	MostPopular,
+	MostRecent,
+	SELDEREXExperiencesDescButton,
+	Land,
+	NoExperiences,
+	ReportMessage,
+	RemoteExperience,
+	MarketInformations,
+	LandName,
+	By,
+	GPSNotEnabled,
+	ContiguousLand,
+	ArLayerLabel,
+	EnterRemotePreview,
+	NoPreviewAvailable,
+	RemotePreviewPopupTitle,
+	RemotePreviewPopupText,
+	EnterAr,
+	Map2EarnSelectedView,
+	OverExperienceVirtualName,
+	Location,
+	Experiences_EnterSearchText,
+	VirtualLayerLabel,
+	Map2EarnPrizeSelectedView_TabLabel,
+	WorkSpacePopUpTitle = 100,
+	WorkSpacePopUpText = 101,
+	WorkSpacePopUpButton1 = 102,
+	WorkSpacePopUpButton2 = 103
+}

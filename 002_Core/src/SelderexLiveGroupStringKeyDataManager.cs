@@ -1,0 +1,87 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// Area manager for SelderexLive keys. GetString uses only the loader; GetFromTextArea is not called
+/// from GetString.
+/// </summary>
+public class SelderexLiveGroupStringKeyDataManager : GroupStringKeyData
+{
+    public List<SelderexLiveStringKeyTextArea> selderexLiveStringKeyTextArea = new List<SelderexLiveStringKeyTextArea>();
+    public bool updateNames = false;
+    /// <summary>
+    /// Ticking updateNames renames entries after their key and per-language texts after their
+    /// language, then clears the tick.
+    /// </summary>
+    private void OnValidate()
+    {
+        _groupStringKeyDataType = GroupStringKeyDataType.SelderexLive;
+        if(updateNames)
+        {
+			int i1 = 0;
+			foreach( SelderexLiveStringKeyTextArea t1 in new List<SelderexLiveStringKeyTextArea>( selderexLiveStringKeyTextArea ) )
+			{
+				// Each entry is written back by index so the renaming persists even if the element
+				// is a struct.
+				SelderexLiveStringKeyTextArea t2 = t1;
+				t2.name = t1.key.ToString();
+				
+				List<StringTextAreaPerLanguage> list2 = new List<StringTextAreaPerLanguage>( t2.stringsTextAreasPerLanguage );
+				int i2 = 0;
+				foreach( StringTextAreaPerLanguage t3 in list2 )
+				{
+					StringTextAreaPerLanguage t4 = t3;
+					t4.name = t4.language.ToString();
+					t2.stringsTextAreasPerLanguage[i2] = t4;
+					
+					i2++;
+				}
+				selderexLiveStringKeyTextArea[i1] = t2;
+				i1++;
+			}
+            updateNames = false;
+        }
+    }
+
+    /// <summary>
+    /// A key of another type throws on the cast result. The language is passed on but the loader
+    /// ignores it.
+    /// </summary>
+    public override string GetString(StringKeyData stringKeyData)
+	{
+        SelderexLiveStringKeyData selderexLiveStringKeyData = stringKeyData as SelderexLiveStringKeyData;
+		Language lang = selderexLiveStringKeyData.language;
+		if( lang == Language.None )
+		{
+			lang = LanguagesManager.main.ActualLanguage;
+		}
+		string text = GetStringUni( selderexLiveStringKeyData.selderexLiveStringKey, lang);
+		return text;
+	}
+
+    private string GetStringUni(SelderexLiveStringKey stringText, Language language)
+	{
+		return XMLLangLoader.main.GetString( stringText.ToString() );
+	}
+   
+	/// <summary>
+	/// First matching key and language wins; no match gives an empty string.
+	/// </summary>
+	protected string GetFromTextArea(SelderexLiveStringKey selderexLiveStringKey, Language language)
+    {
+        foreach (SelderexLiveStringKeyTextArea gst in selderexLiveStringKeyTextArea)
+        {
+            if( gst.key == selderexLiveStringKey )
+            {
+				foreach (StringTextAreaPerLanguage st in gst.stringsTextAreasPerLanguage)
+				{
+					if (st.language == language)
+					{
+						return st.text;
+					}
+				}
+			}
+        }
+        return "";
+    }
+}

@@ -1,0 +1,13 @@
+namespace LorlaRo.Common
+{
+    /// <summary>
+    /// Includes the two transitional states besides Active and Deactive.
+    /// </summary>
+    public enum ActivationStatus
+    {
+        Deactive,
+        Active,
+        Activating,
+        Deactivating
+    }
+}

@@ -1,0 +1,13 @@
+namespace LorlaRo.Common
+{
+    /// <summary>
+    /// Load state of an Addressables asset.
+    /// </summary>
+    public enum Addressables_LoadStatus
+    {
+        None,
+        Loading,
+        Unload,
+        Loaded
+    }
+}

@@ -1,0 +1,12 @@
+/// <summary>
+/// Playback states reported for media.
+/// </summary>
+public enum MediaStatus
+{
+    Stop,
+    Pause,
+    Playing,
+    Preparing,
+    Ended,
+    Seeking
+}

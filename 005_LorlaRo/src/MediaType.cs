@@ -1,0 +1,8 @@
+/// <summary>
+/// Whether a media item is audio or video.
+/// </summary>
+public enum MediaType
+{
+    Audio,
+    Video,
+}

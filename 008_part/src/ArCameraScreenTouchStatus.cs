@@ -1,0 +1,12 @@
+using LorlaRo.Common;
+using LorlaRo.Core;
+using LorlaRo.Core.XR;
+using UnityEngine;
+
+/// <summary>
+/// Touch state for the AR camera screen, either idle or rotating.
+/// </summary>
+public enum ArCameraScreenTouchStatus
+{
+    None, Rotating
+}

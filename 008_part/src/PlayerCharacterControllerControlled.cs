@@ -1,0 +1,4 @@
+using LorlaRo.Common;
+using LorlaRo.Core;
+using LorlaRo.Core.XR;
+using UnityEngine;

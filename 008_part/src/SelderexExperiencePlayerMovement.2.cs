@@ -1,0 +1,3 @@
+using LorlaRo.Common;
+using LorlaRo.Core.XR;
+using UnityEngine;

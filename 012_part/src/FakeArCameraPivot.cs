@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Marker component that is located via FakeArCamera; FakeArCameraSpaceManager moves its transform.
+/// </summary>
+public class FakeArCameraPivot : MonoBehaviour
+{
+}
