@@ -1,0 +1,1 @@
+// Stand-ins for third-party engine packages; each package has its own file here.

@@ -1,0 +1,12 @@
+// Stand-in for the engine's UnityEngine.PropertyAttribute (the base of inspector attributes).
+using System;
+
+namespace UnityEngine
+{
+    /// <summary>Base class of the inspector property attributes.</summary>
+    [AttributeUsage(AttributeTargets.Field, Inherited = true, AllowMultiple = false)]
+    public abstract partial class PropertyAttribute : Attribute
+    {
+        public int order { get; set; }
+    }
+}
