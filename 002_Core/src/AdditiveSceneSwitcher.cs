@@ -71,10 +71,10 @@ public class AdditiveSceneSwitcher : MonoBehaviour
     {
         switch (changeSceneStatus)
         {
-            case ChangeSceneStatus.Idle:
+            case ChangeSceneStatus.Changed:
                 // Unless automatic activation is allowed everywhere, the default lighting is
                 // restored only when the current scene is HomeMenu.
-                if (!automaticActivationOnlyInMainScene || ChangeSceneManager.main.ActualScene == SceneName.HomeMenu)
+                if (!automaticActivationOnlyInMainScene || ChangeSceneManager.main.ActualScene == SceneName.Main)
                     BackToDefaultScene();
                 break;
             default:
@@ -167,7 +167,7 @@ public class AdditiveSceneSwitcher : MonoBehaviour
                 // Waits for the shared unused-assets pass to go Idle, so the old scene's assets
                 // are released before the next load.
                 UnloadAssetsManager.main.UnloadUnusedAssets();
-                while (UnloadAssetsManager.main.UnloadUnusedAssetsStatus != UnloadUnusedAssetsStatus.Idle)
+                while (UnloadAssetsManager.main.UnloadUnusedAssetsStatus != UnloadUnusedAssetsStatus.Stoped)
                 {
                     yield return null;
                 }

@@ -22,7 +22,7 @@ public class BaroneAsker : BrandedWebComunicationAsker
 
     private void Awake()
     {
-        UWRType = UWRType.PostWithParameters;
+        UWRType = UWRType.POST;
         endPoint = "user/barone";
         id = "BaroneAsker";
         // Fixes the PWS mode in Awake, and Start will not reset URLs because this marks them as

@@ -2,5 +2,5 @@ using UnityEngine;
 
 public enum BuildMode
 {
-    Release, Dev
+    Release, Dev, Offline
 }

@@ -16,7 +16,7 @@ public class CompleteUserProfileAsker : BrandedWebComunicationAsker
 
     protected void Awake()
     {
-        UWRType = UWRType.PostSelderex;
+        UWRType = UWRType.POST;
         endPoint = "user/auth/complete_profile";
     }
 

@@ -1,23 +1,5 @@
 using UnityEngine;
 
-public enum BrandBuild {
-	Unset_Brand,
-	Test_Session,
-	Overpass,
-	Yomni,
-	HistoricPark,
-	Overland,
-	OurWay,
-	UWAY,
-	NewTribality,
-	P4R,
-}
-
-public enum Language {
-	None,
-	En, Fr, Es
-}
-
 /// <summary>
 /// Cached prefixes built from ServicePrefix and BrandPrefix. Each one is computed on first read and
 /// kept until CleanData clears it.

@@ -1,3 +1,4 @@
+using BetterInspectorForEnums;
 using UnityEngine;
 
 public class GenericStringKeyData : StringKeyData

@@ -15,7 +15,7 @@ public class GetBalanceAsker : BrandedWebComunicationAsker
     {
         // A download still in progress is handed to WebCommunicationObjectNoLongerNeeded before
         // the form is rebuilt.
-        if (AskStatus == WebCommunicationObjectAskerStatus.Downloading)
+        if (AskStatus == WebCommunicationObjectAskerStatus.Asking)
         {
             WebCommunicationObjectNoLongerNeeded();
         }

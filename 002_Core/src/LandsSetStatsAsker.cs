@@ -12,7 +12,7 @@ public class LandsSetStatsAsker : BrandedWebComunicationAsker
 
     void Awake()
     {
-        UWRType = UWRType.Post;
+        UWRType = UWRType.POST;
 
         endPoint = "api/v1/stats/increment";
         id = "LandsStatsAsker";

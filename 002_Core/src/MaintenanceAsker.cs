@@ -103,7 +103,7 @@ public class MaintenanceAsker : WebCommunicationAsker
     /// </summary>
     public void Download(string appVersion, string language)
     {
-        if (AskStatus == WebCommunicationObjectAskerStatus.ANSWERED)
+        if (AskStatus == WebCommunicationObjectAskerStatus.GotIt)
             WebCommunicationObjectNoLongerNeeded();
         // Clearing first stops language fields from piling up across repeated calls.
         stringFormFields.Clear();

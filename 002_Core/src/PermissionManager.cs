@@ -4,10 +4,6 @@ using System.Collections.Generic;
 using UnityEngine;
 
 
-public enum PermissionsEnum
-{
-    Camera, Microphone, FineLocation, CoarseLocation, ExternalStorageRead, ExternalStorageWrite, MediaImages, MediaVideo
-}
 /// <summary>
 /// Single persistent instance; duplicates destroy their whole GameObject.
 /// </summary>

@@ -31,7 +31,7 @@ public class SecurityManager : MonoBehaviour
     protected void Start()
     {
 
-        AppSettingManager.BuildMode xBuildMode = AppSettingManager.Main.BuildMode;
+        BuildMode xBuildMode = AppSettingManager.Main.BuildMode;
 
     }
 

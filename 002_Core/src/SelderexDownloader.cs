@@ -4,11 +4,6 @@ using System.IO;
 using LorlaRo.Common;
 
 /// <summary>
-/// DoesNotExist, then OnDownload while the transfer runs, then Exists once the file is on disk.
-/// </summary>
-public enum FileStatus { DoesNotExist, OnDownload, Exists }
-
-/// <summary>
 /// Downloads a single file to BasePath/baseFolderName/fileFolderId/fileName+fileExtension and
 /// tracks its status.
 /// </summary>
@@ -148,7 +143,7 @@ public abstract class SelderexDownloader : BrandedWebComunicationAsker
                 Directory.CreateDirectory(FileDirPath);
             }
 
-            webCommunicationHandlerType = WebCommunicationHandlerType.DownloadWithoutHeadRequest;
+            webCommunicationHandlerType = WebCommunicationHandlerType.File;
 
             filePathWhereSave = FilePath;
             // Registers the path as in progress. OnWebCommunicationFinished removes it again, and
@@ -180,11 +175,11 @@ public abstract class SelderexDownloader : BrandedWebComunicationAsker
 
         if (WebCommunicationObject != null)
         {
-            if (WebCommunicationObject.WebCommunicationStatus == WebCommunicationStatus.Updating)
+            if (WebCommunicationObject.WebCommunicationStatus == WebCommunicationStatus.Communicating)
             {
                 isUpdating = true;
             }
-            else if (WebCommunicationObject.WebCommunicationStatus == WebCommunicationStatus.Waiting)
+            else if (WebCommunicationObject.WebCommunicationStatus == WebCommunicationStatus.Ended)
             {
                 isUpdating = false;
                 if (WebCommunicationObject.UWRHelper.IsRequestErrorNull && !FileExist)

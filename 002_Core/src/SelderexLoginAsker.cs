@@ -17,7 +17,7 @@ public class SelderexLoginAsker : BrandedWebComunicationAsker
 
     protected void Awake()
     {
-        UWRType = UWRType.UnityWebRequestPostMultipartForm;
+        UWRType = UWRType.POST;
         endPoint = "user/auth/login";
         id = "SelderexLoginAsker";
 
@@ -103,7 +103,7 @@ public class SelderexLoginAsker : BrandedWebComunicationAsker
 
         // The temp_public_name branch can add "is_unauth_user" a second time for NoLogin, so the
         // form may carry that key twice.
-        if (!string.IsNullOrEmpty(temp_public_name) && loginType != LoginType.Selderex)
+        if (!string.IsNullOrEmpty(temp_public_name))
         {
             stringFormFields.Add(new FormField("is_unauth_user", is_unauth_user.ToString()));
             stringFormFields.Add(new FormField("temp_public_name", temp_public_name));

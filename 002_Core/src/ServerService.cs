@@ -6,4 +6,6 @@ public enum ServerService
     SELDEREX = 0,
     UWAY = 1,
     P4R = 2,
+    SYTEMEX = 3,
+    BRIVITEC = 4,
 }

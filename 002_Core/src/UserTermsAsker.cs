@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Networking;
 
-using static CollectiblesResearcher;
 
 /// <summary>
 /// Posts the user's acceptance of a terms type and version, then reports success or failure through

@@ -251,9 +251,9 @@ public class XMLLangLoader : MonoBehaviour
                 yield break;
             }
         }
-        if (realFileStatus == FileStatus.Deleted || realFileStatus == FileStatus.OnDownload)
+        if (realFileStatus == FileStatus.DoesNotExist || realFileStatus == FileStatus.OnDownload)
         {
-            if (realFileStatus == FileStatus.Deleted)
+            if (realFileStatus == FileStatus.DoesNotExist)
             {
                 langAssetDownloader.DeleteIdDir();
             }
@@ -283,7 +283,7 @@ public class XMLLangLoader : MonoBehaviour
         }
 
         // A download that ends in Deleted means it failed; the bundled copy is used instead.
-        if (realFileStatus == FileStatus.Deleted)
+        if (realFileStatus == FileStatus.DoesNotExist)
         {
             langAssetDownloader.DeleteIdDir();
             FallbackLanguage(true);

@@ -298,15 +298,15 @@ public class UserManager : MonoBehaviour
 
                 UserInterfaceBridge.OpenSimpleDialogPopUp(
                     text: LocalizedStringsManager.main.GetString(stringKeyData),
-                    buttonCallback: null,
-                    onButtonClick: null,
-                    textNoLocalize: false,
-                    doubleButton: false,
-                    doubleButtonNoLocalize: false,
-                    buttonNoLocalize: true,
-                    titleNoLocalize: false,
-                    timeToStayMaxFunction: null,
-                    closeAlsoIfThereIsOtherPopups: true,
+                    buttonText: null,
+                    onClickEvent: null,
+                    suddenly: false,
+                    enableBackgoundButton: false,
+                    enableWaitingDots: false,
+                    buttonEnabled: true,
+                    enableSlider: false,
+                    sliderFunc: null,
+                    allowCloseOnClick: true,
                     titleStringKey: DialogsStringKey.Title_Error
                     );
                 break;
@@ -317,15 +317,15 @@ public class UserManager : MonoBehaviour
 
                     UserInterfaceBridge.OpenSimpleDialogPopUp(
                         text: LocalizedStringsManager.main.GetString(stringKeyData),
-                        buttonCallback: null,
-                        onButtonClick: null,
-                        textNoLocalize: false,
-                        doubleButton: false,
-                        doubleButtonNoLocalize: false,
-                        buttonNoLocalize: true,
-                        titleNoLocalize: false,
-                        timeToStayMaxFunction: null,
-                        closeAlsoIfThereIsOtherPopups: true,
+                        buttonText: null,
+                        onClickEvent: null,
+                        suddenly: false,
+                        enableBackgoundButton: false,
+                        enableWaitingDots: false,
+                        buttonEnabled: true,
+                        enableSlider: false,
+                        sliderFunc: null,
+                        allowCloseOnClick: true,
                         titleStringKey: DialogsStringKey.Title_Error
                         );
                 }
@@ -333,15 +333,15 @@ public class UserManager : MonoBehaviour
                 {
                     UserInterfaceBridge.OpenSimpleDialogPopUp(
                         text: message,
-                        buttonCallback: null,
-                        onButtonClick: null,
-                        textNoLocalize: false,
-                        doubleButton: false,
-                        doubleButtonNoLocalize: false,
-                        buttonNoLocalize: true,
-                        titleNoLocalize: false,
-                        timeToStayMaxFunction: null,
-                        closeAlsoIfThereIsOtherPopups: true,
+                        buttonText: null,
+                        onClickEvent: null,
+                        suddenly: false,
+                        enableBackgoundButton: false,
+                        enableWaitingDots: false,
+                        buttonEnabled: true,
+                        enableSlider: false,
+                        sliderFunc: null,
+                        allowCloseOnClick: true,
                         titleStringKey: DialogsStringKey.Title_Error
                         );
                 }
@@ -354,15 +354,15 @@ public class UserManager : MonoBehaviour
 
                     UserInterfaceBridge.OpenSimpleDialogPopUp(
                         text: LocalizedStringsManager.main.GetString(stringKeyData),
-                        buttonCallback: null,
-                        onButtonClick: null,
-                        textNoLocalize: false,
-                        doubleButton: false,
-                        doubleButtonNoLocalize: false,
-                        buttonNoLocalize: true,
-                        titleNoLocalize: false,
-                        timeToStayMaxFunction: null,
-                        closeAlsoIfThereIsOtherPopups: true,
+                        buttonText: null,
+                        onClickEvent: null,
+                        suddenly: false,
+                        enableBackgoundButton: false,
+                        enableWaitingDots: false,
+                        buttonEnabled: true,
+                        enableSlider: false,
+                        sliderFunc: null,
+                        allowCloseOnClick: true,
                         titleStringKey: DialogsStringKey.Title_Error
                         );
                 }
@@ -370,15 +370,15 @@ public class UserManager : MonoBehaviour
                 {
                     UserInterfaceBridge.OpenSimpleDialogPopUp(
                         text: message,
-                        buttonCallback: null,
-                        onButtonClick: null,
-                        textNoLocalize: false,
-                        doubleButton: false,
-                        doubleButtonNoLocalize: false,
-                        buttonNoLocalize: true,
-                        titleNoLocalize: false,
-                        timeToStayMaxFunction: null,
-                        closeAlsoIfThereIsOtherPopups: true,
+                        buttonText: null,
+                        onClickEvent: null,
+                        suddenly: false,
+                        enableBackgoundButton: false,
+                        enableWaitingDots: false,
+                        buttonEnabled: true,
+                        enableSlider: false,
+                        sliderFunc: null,
+                        allowCloseOnClick: true,
                         titleStringKey: DialogsStringKey.Title_Error
                         );
                 }
@@ -391,15 +391,15 @@ public class UserManager : MonoBehaviour
 
                     UserInterfaceBridge.OpenSimpleDialogPopUp(
                         text: LocalizedStringsManager.main.GetString(stringKeyData),
-                        buttonCallback: null,
-                        onButtonClick: null,
-                        textNoLocalize: false,
-                        doubleButton: false,
-                        doubleButtonNoLocalize: false,
-                        buttonNoLocalize: true,
-                        titleNoLocalize: false,
-                        timeToStayMaxFunction: null,
-                        closeAlsoIfThereIsOtherPopups: true,
+                        buttonText: null,
+                        onClickEvent: null,
+                        suddenly: false,
+                        enableBackgoundButton: false,
+                        enableWaitingDots: false,
+                        buttonEnabled: true,
+                        enableSlider: false,
+                        sliderFunc: null,
+                        allowCloseOnClick: true,
                         titleStringKey: DialogsStringKey.Title_Error
                         );
                 }
@@ -407,15 +407,15 @@ public class UserManager : MonoBehaviour
                 {
                     UserInterfaceBridge.OpenSimpleDialogPopUp(
                         text: message,
-                        buttonCallback: null,
-                        onButtonClick: null,
-                        textNoLocalize: false,
-                        doubleButton: false,
-                        doubleButtonNoLocalize: false,
-                        buttonNoLocalize: true,
-                        titleNoLocalize: false,
-                        timeToStayMaxFunction: null,
-                        closeAlsoIfThereIsOtherPopups: true,
+                        buttonText: null,
+                        onClickEvent: null,
+                        suddenly: false,
+                        enableBackgoundButton: false,
+                        enableWaitingDots: false,
+                        buttonEnabled: true,
+                        enableSlider: false,
+                        sliderFunc: null,
+                        allowCloseOnClick: true,
                         titleStringKey: DialogsStringKey.Title_Error
                         );
                 }
@@ -744,7 +744,7 @@ public class UserManager : MonoBehaviour
                 // choice. The status changes to LoggedIn or Error only in these callbacks.
                 if (loginProfileSelector != null)
                 {
-                    loginProfileSelector.SelectAProfile(lastSelderexLoginData: lastSelderexLoginData,
+                    loginProfileSelector.SelectAProfile(availableUserData: lastSelderexLoginData,
                     (bool success, UserData selected) =>
                     {
                         if (success)
@@ -1486,9 +1486,9 @@ public class UserManager : MonoBehaviour
         loadableObject.Id = url.GetCleanedStringReplacing_(false);
 
         loadableObject.Url = url;
-        loadableObject.LoadType = LoadType.LoadTexture2D;
-        loadableObject.ResourcesObjectType = ResourcesObjectType.ResourcesObject;
-        loadableObject.WebObjectType = WebCommunicationHandlerType.Texture2DHandler;
+        loadableObject.LoadType = LoadType.WebComunication;
+        loadableObject.ResourcesObjectType = ResourcesObjectType.Texture;
+        loadableObject.WebObjectType = WebCommunicationHandlerType.Texture;
 
         Debug.Log("URL IMAGE profile " + url);
 
@@ -1499,12 +1499,12 @@ public class UserManager : MonoBehaviour
         {
             switch (status)
             {
-                case LoadableObjectStatus.NullObject:
+                case LoadableObjectStatus.Unloaded:
                     break;
                 // Only AlreadyDownloaded applies the texture; Downloaded is expected to be
                 // followed by it. The sprite covers the whole texture with its pivot at the bottom
                 // left.
-                case LoadableObjectStatus.AlreadyDownloaded:
+                case LoadableObjectStatus.Loaded:
 
 
                     var toSet = UserData;
@@ -1526,7 +1526,7 @@ public class UserManager : MonoBehaviour
                     done = true;
 
                     break;
-                case LoadableObjectStatus.Downloaded:
+                case LoadableObjectStatus.Loading:
 
 
                     break;

@@ -145,7 +145,7 @@ namespace LorlaRo.Core {
             if (unloadUnusedAssets)
             {
                 UnloadAssetsManager.main.UnloadUnusedAssets();
-                while (UnloadAssetsManager.main.UnloadUnusedAssetsStatus != UnloadUnusedAssetsStatus.Complete)
+                while (UnloadAssetsManager.main.UnloadUnusedAssetsStatus != UnloadUnusedAssetsStatus.Stoped)
                 {                 
                     yield return null;
                 }
@@ -157,7 +157,7 @@ namespace LorlaRo.Core {
             }
             else
             {
-                if (scene == SceneName.Collectibles)
+                if (scene == SceneName.Main)
                     asyncOperation = SceneManager.LoadSceneAsync(scene.ToString());
                 else
                     asyncOperation = SceneManager.LoadSceneAsync(scene.ToString());

@@ -103,7 +103,7 @@ namespace LorlaRo.Core
         public IEnumerator MovingCoroutine(OrientationRotation item)
         {
 
-            if (activable.Status == ActivationStatus.Activating || activable.Status == ActivationStatus.Activated)
+            if (activable.Status == ActivationStatus.Activating || activable.Status == ActivationStatus.Active)
             {
                 activable.Deactivate(false);
                 // Waits out the fade duration, so the move happens while the view is hidden.
