@@ -4,7 +4,7 @@ using System;
 namespace UnityEngine
 {
     /// <summary>Base class of the inspector property attributes.</summary>
-    [AttributeUsage(AttributeTargets.Field, Inherited = true, AllowMultiple = false)]
+    [AttributeUsage(AttributeTargets.Field | AttributeTargets.Property, Inherited = true, AllowMultiple = false)]
     public abstract partial class PropertyAttribute : Attribute
     {
         public int order { get; set; }

@@ -1,0 +1,121 @@
+// Stand-in for the engine's UnityEngine.Resources over the root Resources/ folder (copied beside the
+// program, or found up from the current folder), plus assets registered with Host.RegisterResource;
+// TextAsset and ResourceRequest.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Text;
+
+namespace UnityEngine
+{
+    public partial class TextAsset : Object
+    {
+        byte[] m_Bytes;
+        public TextAsset() : this("") { }
+        public TextAsset(string text) { m_Bytes = Encoding.UTF8.GetBytes(text ?? ""); }
+        internal TextAsset(byte[] bytes, string name) { m_Bytes = bytes; this.name = name; }
+        public string text
+        {
+            get
+            {
+                int skip = m_Bytes.Length >= 3 && m_Bytes[0] == 0xEF && m_Bytes[1] == 0xBB && m_Bytes[2] == 0xBF ? 3 : 0;
+                return Encoding.UTF8.GetString(m_Bytes, skip, m_Bytes.Length - skip);
+            }
+        }
+        public byte[] bytes { get { return m_Bytes; } }
+        public long dataSize { get { return m_Bytes.LongLength; } }
+        public override string ToString() { return text; }
+    }
+
+    public partial class ResourceRequest : AsyncOperation
+    {
+        internal Object m_Asset;
+        public Object asset { get { return m_Asset; } }
+    }
+
+    public sealed partial class Resources
+    {
+        static readonly HashSet<string> s_TextExtensions = new HashSet<string>(StringComparer.OrdinalIgnoreCase) { ".txt", ".html", ".htm", ".xml", ".bytes", ".json", ".csv", ".yaml", ".fnt" };
+        static readonly Dictionary<string, Object> s_Cache = new Dictionary<string, Object>(StringComparer.OrdinalIgnoreCase);
+
+        internal static void ClearCache() { s_Cache.Clear(); }
+
+        public static Object Load(string path) { return Load(path, typeof(Object)); }
+        public static T Load<T>(string path) where T : Object { return (T)Load(path, typeof(T)); }
+        public static Object Load(string path, Type systemTypeInstance)
+        {
+            if (path == null) return null;
+            path = path.Replace('\\', '/').Trim('/');
+            Object o = Host.RegisteredResource(path);
+            if (o != null && systemTypeInstance.IsInstanceOfType(o)) return o;
+            foreach (Func<string, Type, Object> loader in Host.ResourceLoaders)
+            {
+                o = loader(path, systemTypeInstance);
+                if (o != null) return o;
+            }
+            string file = FindFile(path);
+            if (file == null || !s_TextExtensions.Contains(Path.GetExtension(file))) return null;
+            if (!systemTypeInstance.IsAssignableFrom(typeof(TextAsset))) return null;
+            string key = path + "|TextAsset";
+            if (!s_Cache.TryGetValue(key, out o) || !o) s_Cache[key] = o = new TextAsset(File.ReadAllBytes(file), Path.GetFileNameWithoutExtension(file));
+            return o;
+        }
+
+        /// <summary>The file under Resources/ whose path without extension is `path`.</summary>
+        internal static string FindFile(string path)
+        {
+            string root = Host.FindFolder("Resources");
+            if (root == null) return null;
+            string dir = Path.Combine(root, Path.GetDirectoryName(path) ?? "");
+            if (!Directory.Exists(dir)) return null;
+            string name = Path.GetFileName(path);
+            foreach (string f in Directory.GetFiles(dir))
+                if (string.Equals(Path.GetFileNameWithoutExtension(f), name, StringComparison.OrdinalIgnoreCase) && !f.EndsWith(".meta")) return f;
+            return null;
+        }
+
+        public static Object[] LoadAll(string path) { return LoadAll(path, typeof(Object)); }
+        public static T[] LoadAll<T>(string path) where T : Object
+        {
+            List<T> r = new List<T>();
+            foreach (Object o in LoadAll(path, typeof(T))) r.Add((T)o);
+            return r.ToArray();
+        }
+        public static Object[] LoadAll(string path, Type systemTypeInstance)
+        {
+            List<Object> r = new List<Object>();
+            string root = Host.FindFolder("Resources");
+            string dir = root == null ? null : Path.Combine(root, (path ?? "").Trim('/'));
+            if (dir != null && Directory.Exists(dir))
+                foreach (string f in Directory.GetFiles(dir, "*", SearchOption.AllDirectories))
+                {
+                    if (f.EndsWith(".meta")) continue;
+                    string rel = Path.GetRelativePath(root, f).Replace('\\', '/');
+                    rel = rel.Substring(0, rel.Length - Path.GetExtension(rel).Length);
+                    Object o = Load(rel, systemTypeInstance);
+                    if (o != null) r.Add(o);
+                }
+            return r.ToArray();
+        }
+
+        public static ResourceRequest LoadAsync(string path) { return LoadAsync(path, typeof(Object)); }
+        public static ResourceRequest LoadAsync<T>(string path) where T : Object { return LoadAsync(path, typeof(T)); }
+        /// <summary>Done at the start of the next frame.</summary>
+        public static ResourceRequest LoadAsync(string path, Type type)
+        {
+            ResourceRequest req = new ResourceRequest();
+            Action finish = null;
+            finish = () => { Host.BeforeFrame -= finish; req.m_Asset = Load(path, type); req.MarkDone(); };
+            Host.BeforeFrame += finish;
+            return req;
+        }
+
+        public static AsyncOperation UnloadUnusedAssets()
+        {
+            AsyncOperation op = new AsyncOperation();
+            op.MarkDone();
+            return op;
+        }
+        public static void UnloadAsset(Object assetToUnload) { }
+    }
+}
