@@ -29,7 +29,7 @@ public class EnvPlacementUIBehaviour : MonoBehaviour
     {
         // Touch down hides the hints: skip if they are already fading out or hidden, so a repeated
         // touch does not restart the fade.
-        if(fadeView.Status == FadeViewStatus.fadingOut || fadeView.Status == FadeViewStatus.notActive)
+        if(fadeView.Status == FadeViewStatus.Deactivating || fadeView.Status == FadeViewStatus.Deactive)
             return;
         fadeView.Deactivate(false);
     }
@@ -37,7 +37,7 @@ public class EnvPlacementUIBehaviour : MonoBehaviour
     void OnOneTouchExit(Vector2 new0)
     {
         // Release brings the hints back: skip if they are already fading in or shown.
-        if(fadeView.Status == FadeViewStatus.fadingIn || fadeView.Status == FadeViewStatus.active)
+        if(fadeView.Status == FadeViewStatus.Activating || fadeView.Status == FadeViewStatus.Active)
             return;
         fadeView.Activate(false);
     }

@@ -25,7 +25,7 @@ namespace LorlaRo.Experiences
         protected void Awake()
         {
             id = idPrefix;
-            UWRType = UWRType.Post;
+            UWRType = UWRType.POST;
             endPoint = "api/v1/builder/project/land";
         }
 

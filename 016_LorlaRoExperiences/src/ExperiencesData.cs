@@ -250,7 +250,7 @@ namespace LorlaRo.Experiences
             environmentData = new EnvironmentData();
             environmentData.ParseJson(node, isWorkspace);
             environmentData.version = version;
-            environmentData.envExpType = experienceType;
+            environmentData.envExpType = (EnvExperienceType)experienceType;
             if (node.HasKey("is_contiguous"))
             {
                 isContiguous = node["is_contiguous"].AsBool;

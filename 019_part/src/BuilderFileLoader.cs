@@ -521,9 +521,9 @@ public class BuilderFileLoader : MonoBehaviour
                         selderexAsset.selderexLightModifierData = selderexAsset.gameObject.GetOrAddComponent<SelderexLightSettings>();
                     }
                     selderexAsset.selderexLightModifierData.enableSelderexDefaultLight =
-                        LightPreferenceSetting.AllowImport;
+                        LightPreferenceSetting.On;
                     selderexAsset.selderexLightModifierData.enableARLightSystem =
-                        LightPreferenceSetting.AvoidImport;
+                        LightPreferenceSetting.Off;
                     selderexAsset.selderexLightModifierData.customShadowSettings = (LightPreferenceSetting)overSetting["overCustomShadow"].AsInt;
                     selderexAsset.selderexLightModifierData.setDistance = overSetting["overShadowDistance"].AsBool; 
                     selderexAsset.selderexLightModifierData.shadowDistance = overSetting["overShadowDistanceValue"].AsFloat;
@@ -813,7 +813,7 @@ public class BuilderFileLoader : MonoBehaviour
                         JSONNode props = component["props"];
                         nft.UrlSource = props["src"];
 
-                        nft.Assetype = AssetType.Environment;
+                        nft.Assetype = AssetType.Glb;
                         break;
                     }
                 }

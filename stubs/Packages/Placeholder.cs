@@ -1,1 +1,0 @@
-// Stand-ins for third-party engine packages; each package has its own file here.
