@@ -180,7 +180,7 @@ public class LoginSceneBehaviour : MonoBehaviour
 
             SceneName sceneName = SceneName.Main;
 
-            ChangeSceneManager.main.ChangeScene(sceneName);
+            ChangeSceneManager.main.ChangeScene(sceneName, async: true, allowSceneActivation: false);
 
             yield return null;
         }

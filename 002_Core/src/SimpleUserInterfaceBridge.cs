@@ -7,7 +7,7 @@ using UnityEngine.Events;
 /// The plainest dialog system behind UserInterfaceBridge: every dialog, toast and notification is
 /// kept (title, text, buttons) and logged; a dialog stays open until one of its buttons is pressed
 /// through PressButton, which closes it and runs that button's callback. Registers itself as the
-/// bridge implementation in Awake.
+/// bridge implementation in Awake and survives scene loads.
 /// </summary>
 public class SimpleUserInterfaceBridge : MonoBehaviour, IUserInterfaceBridgeImplementation
 {
@@ -37,6 +37,8 @@ public class SimpleUserInterfaceBridge : MonoBehaviour, IUserInterfaceBridgeImpl
     protected void Awake()
     {
         main = this;
+        transform.SetParent(null);
+        DontDestroyOnLoad(this);
         UserInterfaceBridge.userInterfaceBridgeImplementation = this;
     }
 
