@@ -8,6 +8,7 @@ namespace LorlaRo.Common
         Deactive,
         Active,
         Activating,
-        Deactivating
+        Deactivating,
+        Inactive = Deactive
     }
 }

@@ -1,0 +1,73 @@
+// Stand-in for the Addressables package's UnityEngine.ResourceManagement.AsyncOperations:
+// AsyncOperationHandle<T> with its Completed event, Result and Status.
+using System;
+
+namespace UnityEngine.ResourceManagement.AsyncOperations
+{
+    public enum AsyncOperationStatus
+    {
+        None,
+        Succeeded,
+        Failed
+    }
+
+    /// <summary>
+    /// A handle on one load. The stand-in loads at once, so a Completed handler added to a done
+    /// operation is called right away, as the package does for finished operations.
+    /// </summary>
+    public partial struct AsyncOperationHandle<TObject>
+    {
+        private readonly Operation operation;
+
+        internal AsyncOperationHandle(TObject result)
+        {
+            operation = new Operation { result = result };
+        }
+
+        public TObject Result { get { return operation != null ? operation.result : default(TObject); } }
+
+        public bool IsDone { get { return operation != null; } }
+
+        public bool IsValid() { return operation != null && !operation.released; }
+
+        public AsyncOperationStatus Status
+        {
+            get
+            {
+                if (operation == null)
+                {
+                    return AsyncOperationStatus.None;
+                }
+                return operation.result != null ? AsyncOperationStatus.Succeeded : AsyncOperationStatus.Failed;
+            }
+        }
+
+        public event Action<AsyncOperationHandle<TObject>> Completed
+        {
+            add
+            {
+                if (operation != null && value != null)
+                {
+                    value(this);
+                }
+            }
+            remove
+            {
+            }
+        }
+
+        internal void Release()
+        {
+            if (operation != null)
+            {
+                operation.released = true;
+            }
+        }
+
+        private sealed class Operation
+        {
+            public TObject result;
+            public bool released;
+        }
+    }
+}
