@@ -6,7 +6,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public partial class AnimationClip : Object
+    public partial class AnimationClip
     {
         public float length { get; set; }
     }
@@ -38,7 +38,7 @@ namespace UnityEngine
         }
     }
 
-    public partial class Animator : Behaviour
+    public partial class Animator
     {
         private readonly Dictionary<string, bool> bools = new Dictionary<string, bool>();
         private readonly Dictionary<string, float> floats = new Dictionary<string, float>();

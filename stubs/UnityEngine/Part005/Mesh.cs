@@ -1,31 +1,14 @@
-// Stand-in for the engine's UnityEngine.Mesh (vertices, normals, sub-mesh triangles, bounds and the
-// normals/bounds recomputation), MeshFilter (its own mesh copy) and MeshCollider (its mesh).
+// Stand-in for the engine's UnityEngine.Mesh members 005 uses: vertices, normals, sub-mesh
+// triangles, bounds and the normals/bounds recomputation.
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public partial class Mesh : Object
+    public partial class Mesh
     {
         private Vector3[] meshVertices = new Vector3[0];
         private Vector3[] meshNormals = new Vector3[0];
         private List<int[]> subMeshes = new List<int[]> { new int[0] };
-
-        public Mesh()
-        {
-        }
-
-        internal Mesh(Mesh source)
-        {
-            name = source.name;
-            meshVertices = (Vector3[])source.meshVertices.Clone();
-            meshNormals = (Vector3[])source.meshNormals.Clone();
-            subMeshes = new List<int[]>();
-            foreach (int[] triangles in source.subMeshes)
-            {
-                subMeshes.Add((int[])triangles.Clone());
-            }
-            bounds = source.bounds;
-        }
 
         public Vector3[] vertices
         {
@@ -37,12 +20,6 @@ namespace UnityEngine
         {
             get { return (Vector3[])meshNormals.Clone(); }
             set { meshNormals = (Vector3[])value.Clone(); }
-        }
-
-        public int[] triangles
-        {
-            get { return GetTriangles(0); }
-            set { subMeshes = new List<int[]> { (int[])value.Clone() }; }
         }
 
         public int subMeshCount
@@ -109,42 +86,5 @@ namespace UnityEngine
             }
             bounds = box;
         }
-    }
-
-    public partial class MeshFilter : Component
-    {
-        private Mesh shared;
-        private bool ownMesh;
-
-        public Mesh sharedMesh
-        {
-            get { return shared; }
-            set { shared = value; ownMesh = false; }
-        }
-
-        /// <summary>The filter's own mesh: the first read copies the shared one, as the engine does.</summary>
-        public Mesh mesh
-        {
-            get
-            {
-                if (shared == null)
-                {
-                    shared = new Mesh();
-                    ownMesh = true;
-                }
-                else if (!ownMesh)
-                {
-                    shared = new Mesh(shared) { name = shared.name + " Instance" };
-                    ownMesh = true;
-                }
-                return shared;
-            }
-            set { shared = value; ownMesh = true; }
-        }
-    }
-
-    public partial class MeshCollider : Collider
-    {
-        public Mesh sharedMesh { get; set; }
     }
 }

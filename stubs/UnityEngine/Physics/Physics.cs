@@ -1,4 +1,4 @@
-// Stand-in for the engine's 3D physics queries: Physics.Raycast against the colliders' bounds
+// Stand-in for the engine's physics queries: Physics.Raycast against the colliders' bounds
 // (BoxCollider: its box through the transform, as the box enclosing its turned corners;
 // SphereCollider: its sphere, radius scaled by the largest axis of the scale), and the 2D query
 // Physics2D.Raycast, which finds nothing as no 2D collider is simulated.
@@ -8,8 +8,6 @@ namespace UnityEngine
 {
     public partial class Collider
     {
-        public bool isTrigger { get; set; }
-
         /// <summary>The world-space box the collider takes: an empty box at the object's position for
         /// a shape the stand-in does not model.</summary>
         public virtual Bounds bounds
@@ -49,11 +47,8 @@ namespace UnityEngine
         }
     }
 
-    public partial class BoxCollider : Collider
+    public partial class BoxCollider
     {
-        public Vector3 center { get; set; }
-        public Vector3 size { get; set; } = Vector3.one;
-
         public override Bounds bounds
         {
             get
@@ -71,11 +66,8 @@ namespace UnityEngine
         }
     }
 
-    public partial class SphereCollider : Collider
+    public partial class SphereCollider
     {
-        public Vector3 center { get; set; }
-        public float radius { get; set; } = 0.5f;
-
         float WorldRadius
         {
             get
@@ -155,11 +147,6 @@ namespace UnityEngine
         {
             return Raycast(new Ray(origin, direction), out hitInfo, maxDistance, layerMask);
         }
-    }
-
-    /// <summary>A 2D collider; none is simulated.</summary>
-    public partial class Collider2D : Behaviour
-    {
     }
 
     public partial struct RaycastHit2D
