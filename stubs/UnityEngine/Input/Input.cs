@@ -31,7 +31,8 @@ namespace UnityEngine
         private static Vector3 mouse;
         private static readonly bool[] mouseButtons = new bool[3];
 
-        static Input()
+        [System.Runtime.CompilerServices.ModuleInitializer]
+        internal static void ResetInputStateOnHostReset()
         {
             Host.AfterReset += ResetInputState;
         }
