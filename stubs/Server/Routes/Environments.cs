@@ -1,0 +1,87 @@
+// Stand-in backend: environments (one environment's JSON as the experiences reply holds it), their files
+// (builder .glb / .selderex layout, Unity bundles), the same files under an /ipfs/ path, and the IPFS report.
+// Data: data/env/environments.json and data/env/files/; "{base}/" in them stands for this server's base URL.
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text;
+using System.Text.Json.Nodes;
+
+namespace StandInServer
+{
+    public partial class BackendServer
+    {
+        /// <summary>Replaces "{base}/" with this server's base URL.</summary>
+        private string WithBase(string text)
+        {
+            return text.Replace("{base}/", BaseUrl);
+        }
+
+        /// <summary>The environment with this uuid, its file URLs on this server; result false if unknown.</summary>
+        [Route("GET", "/api/v1/environment/{uuid}")]
+        private Response EnvironmentByUuid(Request r)
+        {
+            var env = Json("env/environments.json")["environments"].AsArray().FirstOrDefault(e => (string)e["uuid"] == r["uuid"]);
+            if (env == null)
+            {
+                return Response.Json(new JsonObject { ["result"] = false, ["message"] = "Unknown environment " + r["uuid"] }, 404);
+            }
+            return Response.Json(new JsonObject { ["result"] = true, ["environment"] = JsonNode.Parse(WithBase(env.ToJsonString())) });
+        }
+
+        /// <summary>A file of data/env/files; a .selderex layout is sent with its URLs on this server.</summary>
+        [Route("GET", "/env/files/{*rest}")]
+        private Response EnvironmentFile(Request r)
+        {
+            return EnvFile(r["rest"]);
+        }
+
+        /// <summary>An /ipfs/&lt;cid&gt;/&lt;name&gt; URL serves the file of data/env/files named by its last segment.</summary>
+        [Route("GET", "/ipfs/{*rest}")]
+        private Response IpfsFile(Request r)
+        {
+            return EnvFile(Path.GetFileName(r["rest"]));
+        }
+
+        private Response EnvFile(string relative)
+        {
+            string root = Path.GetFullPath(DataPath("env/files"));
+            string full = Path.GetFullPath(Path.Combine(root, relative ?? ""));
+            if (!full.StartsWith(root + Path.DirectorySeparatorChar) || !System.IO.File.Exists(full))
+            {
+                return Response.Json(new JsonObject { ["result"] = false, ["message"] = "Not found: " + relative }, 404);
+            }
+            if (full.EndsWith(".selderex"))
+            {
+                return Response.Text(WithBase(System.IO.File.ReadAllText(full)), 200, "application/json");
+            }
+            return Response.File(full);
+        }
+
+        /// <summary>
+        /// Takes the report that an environment file was fetched from IPFS: project_publication_uuid, url and
+        /// file_platform are all needed, from a signed-in account; each report is kept in IpfsReports.
+        /// </summary>
+        [Route("POST", "/api/v1/ipfs/report")]
+        private Response IpfsReport(Request r)
+        {
+            if (UserByToken(r.Header("Authorization")) == null)
+            {
+                return Response.Json(new JsonObject { ["result"] = false, ["message"] = "Not signed in" }, 401);
+            }
+            var missing = new[] { "project_publication_uuid", "url", "file_platform" }.Where(k => string.IsNullOrEmpty(r[k])).ToList();
+            if (missing.Count > 0)
+            {
+                return Response.Json(new JsonObject { ["result"] = false, ["message"] = "Missing " + string.Join(", ", missing) });
+            }
+            IpfsReports.Add(new[] { r["project_publication_uuid"], r["url"], r["file_platform"] });
+            return Response.Json(new JsonObject { ["result"] = true, ["message"] = "Reported " + r["file_platform"] + " of " + r["project_publication_uuid"] });
+        }
+
+        /// <summary>The IPFS reports taken so far: {uuid, url, platform} each.</summary>
+        public List<string[]> IpfsReports
+        {
+            get { return State("ipfs_reports", () => new List<string[]>()); }
+        }
+    }
+}
