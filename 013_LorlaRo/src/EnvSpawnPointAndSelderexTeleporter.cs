@@ -2,6 +2,7 @@ using System;
 using UnityEngine;
 using UnityEngine.AI;
 using LorlaRo.Common;
+using LorlaRo;
 
 /// <summary>
 /// Singleton-style teleporter that picks spawn points when the environment changes and teleports
@@ -85,7 +86,7 @@ public class EnvSpawnPointAndSelderexTeleporter : SelderexTeleporter
     {
         if (OverInputAndControllerManager.main.CanTeleport)
         {
-            if (AppSettingManager.Main.PlatformBuild == PlatformBuild.OverConsole)
+            if (AppSettingManager.Main.PlatformBuild == PlatformBuild.SelderexLiveBroadcaster)
             {
                 EnvSpawnPoint founded = null;
 

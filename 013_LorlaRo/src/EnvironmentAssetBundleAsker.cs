@@ -56,12 +56,12 @@ public class EnvironmentAssetBundleAsker : AssetBundleAsker
 
         // A bundle still held from an earlier ask is released first, and the loop below waits
         // until the asker returns to Idle before it asks again.
-        if (AskStatus != AssetBundleAskStatus.Idle)
+        if (AskStatus != AssetBundleAskStatus.BundleUnavailable)
         {
             AssetBundleNoLongerNeeded(false);
         }
 
-        while (AskStatus != AssetBundleAskStatus.Idle)
+        while (AskStatus != AssetBundleAskStatus.BundleUnavailable)
         {
             yield return null;
         }
@@ -71,7 +71,7 @@ public class EnvironmentAssetBundleAsker : AssetBundleAsker
         Name = assetBundleName;
         AskForAssetBundle();
 
-        while (AskStatus == AssetBundleAskStatus.WaitingForAssetBundle)
+        while (AskStatus == AssetBundleAskStatus.Waiting)
         {
             yield return null;
         }

@@ -1,4 +1,5 @@
 using System;
+using LorlaRo;
 
 /// <summary>
 /// Values are explicit, so renumbering or inserting members would change any stored or serialized

@@ -5,6 +5,7 @@ using System.IO;
 using System.Linq;
 using AssetBundleHelpers;
 using LorlaRo.Common;
+using LorlaRo;
 using System;
 
 /// <summary>
@@ -169,12 +170,12 @@ public class EnvironmentsProvider : MonoBehaviour
 
                     yield return null;
 
-                    FileStatus fileStatusEnv = lastSelderexLiveEnvironmentDownloader.GetRealFileStatus();
+                    FileStatus fileStatusEnv = lastSelderexLiveEnvironmentDownloader.GetRealFileStatus(false);
                     // A download runs only when the file is missing or outdated. A missing file
                     // first wipes its id folder so no partial leftovers stay.
-                    if (fileStatusEnv == FileStatus.NoExistsAndReachable || fileStatusEnv == FileStatus.ExistsHasUpdate)
+                    if (fileStatusEnv == FileStatus.DoesNotExist || fileStatusEnv == FileStatus.OnDownload)
                     {
-                        if (fileStatusEnv == FileStatus.NoExistsAndReachable)
+                        if (fileStatusEnv == FileStatus.DoesNotExist)
                         {
                             lastSelderexLiveEnvironmentDownloader.DeleteIdDir();
                         }
@@ -186,7 +187,7 @@ public class EnvironmentsProvider : MonoBehaviour
                         // ExistsHasUpdate is treated as still in progress.
                         fileStatusChangeCallback = delegate (FileStatus result)
                         {
-                            if (result != FileStatus.ExistsHasUpdate)
+                            if (result != FileStatus.OnDownload)
                             {
                                 doneDownload = true;
                                 fileStatusEnv = result;
@@ -196,7 +197,7 @@ public class EnvironmentsProvider : MonoBehaviour
 
                         lastSelderexLiveEnvironmentDownloader.FileStatusChanged += fileStatusChangeCallback;
 
-                        bool isReachable = fileStatusEnv == FileStatus.ExistsHasUpdate;
+                        bool isReachable = fileStatusEnv == FileStatus.OnDownload;
 
                         // The argument is true only for a fresh download, when nothing is cached
                         // yet.
@@ -223,7 +224,7 @@ public class EnvironmentsProvider : MonoBehaviour
                     }
                     // Still NoExistsAndReachable after the download means it did not produce the
                     // file, so the load aborts with null.
-                    if (fileStatusEnv == FileStatus.NoExistsAndReachable)
+                    if (fileStatusEnv == FileStatus.DoesNotExist)
                     {
                         SelderexLiveEventEnvironmentCallback(null);
 
@@ -256,7 +257,7 @@ public class EnvironmentsProvider : MonoBehaviour
                 if (selderexLiveEnvironmentAssetBundleAsker != null && selderexLiveEnvironmentAssetBundleAsker.Name != assetBundleName)
                 {
                     selderexLiveEnvironmentAssetBundleAsker.Stop();
-                    while (selderexLiveEnvironmentAssetBundleAsker.AskStatus != AssetBundleHelpers.AssetBundleAskStatus.Idle)
+                    while (selderexLiveEnvironmentAssetBundleAsker.AskStatus != AssetBundleHelpers.AssetBundleAskStatus.BundleUnavailable)
                     {
                         yield return null;
                     }
@@ -275,7 +276,7 @@ public class EnvironmentsProvider : MonoBehaviour
                 if (selderexLiveEnvironmentAssetBundleAsker == null)
                 {
                     selderexLiveEnvironmentAssetBundleAsker = gameObject.AddComponent<EnvironmentAssetBundleAsker>();
-                    selderexLiveEnvironmentAssetBundleAsker.LoadAssetMode = AssetBundleHelpers.LoadAssetMode.LoadAssetAsync;
+                    selderexLiveEnvironmentAssetBundleAsker.LoadAssetMode = AssetBundleHelpers.LoadAssetMode.Async;
                     // UnloadAll releases the loaded objects along with the bundle when it is
                     // dropped.
                     selderexLiveEnvironmentAssetBundleAsker.UnloadAll = true;
@@ -386,7 +387,7 @@ public class EnvironmentsProvider : MonoBehaviour
                 // The status before downloading decides below whether the layout file must be
                 // fetched again. When the cache is off, the default NoExistsAndReachable forces
                 // the fetch.
-                FileStatus oldfileStatusGlb = FileStatus.NoExistsAndReachable;
+                FileStatus oldfileStatusGlb = FileStatus.DoesNotExist;
 
                 lastSelderexGLBContentDownloader = GetGLBAssetDownloader(experienceId, experienceFileName, fileData.downloadUrl, fileData.fileExtension);
 
@@ -394,12 +395,12 @@ public class EnvironmentsProvider : MonoBehaviour
                 {
                     yield return null;
 
-                    FileStatus fileStatusGlb = lastSelderexGLBContentDownloader.GetRealFileStatus();
+                    FileStatus fileStatusGlb = lastSelderexGLBContentDownloader.GetRealFileStatus(false);
                     oldfileStatusGlb = fileStatusGlb;
 
-                    if (fileStatusGlb == FileStatus.NoExistsAndReachable || fileStatusGlb == FileStatus.ExistsHasUpdate)
+                    if (fileStatusGlb == FileStatus.DoesNotExist || fileStatusGlb == FileStatus.OnDownload)
                     {
-                        if (fileStatusGlb == FileStatus.NoExistsAndReachable)
+                        if (fileStatusGlb == FileStatus.DoesNotExist)
                         {
                             lastSelderexGLBContentDownloader.DeleteIdDir();
                         }
@@ -409,7 +410,7 @@ public class EnvironmentsProvider : MonoBehaviour
                         Action<FileStatus> fileStatusChangeCallback = null;
                         fileStatusChangeCallback = delegate (FileStatus result)
                         {
-                            if (result != FileStatus.ExistsHasUpdate)
+                            if (result != FileStatus.OnDownload)
                             {
                                 doneDownload = true;
                                 fileStatusGlb = result;
@@ -420,7 +421,7 @@ public class EnvironmentsProvider : MonoBehaviour
                         lastSelderexGLBContentDownloader.FileStatusChanged += fileStatusChangeCallback;
 
 
-                        bool isReachable = fileStatusGlb == FileStatus.ExistsHasUpdate;
+                        bool isReachable = fileStatusGlb == FileStatus.OnDownload;
 
                         lastSelderexGLBContentDownloader.Download(!isReachable);
 
@@ -443,7 +444,7 @@ public class EnvironmentsProvider : MonoBehaviour
 
                         progressCallback?.Invoke(1);
 
-                        if (fileStatusGlb == FileStatus.NoExistsAndReachable)
+                        if (fileStatusGlb == FileStatus.DoesNotExist)
                         {
                             SelderexLiveEventEnvironmentCallback(null);
 
@@ -472,7 +473,7 @@ public class EnvironmentsProvider : MonoBehaviour
 
                 // The layout is fetched again whenever the model was new or updated, the cache is
                 // off, or the file is missing. This keeps it matched to the model.
-                if (!SingletonOver<AppSettingManager>.Main.UseCache || oldfileStatusGlb == FileStatus.NoExistsAndReachable || oldfileStatusGlb == FileStatus.ExistsHasUpdate || !File.Exists(fileSelderexLocalPath))
+                if (!SingletonOver<AppSettingManager>.Main.UseCache || oldfileStatusGlb == FileStatus.DoesNotExist || oldfileStatusGlb == FileStatus.OnDownload || !File.Exists(fileSelderexLocalPath))
                 {
                     UWRHelper uwrH = new UWRHelper();
                     uwrH.filePathWhereSave = fileSelderexLocalPath;

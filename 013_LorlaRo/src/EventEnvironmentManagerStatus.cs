@@ -3,5 +3,5 @@
 /// </summary>
 public enum EventEnvironmentManagerStatus
 {
-    Unloaded, Loaded, Loading
+    Unloaded, Loaded, Loading, NotConnected
 }

@@ -1,4 +1,5 @@
 using UnityEngine;
+using LorlaRo;
 
 /// <summary>
 /// Both loaders receive the target OverEnvironment plus its EnvironmentData; one takes an

@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using LorlaRo.Common;
+using LorlaRo;
 
 public interface IEnvBuilderLoader
 {

@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
+using LorlaRo;
 
 /// <summary>
 /// Root of a loaded scene: tracks its status, screen canvases and spawn points, and follows the

@@ -1,4 +1,5 @@
 using UnityEngine;
+using LorlaRo;
 using UnityEngine.AI;
 using LorlaRo.Common;
 

@@ -163,10 +163,10 @@ public class EnvironmentNFTCreator : MonoBehaviour
 
             yield return null;
 
-            FileStatus fileStatus = lastSelderexGLBContentDownloader.GetRealFileStatus();
-            if (fileStatus == FileStatus.NotExist || fileStatus == FileStatus.Downloading)
+            FileStatus fileStatus = lastSelderexGLBContentDownloader.GetRealFileStatus(false);
+            if (fileStatus == FileStatus.DoesNotExist || fileStatus == FileStatus.OnDownload)
             {
-                if (fileStatus == FileStatus.NotExist)
+                if (fileStatus == FileStatus.DoesNotExist)
                 {
                     lastSelderexGLBContentDownloader.DeleteIdDir();
                 }
@@ -178,7 +178,7 @@ public class EnvironmentNFTCreator : MonoBehaviour
                 fileStatusChangeCallback =
                     (result) =>
                     {
-                        if (result != FileStatus.Downloading)
+                        if (result != FileStatus.OnDownload)
                         {
                             doneDownload = true;
                             fileStatus = result;
@@ -189,7 +189,7 @@ public class EnvironmentNFTCreator : MonoBehaviour
                 lastSelderexGLBContentDownloader.FileStatusChanged += fileStatusChangeCallback;
                 // A file that is already mid-download is resumed with Download(false). A missing
                 // file gets a fresh Download(true) after its id directory is cleared.
-                bool repair = fileStatus == FileStatus.Downloading;
+                bool repair = fileStatus == FileStatus.OnDownload;
                 lastSelderexGLBContentDownloader.Download(!repair);
 
                 // Poll each frame until the status callback reports any status other than
@@ -202,7 +202,7 @@ public class EnvironmentNFTCreator : MonoBehaviour
 
             // This is still NotExist only if the download ended without a file. That is the one
             // case reported to the caller as a failure.
-            if (fileStatus == FileStatus.NotExist)
+            if (fileStatus == FileStatus.DoesNotExist)
             {
                 callback?.Invoke(false, null);
                 yield break;

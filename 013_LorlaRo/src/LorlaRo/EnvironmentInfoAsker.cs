@@ -23,12 +23,12 @@ namespace LorlaRo
 
             this.allowedServices = new List<ServerService>()
             {
-                ServerService.App_0,
-                ServerService.App_1,
-                ServerService.App_2,
+                ServerService.SELDEREX,
+                ServerService.UWAY,
+                ServerService.P4R,
             };
 
-            this.fallbackServerService = ServerService.App_0;
+            this.fallbackServerService = ServerService.SELDEREX;
 
         }
 

@@ -174,7 +174,7 @@ namespace LorlaRo
                 yield return null;
             }
             // An EmptyBuild platform always shows the loader, even when the asker disables it.
-            bool useLoader = (!environmentAskers[0].disableLoader) || (SingletonOver<AppSettingManager>.Main.PlatformBuild == PlatformBuild.EmptyBuild);
+            bool useLoader = (!environmentAskers[0].disableLoader) || (SingletonOver<AppSettingManager>.Main.PlatformBuild == PlatformBuild.None);
             if (useLoader)
             {
                 overlayLoaderAsker.AskForLoader();
@@ -202,7 +202,7 @@ namespace LorlaRo
                 }
             }
             UnloadAssetsManager.main.UnloadUnusedAssets();
-            while (UnloadAssetsManager.main.UnloadUnusedAssetsStatus != UnloadUnusedAssetsStatus.Done)
+            while (UnloadAssetsManager.main.UnloadUnusedAssetsStatus != UnloadUnusedAssetsStatus.Stoped)
             {
                 yield return null;
             }
@@ -232,7 +232,7 @@ namespace LorlaRo
                 LoadingMainSelderexLiveEnvironment.gameObject.SetActive(false);
             }
 
-            while (MainPlaneManager.main.Status != MainPlaneStatus.Ready)
+            while (MainPlaneManager.main.Status != MainPlaneStatus.Setted)
             {
                 yield return null;
             }
@@ -250,7 +250,7 @@ namespace LorlaRo
             else
             {
                 // A null result shows an error dialog and fully unloads, clearing all askers.
-                var sk = SelderexLiveStringKeyData.GetOneNew(this, SelderexLiveStringKey.EnvironmentDataIncorrect);
+                var sk = SelderexLiveStringKeyData.GetOneNew(this, SelderexLiveStringKey.ErrorEnvironment);
                 UserInterfaceBridge.OpenSimpleDialogPopUp(LocalizedStringsManager.main.GetString(sk));
                 DismissEnvironment(true);
             }

@@ -27,7 +27,7 @@ namespace LorlaRo
 
         private void OnMainPlaneStatusChanging(MainPlaneStatus selderexMainPlaneStatus)
         {
-            if (selderexMainPlaneStatus == MainPlaneStatus.Ready)
+            if (selderexMainPlaneStatus == MainPlaneStatus.Setted)
             {
                 MoveEnvironment(new Vector3(transform.position.x, MainPlaneManager.main.Height, transform.position.z));
             }

@@ -11,7 +11,7 @@ using QuickOutline;
 using UnityEngine;
 using Object = UnityEngine.Object;
 
-namespace LorlaRo1.Environment.NFT
+namespace LorlaRo.Environment.NFT
 {
     public class EnvironmentNftHandler : MonoBehaviour
     {
@@ -72,7 +72,7 @@ namespace LorlaRo1.Environment.NFT
 
                 switch (selderexLiveEnvironmentType)
                 {
-                    case EnvironmentType.SelderexLive:
+                    case EnvironmentType.UnitySDKBundle:
                         
                         if (nftOwnershipAsker == null)
                         {
@@ -91,7 +91,7 @@ namespace LorlaRo1.Environment.NFT
                             nftOwnershipAsker.Download(EnvironmentManager.main.LastEnvironmentData.id, nftIds, false);
                         }
                         break;
-                    case EnvironmentType.SelderexLiveBuilder:
+                    case EnvironmentType.BuilderFile:
                         
                         // A previous builder pass is stopped before a new one starts, so two
                         // passes never create duplicate objects for the same items.
@@ -114,7 +114,7 @@ namespace LorlaRo1.Environment.NFT
                 
                 if (cxperienceNFTBuilderCreationCoroutine != null)
                 {
-                    StopCoroutine(cxperienceNFTBuilderCreationCoroutine);
+                    this.StopNestableCoroutine(cxperienceNFTBuilderCreationCoroutine);
                 }
             }
         }
@@ -257,7 +257,7 @@ namespace LorlaRo1.Environment.NFT
 
             void onDownloadCallback(FileStatus fileStatusResult)
             {
-                if (fileStatusResult != FileStatus.Load)
+                if (fileStatusResult != FileStatus.OnDownload)
                 {
                     doneDownload = true;
                     fileStatus = fileStatusResult;
@@ -295,13 +295,13 @@ namespace LorlaRo1.Environment.NFT
 
                 yield return null;
 
-                fileStatus = lastSelderexGLBContentDownloader.GetRealFileStatus();
+                fileStatus = lastSelderexGLBContentDownloader.GetRealFileStatus(false);
 
                 // Only a failed or not yet loaded file is downloaded; any other status means the
                 // cached file is used as is.
-                if (fileStatus == FileStatus.ErrorLoading || fileStatus == FileStatus.Load)
+                if (fileStatus == FileStatus.DoesNotExist || fileStatus == FileStatus.OnDownload)
                 {
-                    if (fileStatus == FileStatus.ErrorLoading)
+                    if (fileStatus == FileStatus.DoesNotExist)
                     {
                         // The item's directory is cleared before retrying, so a broken partial
                         // file is not reused.
@@ -312,7 +312,7 @@ namespace LorlaRo1.Environment.NFT
 
                     lastSelderexGLBContentDownloader.FileStatusChanged += onDownloadCallback;
 
-                    bool okFileStatus = fileStatus == FileStatus.Load;
+                    bool okFileStatus = fileStatus == FileStatus.OnDownload;
 
                     if (!okFileStatus)
                     {
@@ -343,7 +343,7 @@ namespace LorlaRo1.Environment.NFT
             
             if (AppSettingManager.Main.UseCache)
             {
-                if (fileStatus == FileStatus.ErrorLoading)
+                if (fileStatus == FileStatus.DoesNotExist)
                 {
                     Debug.LogError("Error loading GLB!", dataObject);
                     Destroy(dataObject);
@@ -445,9 +445,9 @@ namespace LorlaRo1.Environment.NFT
             {
                 Id = url.GetCleanedStringReplacing_(false),
                 Url = url,
-                LoadType = LoadType.Web,
-                ResourcesObjectType = ResourcesObjectType.Texture2D,
-                WebObjectType = WebCommunicationHandlerType.TextureDownloader,
+                LoadType = LoadType.WebComunication,
+                ResourcesObjectType = ResourcesObjectType.Texture,
+                WebObjectType = WebCommunicationHandlerType.Texture,
             };
 
             // The handler unsubscribes itself on a final status, either loaded or error; other
@@ -457,7 +457,7 @@ namespace LorlaRo1.Environment.NFT
                 bool remove = false;
                 switch (status)
                 {
-                    case LoadableObjectStatus.AssetLoaded:
+                    case LoadableObjectStatus.Loaded:
                         Texture2D texture = lodableComponent.LoadableObject.Object as Texture2D;
 
                         var prefab = CreateDoubleSidedQuad();
@@ -499,9 +499,9 @@ namespace LorlaRo1.Environment.NFT
             {
                 Id = url.GetCleanedStringReplacing_(false),
                 Url = url,
-                LoadType = LoadType.Web,
+                LoadType = LoadType.WebComunication,
                 ResourcesObjectType = ResourcesObjectType.AudioClip,
-                WebObjectType = WebCommunicationHandlerType.AudioClipDownloader,
+                WebObjectType = WebCommunicationHandlerType.AudioClip,
             };
 
             void ResourceShow(LoadableObjectStatus status)
@@ -509,7 +509,7 @@ namespace LorlaRo1.Environment.NFT
                 bool remove = false;
                 switch (status)
                 {
-                    case LoadableObjectStatus.AssetLoaded:
+                    case LoadableObjectStatus.Loaded:
                         AudioClip audioClip = lodableComponent.LoadableObject.Object as AudioClip;
 
                         GameObject prefab = CreateDoubleSidedQuad();
