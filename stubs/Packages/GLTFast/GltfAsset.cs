@@ -117,7 +117,7 @@ namespace GLTFast
             var mesh = new UnityEngine.Mesh();
             mesh.name = source.Name;
             mesh.vertices = vertices.ToArray();
-            mesh.triangles = triangles.ToArray();
+            mesh.SetTriangles(triangles.ToArray(), 0);
             mesh.RecalculateBounds();
             return mesh;
         }
