@@ -1,4 +1,3 @@
-using LorlaRo.Austin;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.SceneManagement;

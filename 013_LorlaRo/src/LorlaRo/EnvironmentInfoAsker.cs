@@ -1,4 +1,3 @@
-using LorlaRo.Austin;
 using SimpleJSON;
 using System;
 using System.Collections.Generic;

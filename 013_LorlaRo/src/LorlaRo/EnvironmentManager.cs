@@ -1,4 +1,3 @@
-using LorlaRo.Austin;
 using LorlaRo.Common;
 using System;
 using System.Collections;
