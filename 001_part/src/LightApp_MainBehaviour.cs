@@ -1,6 +1,5 @@
 using System.Collections;
 using LorlaRo.Core;
-using LorlaRo.Core.XR;
 using UnityEngine;
 
 /// <summary>
@@ -78,8 +77,8 @@ public class LightApp_MainBehaviour : MonoBehaviour
             ArSystemManager.main.EnableSecondaryArSystem(true, false, false);
             MainPlaneManager.main.PrepareAndStartDetection();
 
-            OverInputAndControllerManager.main.ControllerMode = OverLiveControllerMode.TELEPORT_SMART_ROTATION;
-            OverInputAndControllerManager.main.OverLiveCollisionMode = OverLiveCollisionMode.IGNORE_Y;
+            OverInputAndControllerManager.main.ControllerMode = OverLiveControllerMode.ControllerFollowInputToMove_AndATargetToRotate;
+            OverInputAndControllerManager.main.OverLiveCollisionMode = OverLiveCollisionMode.NoCollision;
             OverInputAndControllerManager.main.ControllArFoundationCameraHeight = false;
             OverInputAndControllerManager.main.CanTeleport = true;
             OverInputAndControllerManager.main.UseFollowHybridMode = false;

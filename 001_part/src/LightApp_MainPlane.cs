@@ -1,7 +1,6 @@
 using System.Collections;
 using LorlaRo.Common;
 using LorlaRo.Core;
-using LorlaRo.Core.XR;
 using UnityEngine;
 
 /// <summary>

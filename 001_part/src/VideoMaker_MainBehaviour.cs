@@ -396,13 +396,13 @@ public class VideoMaker_MainBehaviour : MonoBehaviour
 		if (retry)
 		{
 
-			ArSystemManager.main.EnableSecondaryArSystem(true);
+			ArSystemManager.main.EnableSecondaryArSystem(true, false, false);
 
 
 			MainPlaneManager.main.PrepareAndStartDetection();
 
-			OverInputAndControllerManager.main.ControllerMode = OverLiveControllerMode.FlyingInLocalSpace;
-			OverInputAndControllerManager.main.OverLiveCollisionMode = OverLiveCollisionMode.none;
+			OverInputAndControllerManager.main.ControllerMode = OverLiveControllerMode.ControllerFollowDirectlyInputs_ButDontUpdateCameraPose;
+			OverInputAndControllerManager.main.OverLiveCollisionMode = OverLiveCollisionMode.NoCollision;
 
 			OverInputAndControllerManager.main.ControllArFoundationCameraHeight = false;
 			OverInputAndControllerManager.main.CanTeleport = false;

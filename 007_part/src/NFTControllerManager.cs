@@ -76,7 +76,7 @@ public class NFTControllerManager : MonoBehaviour
             // exists.
             if (objectToControl != null &&
                 MainPlaneManager.main != null &&
-                MainPlaneManager.main.Status == MainPlaneStatus.USING &&
+                MainPlaneManager.main.Status == MainPlaneStatus.Setted &&
                 IsJoystickInstantiated &&
                 JoystickInstantiated.InputsHandler != lastObjectToControl.Input)
             {

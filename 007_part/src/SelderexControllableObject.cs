@@ -418,7 +418,7 @@ public class SelderexControllableObject : MonoBehaviour
 
     private void MainArPlaneManager_MainPlaneStatusChanged(MainPlaneStatus newStatus)
     {
-        if (newStatus == MainPlaneStatus.Lost)
+        if (newStatus == MainPlaneStatus.WaitingForRelocalization)
         {
             arFoundationGroundMeshes.Clear();
         }

@@ -1,4 +1,3 @@
-using LorlaRo.Core.Controller;
 using UnityEngine;
 
 

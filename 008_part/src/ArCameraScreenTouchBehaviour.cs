@@ -149,7 +149,7 @@ public class ArCameraScreenTouchBehaviour : MonoBehaviour
 
                 // V1 rotates the camera space directly; other versions go through the input
                 // manager, which forwards to the same call.
-                if (SingletonOver<AppSettingManager>.Main.AvatarMovementVersion == AvatarMovementVersion.V1)
+                if (SingletonOver<AppSettingManager>.Main.AvatarMovementVersion == AvatarMovementVersion.v1)
                 {
                     ArCameraSpaceManager.main.AddGlobalCameraRot(Quaternion.Euler(0, yawRotation, 0));
                     return;

@@ -1,6 +1,5 @@
 using LorlaRo.Common;
 using LorlaRo.Core;
-using LorlaRo.Core.XR;
 using UnityEngine;
 
 /// <summary>

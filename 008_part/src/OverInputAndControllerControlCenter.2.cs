@@ -1,7 +1,6 @@
 using System.Linq;
 using LorlaRo.Common;
 using LorlaRo.Core;
-using LorlaRo.Core.XR;
 using UnityEngine;
 
 /// <summary>

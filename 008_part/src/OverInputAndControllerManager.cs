@@ -329,7 +329,7 @@ public class OverInputAndControllerManager : InputsHandler, IControllerTargetPro
             TeleportTargetUpdated(false);
             yield return null;
         }
-        if(simpleMovableBehaviour.Status == ActivationStatus.Activated)
+        if(simpleMovableBehaviour.Status == ActivationStatus.Active)
         {
             ForcedPositionReached();
         }
@@ -384,8 +384,8 @@ public class OverInputAndControllerManager : InputsHandler, IControllerTargetPro
             case OverLiveControllerMode.ControllerFollowInputToMove_AndATargetToRotate:
                 switch (ArManager.main.ArSystem)
                 {
-                    case ArSystem.FoundationWithARCamera:
-                    case ArSystem.FoundationWithNOTARCamera:
+                    case ArSystem.OnlyGyroAr:
+                    case ArSystem.FakeAr:
                         if (forceCameraAlign)
                         {
                             ArCameraSpaceManager.main.SetArCameraPlanePosAndRot(transformTarget.position, transformTarget.rotation
@@ -399,8 +399,7 @@ public class OverInputAndControllerManager : InputsHandler, IControllerTargetPro
                             , false, true, true, false, true);
                         }
                         break;
-                    case ArSystem.SlamWithARCamera:
-                    case ArSystem.SlamWithNOTARCamera:
+                    case ArSystem.ArFoundation:
                         Debug.LogError("Non funzionerabbe con lo slam acceso");
                         break;
                     default:
@@ -410,12 +409,11 @@ public class OverInputAndControllerManager : InputsHandler, IControllerTargetPro
             case OverLiveControllerMode.ControllerFollowATargetToMoveAndRotate:
                 switch (ArManager.main.ArSystem)
                 {
-                        case ArSystem.FoundationWithARCamera:
-                        case ArSystem.FoundationWithNOTARCamera:
+                        case ArSystem.OnlyGyroAr:
+                        case ArSystem.FakeAr:
                         Debug.LogError("Questa modalità è pensata per lo SLAM che muove la telecamera in maniera autonoma");
                         break;
-                    case ArSystem.SlamWithARCamera:
-                    case ArSystem.SlamWithNOTARCamera:
+                    case ArSystem.ArFoundation:
                         if (ControllArFoundationCameraHeight)
                         {
                             // Camera drift is measured from the local height recorded at the last
@@ -466,10 +464,10 @@ public class OverInputAndControllerManager : InputsHandler, IControllerTargetPro
     {
         if (ControllArFoundationCameraHeight)
         {
-            // Skips the reset while the session is not running, except with SlamWithARCamera.
+            // Skips the reset while the session is not running, except with ArFoundation.
             if (ArManager.main != null
-                && ArManager.main.ArSessionStatus != ARSessionStatus.Running
-                && ArManager.main.ArSystem != ArSystem.SlamWithARCamera)
+                && ArManager.main.ArSessionStatus != ARSessionStatus.Started
+                && ArManager.main.ArSystem != ArSystem.ArFoundation)
             {
                 return;
             }

@@ -1,7 +1,6 @@
 using System;
 using LorlaRo.Common;
 using UnityEngine;
-using OverLive;
 using Debug = UnityEngine.Debug;
 
 

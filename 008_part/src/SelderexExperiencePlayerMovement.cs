@@ -1,7 +1,6 @@
 using LorlaRo.Common;
 using UnityEngine;
 using UnityEngine.Profiling;
-using OverLive;
 
 /// <summary>
 /// Drives the AR camera from touch: one finger pans on the ground plane, two fingers rotate around
@@ -109,7 +108,7 @@ public class SelderexExperiencePlayerMovement : MonoBehaviour {
         // whole rather than clamped to the edge, yet the method still returns true.
         if ((dstPosition - limitReferencePosition).magnitude < distanceLimit)
         {
-            if (SingletonOver<AppSettingManager>.Main.AvatarMovementVersion==AvatarMovementVersion.v0)
+            if (SingletonOver<AppSettingManager>.Main.AvatarMovementVersion==AvatarMovementVersion.v1)
             {
                 ArCameraSpaceManager.main.SetArCameraPlanePos(dstPosition, true);
             }
@@ -134,7 +133,7 @@ public class SelderexExperiencePlayerMovement : MonoBehaviour {
 
         // The z of the cross product supplies the turn direction that Vector2.Angle discards.
         if (Vector3.Cross(dif0, dif1).z > 0) angle = -angle;
-        if (SingletonOver<AppSettingManager>.Main.AvatarMovementVersion==AvatarMovementVersion.v0)
+        if (SingletonOver<AppSettingManager>.Main.AvatarMovementVersion==AvatarMovementVersion.v1)
         {
             // A quaternion built with w = 1 and an unnormalized y is only roughly a yaw; with
             // small per-frame angles it stays close to one of about 2 * y radians.

@@ -1,4 +1,3 @@
 using LorlaRo.Common;
 using LorlaRo.Core;
-using LorlaRo.Core.XR;
 using UnityEngine;

@@ -1,6 +1,5 @@
 using UnityEngine;
 using LorlaRo.Common;
-using OverLive;
 
 public class SelderexLiveArCameraScreenTouchBehaviour : ArCameraScreenTouchBehaviour
 {
@@ -8,7 +7,7 @@ public class SelderexLiveArCameraScreenTouchBehaviour : ArCameraScreenTouchBehav
     {
         // On the OverLive build, one-finger drag rotation is suppressed so it cannot compete with
         // the pan above.
-        if(SingletonOver<AppSettingManager>.Main.PlatformBuild != PlatformBuild.OverLive)
+        if(SingletonOver<AppSettingManager>.Main.PlatformBuild != PlatformBuild.SelderexLiveBroadcaster)
         base.RotateDragging(odl0, new0);
     }
 }

@@ -1,3 +1,2 @@
 using LorlaRo.Common;
-using LorlaRo.Core.XR;
 using UnityEngine;

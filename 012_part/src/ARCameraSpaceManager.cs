@@ -110,7 +110,7 @@ public abstract class ArCameraSpaceManager : MonoBehaviour
             {
                 // Stops any running animated move first, so it cannot overwrite the position set
                 // on the next line.
-                if (simpleMovableBehaviour.Status != ActivationStatus.Deactivated)
+                if (simpleMovableBehaviour.Status != ActivationStatus.Deactive)
                 {
                     simpleMovableBehaviour.Deactivate(true);
                 }
@@ -118,7 +118,7 @@ public abstract class ArCameraSpaceManager : MonoBehaviour
             }
             else
             {
-                if (AppSettingManager.Main.AvatarMovementVersion == AvatarMovementVersion.First && Application.isEditor)
+                if (AppSettingManager.Main.AvatarMovementVersion == AvatarMovementVersion.v1 && Application.isEditor)
                 {
                     Debug.LogError("Should be unused");
                 }
@@ -150,7 +150,7 @@ public abstract class ArCameraSpaceManager : MonoBehaviour
             }
             else
             {
-                if (AppSettingManager.Main.AvatarMovementVersion == AvatarMovementVersion.First && Application.isEditor)
+                if (AppSettingManager.Main.AvatarMovementVersion == AvatarMovementVersion.v1 && Application.isEditor)
                 {
                     Debug.LogError("Should be unused");
                 }
@@ -181,7 +181,7 @@ public abstract class ArCameraSpaceManager : MonoBehaviour
     protected void OnActivationStatusChangeCamera(ActivationStatus activationStatus)
     {
         // An animated move reports arrival when its movable behaviour becomes Activated.
-        if (activationStatus == ActivationStatus.Activated)
+        if (activationStatus == ActivationStatus.Active)
         {
             ArCameraPositionReached();
         }

@@ -36,7 +36,7 @@ public class ArFoundationCameraStats : MonoBehaviour
 
     private void Awake()
     {
-        status = ActivationStatus.Disabled;
+        status = ActivationStatus.Deactive;
 
         mainArFoundation = this;
     }
@@ -54,7 +54,7 @@ public class ArFoundationCameraStats : MonoBehaviour
         ArManager.ArCameraPoseUpdated -= OnArCameraPoseUpdated;
         ArManager.ArCameraPoseUpdated += OnArCameraPoseUpdated;
 
-        status = ActivationStatus.Enabled;
+        status = ActivationStatus.Active;
     }
 
     public void Deactivate()
@@ -63,7 +63,7 @@ public class ArFoundationCameraStats : MonoBehaviour
 
         ArManager.ArCameraPoseUpdated -= OnArCameraPoseUpdated;
 
-        status = ActivationStatus.Disabled;
+        status = ActivationStatus.Deactive;
     }
 
     private void OnArCameraPoseUpdated(ARUpdatePoseType arUpdatePoseType)

@@ -209,8 +209,8 @@ public class ArSystemManager : MonoBehaviour
                         });
                     }
                     break;
-                case ArSystem.Simulator:
-                case ArSystem.NoAr:
+                case ArSystem.FakeAr:
+                case ArSystem.None:
                     {
                         secondaryArSystem.gameObject.SetActive(true);
                         secondaryArSystem.SetThisAsMain();
@@ -289,8 +289,8 @@ public class ArSystemManager : MonoBehaviour
                         });
                     }
                     break;
-                case ArSystem.Simulator:
-                case ArSystem.NoAr:
+                case ArSystem.FakeAr:
+                case ArSystem.None:
                     {
                         if (active)
                         {

@@ -1,7 +1,7 @@
 using UnityEngine;
 using LorlaRo.Core;
 
-public class ArWorldCanvas : MonoBehaviour
+public class SelderexArWorldCanvas : MonoBehaviour
 {
     private void Start()
     {

@@ -105,6 +105,7 @@ public enum ARUpdatePoseType
     Update       = 0,
     LateUpdate   = 1,
     BeforeRender = 2,
+    OnArCameraAlign = 3,
 }
 
 /// <summary>

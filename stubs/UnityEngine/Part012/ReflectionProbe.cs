@@ -1,0 +1,8 @@
+// Stand-in for the engine's UnityEngine.ReflectionProbe: keeps its intensity.
+namespace UnityEngine
+{
+    public partial class ReflectionProbe : Behaviour
+    {
+        public float intensity { get; set; } = 1f;
+    }
+}
