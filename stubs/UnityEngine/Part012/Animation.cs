@@ -6,9 +6,8 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum WrapMode { Once = 1, Loop = 2, PingPong = 4, Default = 0, ClampForever = 8, Clamp = 1 }
 
-    public partial class AnimationClip : Object
+    public partial class AnimationClip
     {
         /// <summary>Seconds; the stand-in has no curves to measure it from, so it is set.</summary>
         public float length { get; set; }
@@ -21,7 +20,7 @@ namespace UnityEngine
         public float speed { get; set; } = 1f;
     }
 
-    public partial class Animation : Behaviour, IEnumerable
+    public partial class Animation : IEnumerable
     {
         readonly List<AnimationState> states = new List<AnimationState>();
         string playing;

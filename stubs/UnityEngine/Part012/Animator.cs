@@ -24,7 +24,7 @@ namespace UnityEngine
         }
     }
 
-    public partial class Animator : Behaviour
+    public partial class Animator
     {
         readonly Dictionary<string, float> floats = new Dictionary<string, float>();
         readonly Dictionary<string, bool> bools = new Dictionary<string, bool>();
