@@ -1,4 +1,4 @@
-// Stand-in for the engine's legacy Animation component, AnimationState and AnimationClip: clips are
+// Stand-in for the engine's legacy Animation component and AnimationState: clips are
 // kept by name, Play/IsPlaying keep which clip runs and since when (a clip that does not loop stops
 // after its length); no pose is sampled.
 using System.Collections;
@@ -6,12 +6,6 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-
-    public partial class AnimationClip
-    {
-        /// <summary>Seconds; the stand-in has no curves to measure it from, so it is set.</summary>
-        public float length { get; set; }
-    }
 
     public partial class AnimationState
     {

@@ -20,7 +20,7 @@ namespace UnityEngine
             isGrounded = false;
             if (motion.y <= 0f)
             {
-                float bottom = ColliderShapes.Of(this).min.y;
+                float bottom = bounds.min.y;
                 float newBottom = bottom + motion.y;
                 float ground = float.NegativeInfinity;
                 foreach (Collider other in Object.FindObjectsOfType<Collider>())
@@ -30,7 +30,7 @@ namespace UnityEngine
                     {
                         continue;
                     }
-                    Bounds b = ColliderShapes.Of(other);
+                    Bounds b = other.bounds;
                     bool under = end.x >= b.min.x && end.x <= b.max.x && end.z >= b.min.z && end.z <= b.max.z;
                     // A top within the step offset above the bottom counts as a step to stand on.
                     if (under && b.max.y <= bottom + stepOffset + 1e-4f && b.max.y >= newBottom - 1e-4f && b.max.y > ground)

@@ -1,5 +1,6 @@
 // Stand-in for the engine's physics queries used by the controllers: overlap of a sphere with the
-// colliders' world bounds, and the layer collision matrix (all layers collide after Host.Reset).
+// colliders' world bounds (capsules and character controllers as their enclosing box), and the layer
+// collision matrix (all layers collide after Host.Reset).
 namespace UnityEngine
 {
     public enum QueryTriggerInteraction { UseGlobal = 0, Ignore = 1, Collide = 2 }
@@ -41,7 +42,7 @@ namespace UnityEngine
                 {
                     continue;
                 }
-                if (ColliderShapes.Of(c).SqrDistance(position) <= radius * radius)
+                if (c.bounds.SqrDistance(position) <= radius * radius)
                 {
                     return true;
                 }
@@ -50,36 +51,28 @@ namespace UnityEngine
         }
     }
 
-    /// <summary>World-space bounds of the collider shapes, for the queries above.</summary>
+    public partial class CapsuleCollider
+    {
+        /// <summary>The box enclosing the capsule (axis Y) through the transform.</summary>
+        public override Bounds bounds
+        {
+            get { return ColliderShapes.Box(transform, center, new Vector3(radius * 2f, Mathf.Max(height, radius * 2f), radius * 2f)); }
+        }
+    }
+
+    public partial class CharacterController
+    {
+        /// <summary>The box enclosing the capsule (axis Y) through the transform.</summary>
+        public override Bounds bounds
+        {
+            get { return ColliderShapes.Box(transform, center, new Vector3(radius * 2f, Mathf.Max(height, radius * 2f), radius * 2f)); }
+        }
+    }
+
     internal static class ColliderShapes
     {
-        internal static Bounds Of(Collider c)
-        {
-            Transform t = c.transform;
-            BoxCollider box = c as BoxCollider;
-            if (box != null)
-            {
-                return Box(t, box.center, box.size);
-            }
-            SphereCollider sphere = c as SphereCollider;
-            if (sphere != null)
-            {
-                return Box(t, sphere.center, Vector3.one * sphere.radius * 2f);
-            }
-            CapsuleCollider capsule = c as CapsuleCollider;
-            if (capsule != null)
-            {
-                return Box(t, capsule.center, new Vector3(capsule.radius * 2f, Mathf.Max(capsule.height, capsule.radius * 2f), capsule.radius * 2f));
-            }
-            CharacterController character = c as CharacterController;
-            if (character != null)
-            {
-                return Box(t, character.center, new Vector3(character.radius * 2f, Mathf.Max(character.height, character.radius * 2f), character.radius * 2f));
-            }
-            return new Bounds(t.position, Vector3.zero);
-        }
-
-        static Bounds Box(Transform t, Vector3 center, Vector3 size)
+        /// <summary>World bounds of a local box (center, size) through the transform.</summary>
+        internal static Bounds Box(Transform t, Vector3 center, Vector3 size)
         {
             Bounds b = new Bounds(t.TransformPoint(center), Vector3.zero);
             for (int i = 0; i < 8; i++)
