@@ -19,7 +19,8 @@ namespace UnityEngine
                 if (type == LogType.Log) Console.WriteLine(message);
                 else Console.WriteLine(prefix + message);
             }
-            Application.RaiseLog(message, stackTrace ?? "", type);
+            try { Application.RaiseLog(message, stackTrace ?? "", type); }
+            catch (Exception e) { if (Host.EchoLogs) Console.WriteLine("Exception in a log handler: " + e.Message); }
         }
 
         static string Str(object message) { return message == null ? "Null" : message.ToString(); }

@@ -69,6 +69,12 @@ namespace UnityEngine
         public static void Step()
         {
             if (BeforeFrame != null) BeforeFrame();
+            Action posted;
+            while (s_Posted.TryDequeue(out posted))
+            {
+                try { posted(); }
+                catch (Exception e) { ReportException(e); }
+            }
             Time.BeginFrame(DeltaTime);
             SceneManager.ProcessPending();
             RunStarts();
@@ -97,6 +103,11 @@ namespace UnityEngine
             if (AfterFrame != null) AfterFrame();
             if (FrameSleepMs > 0) Thread.Sleep(FrameSleepMs);
         }
+
+        static readonly System.Collections.Concurrent.ConcurrentQueue<Action> s_Posted = new System.Collections.Concurrent.ConcurrentQueue<Action>();
+
+        /// <summary>Runs `action` on the frame thread at the start of the next frame (safe to call from any thread).</summary>
+        public static void RunOnNextFrame(Action action) { s_Posted.Enqueue(action); }
 
         /// <summary>Runs `frames` frames.</summary>
         public static void Step(int frames) { for (int i = 0; i < frames; i++) Step(); }
@@ -297,11 +308,21 @@ namespace UnityEngine
             PlayerPrefs.Save();
         }
 
-        /// <summary>A clean world: every object gone (silently), scenes, coroutines, invokes, time, logs,
+        /// <summary>A clean world: every object destroyed (OnDisable/OnDestroy called), scenes, coroutines, invokes, time, logs,
         /// PlayerPrefs in memory, screen, platform and paths back to their defaults (a fresh temporary
         /// persistent folder). Event subscribers of Host stay; AfterReset is raised.</summary>
         public static void Reset()
         {
+            // like the player quitting: OnDisable/OnDestroy on every live object (so scripts drop their
+            // static subscriptions); what they throw is logged, then everything left is dropped silently
+            s_DeferDepth = 0;
+            s_PendingAwake.Clear();
+            foreach (GameObject go in s_GameObjects.ToArray())
+                if (!go.m_Destroyed && !go.m_IsAsset && go.transform.m_Parent == null)
+                {
+                    try { Lifecycle.DestroyGameObject(go); }
+                    catch (Exception e) { ReportException(e); }
+                }
             foreach (GameObject go in s_GameObjects)
             {
                 foreach (Component c in go.m_Components) c.m_Destroyed = true;
@@ -316,6 +337,8 @@ namespace UnityEngine
             s_DeferDepth = 0;
             s_CreatingAsset = false;
             s_DestroyQueue.Clear();
+            Action dropped;
+            while (s_Posted.TryDequeue(out dropped)) { }
             s_Resources.Clear();
             Coroutines.Clear();
             Resources.ClearCache();

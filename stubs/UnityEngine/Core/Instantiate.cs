@@ -192,7 +192,11 @@ namespace UnityEngine
                 clone = CloneTree(srcRoot, null, map, pairs);
                 foreach (KeyValuePair<Component, Component> p in pairs)
                 {
+                    ISerializationCallbackReceiver before = p.Key as ISerializationCallbackReceiver;
+                    if (before != null) before.OnBeforeSerialize();
                     FieldCopier.CopyFields(p.Key, p.Value, map);
+                    ISerializationCallbackReceiver after = p.Value as ISerializationCallbackReceiver;
+                    if (after != null) after.OnAfterDeserialize();
                     Behaviour sb = p.Key as Behaviour;
                     if (sb != null) ((Behaviour)p.Value).m_Enabled = sb.m_Enabled;
                 }

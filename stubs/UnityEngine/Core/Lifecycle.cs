@@ -62,14 +62,16 @@ namespace UnityEngine
         {
             for (Type t = type; t != null && t != typeof(MonoBehaviour) && t != typeof(object); t = t.BaseType)
             {
-                MethodInfo noArg = null;
+                MethodInfo noArg = null, oneArg = null;
                 foreach (MethodInfo m in t.GetMethods(Flags))
                 {
                     if (m.Name != name || m.IsGenericMethodDefinition) continue;
                     ParameterInfo[] ps = m.GetParameters();
-                    if (ps.Length == 1 && (value == null ? !ps[0].ParameterType.IsValueType : ps[0].ParameterType.IsInstanceOfType(value))) return m;
+                    if (ps.Length == 1 && (value == null ? !ps[0].ParameterType.IsValueType : ps[0].ParameterType.IsInstanceOfType(value))) oneArg = m;
                     if (ps.Length == 0) noArg = m;
                 }
+                if (value == null && noArg != null) return noArg;
+                if (oneArg != null) return oneArg;
                 if (noArg != null) return noArg;
             }
             return null;

@@ -24,10 +24,11 @@ namespace UnityEngine
 
         internal static void BeginFrame(float dt)
         {
+            // the first frame starts at time 0 but, like the engine, already has a non-zero deltaTime
+            s_UnscaledDeltaTime = dt;
+            s_DeltaTime = dt * s_TimeScale;
             if (s_FrameCount > 0)
             {
-                s_UnscaledDeltaTime = dt;
-                s_DeltaTime = dt * s_TimeScale;
                 s_UnscaledTime += dt;
                 s_Time += s_DeltaTime;
             }
