@@ -143,13 +143,3 @@ namespace UnityEngine.Serialization
         public FormerlySerializedAsAttribute(string oldName) { this.oldName = oldName; }
     }
 }
-
-namespace UnityEngine
-{
-    /// <summary>Called around the engine's serialization; here around Instantiate's field copy.</summary>
-    public partial interface ISerializationCallbackReceiver
-    {
-        void OnBeforeSerialize();
-        void OnAfterDeserialize();
-    }
-}
