@@ -136,3 +136,425 @@ namespace Tests
         }
     }
 }
+
+namespace Tests
+{
+    /// <summary>
+    /// 005's animated activation behaviours driven frame by frame through Host.
+    /// </summary>
+    [Collection("Engine")]
+    public class Part005ActivationTests
+    {
+        internal static void Set(object target, string field, object value)
+        {
+            for (Type type = target.GetType(); type != null; type = type.BaseType)
+            {
+                System.Reflection.FieldInfo info = type.GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly);
+                if (info != null)
+                {
+                    info.SetValue(target, value);
+                    return;
+                }
+            }
+            throw new MissingFieldException(target.GetType().Name, field);
+        }
+
+        /// <summary>Frames until done, checking each frame on the way.</summary>
+        internal static int RunFrames(Func<bool> done, Action eachFrame = null, int maxFrames = 1000)
+        {
+            int frames = 0;
+            while (!done())
+            {
+                Assert.True(frames < maxFrames, "did not finish in " + maxFrames + " frames");
+                Host.Step();
+                frames++;
+                if (eachFrame != null)
+                {
+                    eachFrame();
+                }
+            }
+            return frames;
+        }
+
+        static T NewBehaviour<T>(string name, AnimationCurve curve, float length) where T : AnimatedActivableBehaviour
+        {
+            T behaviour = new GameObject(name).AddComponent<T>();
+            behaviour.ActivationAnimation = new AnimationData(curve, length);
+            return behaviour;
+        }
+
+        [Fact]
+        public void MoveFadeAndScaleFollowTheirCurvesToActiveAndDeactive()
+        {
+            Host.Reset();
+            AnimationCurve ease = AnimationCurve.EaseInOut(0f, 0f, 1f, 1f);
+
+            SimpleMovableBehaviour mover = NewBehaviour<SimpleMovableBehaviour>("mover", ease, 1f);
+            mover.endLocalPos = new Vector3(4f, 0f, 2f);
+
+            MaterialFadeableBehaviour fader = NewBehaviour<MaterialFadeableBehaviour>("fader", AnimationCurve.Linear(0f, 0f, 1f, 1f), 0.5f);
+            fader.renderer = fader.gameObject.AddComponent<MeshRenderer>();
+            fader.renderer.material = new Material(Shader.Find("Standard")) { color = new Color(1f, 0.5f, 0.25f, 0f) };
+            fader.useIstanceMaterial = true;
+            // A separate way out: its curve is sampled from 0 upward as the progress falls.
+            Set(fader, "useSameForDeactivation", false);
+            AnimationCurve wayOut = new AnimationCurve(new Keyframe(0f, 1f), new Keyframe(1f, 0f));
+            fader.DeactivationAnimation = new AnimationData(wayOut, 0.25f);
+
+            SimpleScalableBehaviour scaler = NewBehaviour<SimpleScalableBehaviour>("scaler", AnimationCurve.Linear(0f, 0f, 1f, 1f), 2f);
+            scaler.startScale = Vector3.one;
+            scaler.targetScale = new Vector3(3f, 3f, 3f);
+            Host.Step();
+
+            List<ActivationStatus> moverStatuses = new List<ActivationStatus>();
+            mover.ActivationStatusChange += moverStatuses.Add;
+            mover.Activate();
+            fader.Activate();
+            scaler.Activate();
+            Assert.Equal(ActivationStatus.Activating, mover.Status);
+
+            Material material = fader.renderer.material;
+            int frames = RunFrames(() => mover.Status == ActivationStatus.Active, () =>
+            {
+                if (mover.Status == ActivationStatus.Activating)
+                {
+                    Part005CommonHelperTests.AssertClose(Vector3.LerpUnclamped(Vector3.zero, mover.endLocalPos, ease.Evaluate(mover.Progress)), mover.transform.localPosition);
+                }
+                if (fader.Status == ActivationStatus.Activating)
+                {
+                    Assert.Equal(fader.Progress, material.color.a, 4);
+                    Assert.Equal(0.5f, material.color.g, 4);
+                }
+                if (scaler.Status == ActivationStatus.Activating)
+                {
+                    Assert.Equal(1f + 2f * scaler.Progress, scaler.transform.localScale.x, 4);
+                }
+            });
+            // One second at the fixed frame time, give or take the frame that crosses the end.
+            Assert.InRange(frames, (int)(1f / Time.deltaTime) - 2, (int)(1f / Time.deltaTime) + 2);
+            Assert.Equal(new[] { ActivationStatus.Activating, ActivationStatus.Active }, moverStatuses);
+            Assert.Equal(new Vector3(4f, 0f, 2f), mover.transform.localPosition);
+            Assert.Equal(ActivationStatus.Active, fader.Status);
+            Assert.Equal(1f, material.color.a);
+            Assert.Same(material, fader.renderer.material);
+            Assert.Equal(ActivationStatus.Activating, scaler.Status);
+
+            // Going back halfway resumes from where the scale is, with no jump.
+            float scaleBefore = scaler.transform.localScale.x;
+            scaler.Deactivate();
+            Host.Step();
+            Assert.Equal(ActivationStatus.Deactivating, scaler.Status);
+            Assert.InRange(scaler.transform.localScale.x, scaleBefore - 0.1f, scaleBefore);
+
+            fader.Deactivate();
+            RunFrames(() => fader.Status == ActivationStatus.Deactive, () =>
+            {
+                if (fader.Status == ActivationStatus.Deactivating)
+                {
+                    Assert.Equal(wayOut.Evaluate(1f - fader.Progress), material.color.a, 4);
+                }
+            });
+            Assert.Equal(0f, material.color.a);
+            Assert.Equal(0f, fader.Progress);
+
+            mover.Deactivate(true);
+            Assert.Equal(ActivationStatus.Deactive, mover.Status);
+            Assert.Equal(Vector3.zero, mover.transform.localPosition);
+            RunFrames(() => scaler.Status == ActivationStatus.Deactive);
+            Assert.Equal(Vector3.one, scaler.transform.localScale);
+            Assert.Empty(Host.Exceptions);
+        }
+
+        [Fact]
+        public void GroupChainsItsChildrenAndTheSequenceRunsItsSteps()
+        {
+            Host.Reset();
+            AnimationCurve linear = AnimationCurve.Linear(0f, 0f, 1f, 1f);
+            SimpleScalableBehaviour first = NewBehaviour<SimpleScalableBehaviour>("first", linear, 0.5f);
+            first.targetScale = new Vector3(2f, 2f, 2f);
+            SimpleMovableBehaviour second = NewBehaviour<SimpleMovableBehaviour>("second", linear, 0.5f);
+            second.endLocalPos = Vector3.up;
+
+            AnimatedActivableGroup group = new GameObject("group").AddComponent<AnimatedActivableGroup>();
+            AnimatedActivablesGroupList entries = new AnimatedActivablesGroupList();
+            entries.Add(new AnimatedActivableGroupListData { activableBehaviour = first, timeSinceLastOnDeactivate = -1f });
+            // -1: the second waits until the first is Active.
+            entries.Add(new AnimatedActivableGroupListData { activableBehaviour = second, timeSinceLast = -1f });
+            Set(group, "animatedActivablesGroupList", entries);
+            Set(group, "activableObjects", new List<ActivableBehaviour> { first, second });
+            Host.Step();
+
+            group.Activate();
+            Assert.Equal(ActivationStatus.Activating, first.Status);
+            Assert.Equal(ActivationStatus.Deactive, second.Status);
+            RunFrames(() => first.Status == ActivationStatus.Active, () =>
+            {
+                Assert.Equal(ActivationStatus.Activating, group.Status);
+                if (first.Status != ActivationStatus.Active)
+                {
+                    Assert.Equal(ActivationStatus.Deactive, second.Status);
+                }
+            });
+            // The group ends once every child is Active.
+            RunFrames(() => group.Status == ActivationStatus.Active, () =>
+            {
+                if (group.Status == ActivationStatus.Active)
+                {
+                    Assert.Equal(ActivationStatus.Active, second.Status);
+                }
+            });
+            Assert.Equal(ActivationStatus.Active, second.Status);
+            Assert.Equal(Vector3.up, second.transform.localPosition);
+
+            // The way back walks the list from the end: the first waits for the second to be Deactive.
+            group.Deactivate();
+            Assert.Equal(ActivationStatus.Deactivating, second.Status);
+            Assert.Equal(ActivationStatus.Active, first.Status);
+            RunFrames(() => group.Status == ActivationStatus.Deactive, () =>
+            {
+                if (second.Status != ActivationStatus.Deactive)
+                {
+                    Assert.Equal(ActivationStatus.Active, first.Status);
+                }
+            });
+            Assert.Equal(Vector3.one, first.transform.localScale);
+            Assert.Equal(Vector3.zero, second.transform.localPosition);
+
+            // A sudden call reaches every child at once.
+            group.Activate(true);
+            Assert.Equal(ActivationStatus.Active, group.Status);
+            Assert.Equal(new Vector3(2f, 2f, 2f), first.transform.localScale);
+            Assert.Equal(Vector3.up, second.transform.localPosition);
+
+            // The sequence hides the scaler, hides the mover 0.75 s later, and shows the scaler
+            // again once the mover is Deactive; it waits for nothing at its end.
+            AnimatedActivableSequence sequence = new GameObject("sequence").AddComponent<AnimatedActivableSequence>();
+            Set(sequence, "animatedActivablesActivationSequenceList", new AnimatedActivablesSequenceList());
+            Set(sequence, "animatedActivablesDeactivationSequenceList", new AnimatedActivablesSequenceList());
+            sequence.AddAnimatedActivableSequenceListData(new AnimatedActivableSequenceListData { enable = true, activableBehaviour = first, callActivationType = CallActivationType.Deactivate });
+            sequence.AddAnimatedActivableSequenceListData(new AnimatedActivableSequenceListData { enable = true, activableBehaviour = second, callActivationType = CallActivationType.Deactivate, timeSinceLast = 0.75f });
+            sequence.AddAnimatedActivableSequenceListData(new AnimatedActivableSequenceListData { enable = true, activableBehaviour = first, callActivationType = CallActivationType.Activate, timeSinceLast = -1f }, 2);
+            // Disabled steps are skipped.
+            sequence.AddAnimatedActivableSequenceListData(new AnimatedActivableSequenceListData { activableBehaviour = second, callActivationType = CallActivationType.Activate });
+            Host.Step();
+
+            sequence.Activate();
+            Assert.Equal(ActivationStatus.Deactivating, first.Status);
+            Assert.Equal(ActivationStatus.Active, second.Status);
+            int frames = RunFrames(() => second.Status != ActivationStatus.Active);
+            Assert.InRange(frames * Time.deltaTime, 0.7f, 0.8f + Time.deltaTime);
+            Assert.Equal(ActivationStatus.Deactive, first.Status);
+            Assert.Equal(ActivationStatus.Activating, sequence.Status);
+            RunFrames(() => sequence.Status == ActivationStatus.Active);
+            Assert.Equal(ActivationStatus.Deactive, second.Status);
+            Assert.Equal(ActivationStatus.Activating, first.Status);
+            RunFrames(() => first.Status == ActivationStatus.Active);
+            Assert.Equal(ActivationStatus.Deactive, second.Status);
+            Assert.Empty(Host.Exceptions);
+        }
+    }
+}
+
+
+namespace Tests
+{
+    /// <summary>
+    /// 005's TouchManager reading the touches the host feeds to Input, ray-casting them into the
+    /// scene and sending Press, LongPress and Click to what they hit.
+    /// </summary>
+    [Collection("Engine")]
+    public class Part005TouchTests
+    {
+        /// <summary>A listener that writes down what it is told.</summary>
+        public class RecordingTouchListener : TouchListener
+        {
+            public List<string> calls = new List<string>();
+
+            protected override void Press(RaycastHit raycastHit) { calls.Add("Press " + raycastHit.collider.name); }
+
+            protected override void LongPress(RaycastHit raycastHit) { calls.Add("LongPress " + raycastHit.collider.name); }
+
+            protected override void OneClick(RaycastHit raycastHit) { calls.Add("OneClick " + raycastHit.collider.name); }
+
+            protected override void DoubleClick(RaycastHit raycastHit) { calls.Add("DoubleClick " + raycastHit.collider.name); }
+        }
+
+        TouchManager touchManager;
+        RecordingTouchListener listener;
+        TouchTrigger trigger;
+        List<string> triggerCalls;
+        Vector2 center;
+
+        /// <summary>A camera at the origin looking along +z, and a one-metre box 5 m ahead.</summary>
+        void BuildScene()
+        {
+            Host.Reset();
+            GameObject cameraObject = new GameObject("camera");
+            cameraObject.AddComponent<Camera>();
+            cameraObject.AddComponent<InputManager>();
+            touchManager = cameraObject.AddComponent<TouchManager>();
+
+            GameObject box = new GameObject("box");
+            box.transform.position = new Vector3(0f, 0f, 5f);
+            box.AddComponent<BoxCollider>();
+            listener = box.AddComponent<RecordingTouchListener>();
+            trigger = box.AddComponent<TouchTrigger>();
+            triggerCalls = new List<string>();
+            trigger.PressEvent += () => triggerCalls.Add("Press");
+            trigger.LongPressEvent += () => triggerCalls.Add("LongPress");
+            trigger.OneClickEvent += () => triggerCalls.Add("OneClick");
+            trigger.DoubleClickEvent += () => triggerCalls.Add("DoubleClick");
+            center = new Vector2(Screen.width / 2f, Screen.height / 2f);
+            Host.Step();
+        }
+
+        static int Frames(float seconds)
+        {
+            return Mathf.CeilToInt(seconds / Time.deltaTime);
+        }
+
+        static void Hold(float seconds, params Vector2[] positions)
+        {
+            for (int i = 0; i < Frames(seconds); i++)
+            {
+                Input.SetTouchPositions(positions);
+                Host.Step();
+            }
+        }
+
+        static void Release()
+        {
+            Input.ClearTouches();
+            Host.Step();
+        }
+
+        [Fact]
+        public void PressClickAndDoubleClickReachTheListenerAndTheTrigger()
+        {
+            BuildScene();
+            List<string> screenClicks = new List<string>();
+            TouchManager.ClickOnScreenDelegate onClick = (hit, position) => screenClicks.Add("Click " + hit.collider.name + " " + position);
+            TouchManager.ClickOnScreenDelegate onDoubleClick = (hit, position) => screenClicks.Add("DoubleClick " + hit.collider.name + " " + position);
+            TouchManager.ClickOnScreen += onClick;
+            TouchManager.DoubleClickOnScreen += onDoubleClick;
+            try
+            {
+                // A short tap: Press at once, the one click after the double-click wait.
+                Hold(0.1f, center);
+                Assert.Equal(new[] { "Press box" }, listener.calls);
+                Assert.Equal(new[] { "Press" }, triggerCalls);
+                Assert.Equal(TouchStatus.OneTouch, touchManager.TouchStatus);
+                Release();
+                Assert.Equal(TouchStatus.ZeroTouches, touchManager.TouchStatus);
+                Assert.Equal(new[] { "Press box" }, listener.calls);
+                Hold(0.35f);
+                Assert.Equal(new[] { "Press box", "OneClick box" }, listener.calls);
+                Assert.Equal(new[] { "Press", "OneClick" }, triggerCalls);
+                Hold(0.1f);
+                Assert.Equal(new[] { "Click box " + center }, screenClicks);
+
+                // Two taps within the wait: one double click, no single click.
+                listener.calls.Clear();
+                triggerCalls.Clear();
+                screenClicks.Clear();
+                Hold(0.05f, center);
+                Release();
+                Hold(0.1f);
+                Hold(0.05f, center);
+                Release();
+                Assert.Equal(new[] { "Press box", "Press box", "DoubleClick box" }, listener.calls);
+                Assert.Equal(new[] { "Press", "Press", "DoubleClick" }, triggerCalls);
+                Assert.Equal(new[] { "DoubleClick box " + center }, screenClicks);
+                Hold(1f);
+                Assert.Equal(3, listener.calls.Count);
+                Assert.Single(screenClicks);
+
+                // A tap that hits nothing sends nothing.
+                listener.calls.Clear();
+                Hold(0.05f, new Vector2(10f, 10f));
+                Release();
+                Hold(0.5f);
+                Assert.Empty(listener.calls);
+            }
+            finally
+            {
+                TouchManager.ClickOnScreen -= onClick;
+                TouchManager.DoubleClickOnScreen -= onDoubleClick;
+            }
+            Assert.Empty(Host.Exceptions);
+        }
+
+        [Fact]
+        public void LongPressDragAndPinchSendNoClick()
+        {
+            BuildScene();
+
+            // Moved beyond the drag distance within the first 0.15 s: no click.
+            Hold(0.1f, center);
+            Hold(0.1f, center + new Vector2(30f, 0f));
+            Assert.True(touchManager.HasDraggedAtLeastOnce);
+            Hold(0.05f, center);
+            Release();
+            Hold(0.5f);
+            Assert.Equal(new[] { "Press box" }, listener.calls);
+            Assert.False(touchManager.HasDraggedAtLeastOnce);
+
+            // Held past timeToLongPress (the long press is armed by the release before): one
+            // LongPress, and no click on release.
+            listener.calls.Clear();
+            triggerCalls.Clear();
+            Hold(0.8f, center);
+            Assert.Equal(new[] { "Press box", "LongPress box" }, listener.calls);
+            Assert.Equal(new[] { "Press", "LongPress" }, triggerCalls);
+            Release();
+            Hold(0.5f);
+            Assert.Equal(2, listener.calls.Count);
+
+            // Two fingers moving apart: the two-finger events carry both positions each frame.
+            listener.calls.Clear();
+            List<float> distances = new List<float>();
+            List<string> twoTouches = new List<string>();
+            TouchManager.TwoTouchesEnterDelegate onEnter = (new0, new1) => { twoTouches.Add("Enter"); distances.Add((new0 - new1).magnitude); };
+            List<float> oldDistances = new List<float>();
+            TouchManager.TwoTouchesInDelegate onIn = (old0, old1, new0, new1) =>
+            {
+                oldDistances.Add((old0 - old1).magnitude);
+                distances.Add((new0 - new1).magnitude);
+            };
+            TouchManager.TwoTouchesExitDelegate onExit = (old0, old1) => twoTouches.Add("Exit " + (old0 - old1).magnitude);
+            TouchManager.TwoTouchesEnter += onEnter;
+            TouchManager.TwoTouchesIn += onIn;
+            TouchManager.TwoTouchesExit += onExit;
+            try
+            {
+                for (int i = 0; i < 10; i++)
+                {
+                    Input.SetTouchPositions(center - new Vector2(20f + 10f * i, 0f), center + new Vector2(20f + 10f * i, 0f));
+                    Host.Step();
+                    Assert.Equal(TouchStatus.TwoTouches, touchManager.TouchStatus);
+                }
+                Release();
+            }
+            finally
+            {
+                TouchManager.TwoTouchesEnter -= onEnter;
+                TouchManager.TwoTouchesIn -= onIn;
+                TouchManager.TwoTouchesExit -= onExit;
+            }
+            Assert.Equal(10, distances.Count);
+            for (int i = 0; i < 10; i++)
+            {
+                Assert.Equal(40f + 20f * i, distances[i], 3);
+            }
+            // Each frame also hands on the positions of the frame before.
+            for (int i = 0; i < 9; i++)
+            {
+                Assert.Equal(distances[i], oldDistances[i], 3);
+            }
+            Assert.Equal(new[] { "Enter", "Exit 220" }, twoTouches);
+            Hold(0.5f);
+            Assert.Empty(listener.calls);
+            Assert.Empty(Host.Exceptions);
+        }
+    }
+}

@@ -1,5 +1,5 @@
-// Stand-in for the engine's UnityEngine.ISerializationCallbackReceiver: the editor and the loader
-// call it around serialization; nothing in the stand-in serializes, so nothing calls it.
+// Stand-in for the engine's UnityEngine.ISerializationCallbackReceiver: called around serialization,
+// which in the stand-in is the copy Instantiate makes.
 namespace UnityEngine
 {
     public interface ISerializationCallbackReceiver
