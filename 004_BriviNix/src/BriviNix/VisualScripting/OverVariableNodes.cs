@@ -183,9 +183,7 @@ namespace BriviNix.VisualScripting
 
         public override IExecutableOverNode Execute(OverExecutionFlowData data)
         {
-            // The port name passed here is "OverList", but the input attribute declares "List", so
-            // the two names differ.
-            var variableValue = GetInputValue("OverList", newVariable);
+            var variableValue = GetInputValue("List", newVariable);
 
             var sceneData = isGlobal ?
                 OverScriptManager.Main.Data :
@@ -215,11 +213,11 @@ namespace BriviNix.VisualScripting
     /// The variable keeps JSON as text, while the Value port outputs the node object itself.
     /// </summary>
     [Tags("Variable")]
-    [Output("Value", Type = typeof(OverSimpleJSON.JSONNode), Multiple = true)]
+    [Output("Value", Type = typeof(SimpleJSON.JSONNode), Multiple = true)]
     public class OverSetVariableJSON : OverSetVariable
     {
-        [Input("JSON")] public OverSimpleJSON.JSONNode newVariable;
-        protected OverSimpleJSON.JSONNode _value;
+        [Input("JSON")] public SimpleJSON.JSONNode newVariable;
+        protected SimpleJSON.JSONNode _value;
 
         public override OverVariableType Type => OverVariableType.JSON;
 
