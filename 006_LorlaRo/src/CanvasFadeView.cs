@@ -94,7 +94,7 @@ public class CanvasFadeView : CanvasView
 
     /// <summary>
     /// This finishes a deferred fade requested while the parent was inactive, as set up by the
-    /// WaitThenActivateFade case.
+    /// ActivateOnEnable case.
     /// </summary>
     protected void OnEnable()
     {
@@ -195,13 +195,13 @@ public class CanvasFadeView : CanvasView
                 case LorlaRo.Common.IfNotActiveInHierarchyActivationType.ActivateSuddenly:
                     Activate(suddenly: true);
                     break;
-                case LorlaRo.Common.IfNotActiveInHierarchyActivationType.WaitThenActivateFade:
+                case LorlaRo.Common.IfNotActiveInHierarchyActivationType.ActivateOnEnable:
                     // Turning this object on is not enough while the parent is inactive; OnEnable
                     // then runs Activate once the hierarchy becomes active.
                     gameObject.SetActive(value: true);
                     mustActivateOnEnable = true;
                     break;
-                case LorlaRo.Common.IfNotActiveInHierarchyActivationType.DoNothing:
+                case LorlaRo.Common.IfNotActiveInHierarchyActivationType.DoNotActivate:
                     Debug.Log("Can't Activate " + base.gameObject.name);
                     break;
             }
