@@ -352,9 +352,79 @@ namespace Tests
             Assert.Equal(ActivationStatus.Deactive, second.Status);
             Assert.Empty(Host.Exceptions);
         }
+
+        [Fact]
+        public void ActivationWhileInactiveLoopingAndTheInverse()
+        {
+            Host.Reset();
+            AnimationCurve linear = AnimationCurve.Linear(0f, 0f, 1f, 1f);
+            SimpleScalableBehaviour sudden = NewBehaviour<SimpleScalableBehaviour>("sudden", linear, 1f);
+            sudden.targetScale = new Vector3(2f, 2f, 2f);
+            SimpleScalableBehaviour onEnable = NewBehaviour<SimpleScalableBehaviour>("onEnable", linear, 1f);
+            onEnable.targetScale = new Vector3(2f, 2f, 2f);
+            Set(onEnable, "ifNotActiveInHierarchyActivationType", IfNotActiveInHierarchyActivationType.ActivateOnEnable);
+            SimpleScalableBehaviour ignoring = NewBehaviour<SimpleScalableBehaviour>("ignoring", linear, 1f);
+            Set(ignoring, "ifNotActiveInHierarchyActivationType", IfNotActiveInHierarchyActivationType.DoNotActivate);
+            Host.Step();
+
+            // No coroutine runs on an inactive object: each behaviour does what it is set to.
+            sudden.gameObject.SetActive(false);
+            onEnable.gameObject.SetActive(false);
+            ignoring.gameObject.SetActive(false);
+            sudden.Activate();
+            onEnable.Activate();
+            ignoring.Activate();
+            Assert.Equal(ActivationStatus.Active, sudden.Status);
+            Assert.Equal(new Vector3(2f, 2f, 2f), sudden.transform.localScale);
+            Assert.Equal(ActivationStatus.Deactive, onEnable.Status);
+            Assert.Equal(ActivationStatus.Deactive, ignoring.Status);
+            onEnable.gameObject.SetActive(true);
+            Assert.Equal(ActivationStatus.Activating, onEnable.Status);
+            RunFrames(() => onEnable.Status == ActivationStatus.Active);
+            Assert.Equal(new Vector3(2f, 2f, 2f), onEnable.transform.localScale);
+            sudden.Deactivate();
+            Assert.Equal(ActivationStatus.Deactive, sudden.Status);
+            Assert.Equal(Vector3.one, sudden.transform.localScale);
+
+            // Toggle turns back whatever is on its way in.
+            onEnable.Toggle();
+            Assert.Equal(ActivationStatus.Deactivating, onEnable.Status);
+            onEnable.Toggle();
+            Assert.Equal(ActivationStatus.Activating, onEnable.Status);
+
+            // A looping behaviour starts again from nothing each time it arrives.
+            SimpleMovableBehaviour looping = NewBehaviour<SimpleMovableBehaviour>("looping", linear, 0.5f);
+            looping.endLocalPos = Vector3.right;
+            looping.loop = true;
+            looping.autoActivateOnStart = true;
+            List<ActivationStatus> statuses = new List<ActivationStatus>();
+            looping.ActivationStatusChange += statuses.Add;
+            Host.Step();
+            Assert.Equal(ActivationStatus.Activating, looping.Status);
+            RunFrames(() => statuses.Contains(ActivationStatus.Active));
+            Assert.Equal(ActivationStatus.Activating, looping.Status);
+            Assert.True(looping.Progress < 0.2f);
+            Assert.True(looping.transform.localPosition.x < 0.2f);
+
+            // The inverse keeps its target in the opposite state.
+            SimpleScalableBehaviour target = NewBehaviour<SimpleScalableBehaviour>("target", linear, 0.5f);
+            target.targetScale = new Vector3(3f, 3f, 3f);
+            InverseActivable inverse = new GameObject("inverse").AddComponent<InverseActivable>();
+            inverse.activableBehaviour = target;
+            Host.Step();
+            inverse.Deactivate();
+            Assert.Equal(ActivationStatus.Activating, target.Status);
+            RunFrames(() => inverse.Status == ActivationStatus.Deactive);
+            Assert.Equal(ActivationStatus.Active, target.Status);
+            inverse.Activate();
+            Assert.Equal(ActivationStatus.Deactivating, target.Status);
+            RunFrames(() => inverse.Status == ActivationStatus.Active);
+            Assert.Equal(ActivationStatus.Deactive, target.Status);
+            Assert.Equal(Vector3.one, target.transform.localScale);
+            Assert.Empty(Host.Exceptions);
+        }
     }
 }
-
 
 namespace Tests
 {
@@ -554,6 +624,142 @@ namespace Tests
             Assert.Equal(new[] { "Enter", "Exit 220" }, twoTouches);
             Hold(0.5f);
             Assert.Empty(listener.calls);
+            Assert.Empty(Host.Exceptions);
+        }
+    }
+}
+
+namespace Tests
+{
+    /// <summary>
+    /// 005's camera mask manager, accelerometer, fake-input button and Addressables instance.
+    /// </summary>
+    [Collection("Engine")]
+    public class Part005CommonComponentTests
+    {
+        [Fact]
+        public void CullingMaskBlocksUntilTheSameMaskUnblocks()
+        {
+            Host.Reset();
+            GameObject cameraObject = new GameObject("camera");
+            cameraObject.SetActive(false);
+            Camera camera = cameraObject.AddComponent<Camera>();
+            camera.cullingMask = (1 << 0) | (1 << 1);
+            CameraCullingMaskManager manager = cameraObject.AddComponent<CameraCullingMaskManager>();
+            Part005ActivationTests.Set(manager, "camera", camera);
+            manager.everCullingMask = 1 << 5;
+            List<CameraCullingMaskStatus> statuses = new List<CameraCullingMaskStatus>();
+            manager.CameraCullingMaskStatusChanged += statuses.Add;
+            cameraObject.SetActive(true);
+            Assert.Equal(3, manager.startCullingMask.value);
+
+            manager.AddLayerMask(1 << 8);
+            Assert.Equal(3 | 1 << 8, camera.cullingMask);
+            manager.SetOnlyLayerMask(1 << 9, CameraClearFlags.Depth);
+            Assert.Equal(1 << 5 | 1 << 9, camera.cullingMask);
+            Assert.Equal(CameraClearFlags.Depth, camera.clearFlags);
+            Assert.Equal(CameraCullingMaskStatus.Blocked, manager.Status);
+
+            // While blocked, adding is ignored and only the blocking mask unblocks.
+            manager.AddLayerMask(1 << 10);
+            manager.Addlayer(11);
+            manager.UnBlockLayerMask(1 << 5);
+            Assert.Equal(1 << 5 | 1 << 9, camera.cullingMask);
+            manager.UnBlockLayerMask(1 << 9);
+            Assert.Equal(3 | 1 << 8, camera.cullingMask);
+            Assert.Equal(CameraClearFlags.SolidColor, camera.clearFlags);
+            Assert.Equal(new[] { CameraCullingMaskStatus.Blocked, CameraCullingMaskStatus.Open }, statuses);
+
+            manager.RemoveLayer(8);
+            manager.SetOnlyDepthClearFlag();
+            Assert.Equal(3, camera.cullingMask);
+            Assert.Equal(CameraClearFlags.Depth, camera.clearFlags);
+            Assert.Empty(Host.Exceptions);
+        }
+
+        [Fact]
+        public void AccelerometerAndFakeInputButton()
+        {
+            Host.Reset();
+            GameObject device = new GameObject("device");
+            device.AddComponent<InputManager>();
+            AccelerometerManager accelerometer = device.AddComponent<AccelerometerManager>();
+            Input.acceleration = new Vector3(0.3f, -0.9f, -0.3f);
+            Assert.Same(accelerometer, AccelerometerManager.main);
+            Part005CommonHelperTests.AssertClose(new Vector3(0.3f, -0.9f, -0.3f).normalized, accelerometer.AccelerationDir);
+            Part005CommonHelperTests.AssertClose(new Vector3(0.3f, 0.9f, 0.3f).normalized, accelerometer.UpAccDir);
+            Part005CommonHelperTests.AssertClose(new Vector3(0f, -0.3f, 0.9f).normalized, accelerometer.ForwardVerticalAccDir);
+
+            // With the fake input every touch lands in the middle of the screen, and a one click on
+            // the collider standing for a button runs the button's onClick; with the real input it
+            // does not.
+            GameObject cameraObject = new GameObject("camera");
+            cameraObject.AddComponent<Camera>();
+            cameraObject.AddComponent<FakeInputManager>();
+            cameraObject.AddComponent<TouchManager>();
+            GameObject box = new GameObject("button");
+            box.transform.position = new Vector3(0f, 0f, 3f);
+            box.AddComponent<BoxCollider>();
+            UnityEngine.UI.Button button = new GameObject("ui button").AddComponent<UnityEngine.UI.Button>();
+            box.AddComponent<FakeInputTouchUIButton>().button = button;
+            int clicks = 0;
+            button.onClick.AddListener(() => clicks++);
+            Host.Step();
+
+            Input.SetTouchPositions(new Vector2(3f, 4f));
+            Host.Step();
+            Input.ClearTouches();
+            Host.RunFor(0.5f);
+            Assert.Equal(1, clicks);
+
+            UnityEngine.Object.Destroy(device);
+            Host.Step();
+            // The touch still reaches the collider through the fake input of the TouchManager, but
+            // the main input is now a real one.
+            InputManager real = new GameObject("real").AddComponent<InputManager>();
+            Assert.Same(real, InputManager.main);
+            Input.SetTouchPositions(new Vector2(3f, 4f));
+            Host.Step();
+            Input.ClearTouches();
+            Host.RunFor(0.5f);
+            Assert.Equal(1, clicks);
+            Assert.Empty(Host.Exceptions);
+        }
+
+        [Fact]
+        public void AddressablesInstanceFollowsEnableAndDestroy()
+        {
+            Host.Reset();
+            GameObject prefab = Host.NewPrefab("cube", typeof(BoxCollider));
+            Host.RegisterResource("0f3a-cube", prefab);
+            GameObject holder = new GameObject("holder");
+            holder.SetActive(false);
+            Addressables_GameObject_Instance streamer = holder.AddComponent<Addressables_GameObject_Instance>();
+            streamer.address = new AssetReferenceGameObject("0f3a-cube");
+            streamer.parentTrans = holder.transform;
+            Part005ActivationTests.Set(streamer, "loadAndUnloadOnEnableAndDisable", true);
+            holder.SetActive(true);
+            Assert.Null(streamer.instance);
+            Host.Step();
+
+            GameObject first = streamer.instance;
+            Assert.NotNull(first);
+            Assert.Same(prefab, streamer.result);
+            Assert.Same(holder.transform, first.transform.parent);
+            Assert.NotNull(first.GetComponent<BoxCollider>());
+
+            holder.SetActive(false);
+            Host.Step();
+            Assert.True(first == null);
+            Assert.Null(streamer.result);
+            holder.SetActive(true);
+            Assert.NotNull(streamer.instance);
+            Assert.NotSame(first, streamer.instance);
+
+            GameObject second = streamer.instance;
+            UnityEngine.Object.Destroy(holder);
+            Host.Step();
+            Assert.True(second == null);
             Assert.Empty(Host.Exceptions);
         }
     }
