@@ -79,7 +79,7 @@ public class LoadableObject
         LoadableObjectStatusChanged += loadableObjectAsker.OnLoadableObjectStatusChanged;
         // The main coroutine is started only once and waits until the asker list empties, then
         // unloads the object.
-        if (mainCoroutine == null) MonobehaviourExtensionForNestedCoroutine.StartNestableCoroutine(loadableObjectsManager, LoadableObjectMainCoroutine(), out mainCoroutine);
+        if (mainCoroutine == null) MonobehaviourExtensionForNestedCoroutine.StartNestableCoroutine(loadableObjectsManager, LoadableObjectMainCoroutine(), ref mainCoroutine);
     }
 
     public bool ContainsAsker(LoadableObjectAsker loadableObjectAsker)
@@ -96,7 +96,7 @@ public class LoadableObject
         askers.Remove(loadableObjectAsker);
         if (loadableObjectsManager != null)
         {
-            if (mainCoroutine == null) MonobehaviourExtensionForNestedCoroutine.StartNestableCoroutine(loadableObjectsManager, LoadableObjectMainCoroutine(), out mainCoroutine);
+            if (mainCoroutine == null) MonobehaviourExtensionForNestedCoroutine.StartNestableCoroutine(loadableObjectsManager, LoadableObjectMainCoroutine(), ref mainCoroutine);
         }
         else
         {

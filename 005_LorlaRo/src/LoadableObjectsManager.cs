@@ -131,7 +131,7 @@ public class LoadableObjectsManager : MonoBehaviour
         LoadType load = LoadType;
         // Default on the object means the manager's LoadType is used and written back onto the
         // object.
-        if (loadableObject.LoadType == LoadType.Default) loadableObject.LoadType = load;
+        if (loadableObject.LoadType == LoadType.Unknown) loadableObject.LoadType = load;
         else load = loadableObject.LoadType;
         if (load == LoadType.WebComunication)
         {

@@ -4,24 +4,6 @@ using UnityEngine;
 using UnityEngine.Networking;
 
 /// <summary>
-/// POSTCONBODYJSON sends a JSON body; PUT also sends Body.
-/// </summary>
-public enum UWRType
-{
-    GET,
-    POST,
-    POSTCONBODYJSON,
-    PUT
-}
-
-public enum WebCommunicationObjectAskerStatus
-{
-    None,
-    Asking,
-    GotIt
-}
-
-/// <summary>
 /// Runs one request per id and shares it among every requester with that id; the request stops when
 /// the last one leaves.
 /// </summary>

@@ -131,7 +131,7 @@ public class WebCommunicationObject
         if (mainCoroutine == null)
             MonobehaviourExtensionForNestedCoroutine.StartNestableCoroutine(WebCommunicationManager.main, 
                 CommunicationMainCoroutine(), 
-                out mainCoroutine);
+                ref mainCoroutine);
     }
 
     public bool ContainsAsker(WebCommunicationAsker webCommunicationAsker)

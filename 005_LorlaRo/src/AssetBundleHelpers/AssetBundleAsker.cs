@@ -756,7 +756,7 @@ namespace AssetBundleHelpers
         {
             if (AssetBundleLoaded != null)
             {
-                if (LoadAssetMode == LoadAssetMode.LoadAsync)
+                if (LoadAssetMode == LoadAssetMode.Async)
                 {
                     // The asynchronous path is used only in LoadAsync mode; any other mode loads
                     // synchronously and never yields.

@@ -10,6 +10,7 @@ namespace LorlaRo.Common
         Running,
         WaitingNested,
         MaybeFinisced,
-        Dead
+        Dead,
+        Removed = Dead
     }
 }
