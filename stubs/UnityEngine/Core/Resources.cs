@@ -1,6 +1,7 @@
 // Stand-in for the engine's UnityEngine.Resources over the root Resources/ folder (copied beside the
-// program, or found up from the current folder), plus assets registered with Host.RegisterResource;
-// TextAsset and ResourceRequest.
+// program, or found up from the current folder): text files load as TextAsset, images as a Texture2D of
+// their size, .mat as a Material, sound and video files as a named AudioClip / VideoClip; plus assets
+// registered with Host.RegisterResource and the loaders in Host.ResourceLoaders. TextAsset, ResourceRequest.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -54,11 +55,72 @@ namespace UnityEngine
                 if (o != null) return o;
             }
             string file = FindFile(path);
-            if (file == null || !s_TextExtensions.Contains(Path.GetExtension(file))) return null;
-            if (!systemTypeInstance.IsAssignableFrom(typeof(TextAsset))) return null;
-            string key = path + "|TextAsset";
-            if (!s_Cache.TryGetValue(key, out o) || !o) s_Cache[key] = o = new TextAsset(File.ReadAllBytes(file), Path.GetFileNameWithoutExtension(file));
+            if (file == null) return null;
+            Type kind = AssetTypeOf(Path.GetExtension(file));
+            if (kind == null || !systemTypeInstance.IsAssignableFrom(kind)) return null;
+            string key = path + "|" + kind.Name;
+            if (!s_Cache.TryGetValue(key, out o) || !o) s_Cache[key] = o = FromFile(file, kind);
             return o;
+        }
+
+        /// <summary>The asset type the engine imports a file of this extension as.</summary>
+        static Type AssetTypeOf(string extension)
+        {
+            string e = extension.ToLowerInvariant();
+            if (s_TextExtensions.Contains(e)) return typeof(TextAsset);
+            switch (e)
+            {
+                case ".png": case ".jpg": case ".jpeg": case ".tga": case ".bmp": case ".psd": case ".exr": return typeof(Texture2D);
+                case ".mat": return typeof(Material);
+                case ".wav": case ".mp3": case ".ogg": case ".aif": case ".aiff": return typeof(AudioClip);
+                case ".mp4": case ".mov": case ".webm": case ".m4v": return typeof(Video.VideoClip);
+                default: return null;
+            }
+        }
+
+        /// <summary>A plain asset for the file: text keeps its bytes, an image its size, the rest its name.</summary>
+        static Object FromFile(string file, Type kind)
+        {
+            string name = Path.GetFileNameWithoutExtension(file);
+            Object asset;
+            if (kind == typeof(TextAsset)) return new TextAsset(File.ReadAllBytes(file), name);
+            if (kind == typeof(Texture2D))
+            {
+                int w, h;
+                ImageSize(File.ReadAllBytes(file), out w, out h);
+                asset = new Texture2D(w, h);
+            }
+            else if (kind == typeof(Material)) asset = new Material(Shader.Find("Standard"));
+            else asset = (Object)Activator.CreateInstance(kind, true);
+            asset.name = name;
+            return asset;
+        }
+
+        /// <summary>Width and height from a PNG or JPEG header (0 × 0 for other formats).</summary>
+        internal static void ImageSize(byte[] b, out int width, out int height)
+        {
+            width = height = 0;
+            if (b.Length >= 24 && b[0] == 0x89 && b[1] == 'P' && b[2] == 'N' && b[3] == 'G')
+            {
+                width = (b[16] << 24) | (b[17] << 16) | (b[18] << 8) | b[19];
+                height = (b[20] << 24) | (b[21] << 16) | (b[22] << 8) | b[23];
+                return;
+            }
+            if (b.Length < 4 || b[0] != 0xFF || b[1] != 0xD8) return;
+            int i = 2;
+            while (i + 9 < b.Length)
+            {
+                if (b[i] != 0xFF) { i++; continue; }
+                byte marker = b[i + 1];
+                int len = (b[i + 2] << 8) | b[i + 3];
+                if (marker >= 0xC0 && marker <= 0xCF && marker != 0xC4 && marker != 0xC8 && marker != 0xCC)
+                {
+                    height = (b[i + 5] << 8) | b[i + 6];
+                    width = (b[i + 7] << 8) | b[i + 8];
+                    return;
+                }
+                i += 2 + len;
+            }
         }
 
         /// <summary>The file under Resources/ whose path without extension is `path`.</summary>
