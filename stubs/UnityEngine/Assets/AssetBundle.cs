@@ -1,4 +1,4 @@
-// Stand-in for the engine's UnityEngine.AssetBundle. A bundle file is the stand-in's own simple format of named
+// Stand-in for the engine's UnityEngine.AssetBundle (the members the project calls). A bundle file is the stand-in's own simple format of named
 // entries: the 8 ASCII bytes "SABUNDL1", an int32 entry count, then per entry an int32-length-prefixed UTF-8 name
 // (an asset path such as "assets/env/cube.prefab"), an int32-length-prefixed UTF-8 type (GameObject, Texture2D,
 // TextAsset, AudioClip or Scene) and an int32-length-prefixed byte block (all integers little-endian). Assets are
@@ -13,7 +13,7 @@ namespace UnityEngine
 {
     public partial class AssetBundle : Object
     {
-        public static readonly byte[] Magic = Encoding.ASCII.GetBytes("SABUNDL1");
+        private static readonly byte[] Magic = Encoding.ASCII.GetBytes("SABUNDL1");
 
         private sealed class Entry
         {
@@ -60,11 +60,6 @@ namespace UnityEngine
             }
         }
 
-        public static AssetBundleCreateRequest LoadFromMemoryAsync(byte[] binary)
-        {
-            return new AssetBundleCreateRequest(LoadFromMemory(binary));
-        }
-
         public static AssetBundle LoadFromFile(string path)
         {
             if (!File.Exists(path))
@@ -83,11 +78,6 @@ namespace UnityEngine
         public static AssetBundleCreateRequest LoadFromFileAsync(string path)
         {
             return new AssetBundleCreateRequest(LoadFromFile(path));
-        }
-
-        public string[] GetAllAssetNames()
-        {
-            return entries.Where(e => e.Type != "Scene").Select(e => e.Name.ToLowerInvariant()).ToArray();
         }
 
         public string[] GetAllScenePaths()
@@ -117,18 +107,13 @@ namespace UnityEngine
             return null;
         }
 
-        public T LoadAsset<T>(string name) where T : Object
-        {
-            return (T)LoadAsset(name, typeof(T));
-        }
-
         public AssetBundleRequest LoadAssetAsync<T>(string name) where T : Object
         {
             Object asset = LoadAsset(name, typeof(T));
             return new AssetBundleRequest(asset, asset == null ? new Object[0] : new[] { asset });
         }
 
-        public Object[] LoadAllAssets(Type type)
+        private Object[] LoadAllAssets(Type type)
         {
             var all = new List<Object>();
             foreach (var entry in entries)
@@ -146,14 +131,9 @@ namespace UnityEngine
             return all.ToArray();
         }
 
-        public Object[] LoadAllAssets()
-        {
-            return LoadAllAssets(typeof(Object));
-        }
-
         public AssetBundleRequest LoadAllAssetsAsync()
         {
-            Object[] all = LoadAllAssets();
+            Object[] all = LoadAllAssets(typeof(Object));
             return new AssetBundleRequest(all.FirstOrDefault(), all);
         }
 
@@ -176,8 +156,6 @@ namespace UnityEngine
                 entry.Asset = null;
             }
         }
-
-        public bool IsUnloaded => unloaded;
 
         private Object Make(Entry entry)
         {

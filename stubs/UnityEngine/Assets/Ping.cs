@@ -11,11 +11,8 @@ namespace UnityEngine
     {
         private readonly Task<int> task;
 
-        public string ip { get; }
-
         public Ping(string address)
         {
-            ip = address;
             IPAddress parsed;
             if (IPAddress.TryParse(address, out parsed))
             {

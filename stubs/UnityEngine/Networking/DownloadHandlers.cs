@@ -11,7 +11,7 @@ namespace UnityEngine.Networking
     {
         private readonly MemoryStream buffer = new MemoryStream();
 
-        public bool isDone { get; private set; }
+        internal bool isDone { get; private set; }
 
         /// <summary>The bytes received (null for handlers that keep no copy).</summary>
         public byte[] data => GetData();
@@ -88,8 +88,6 @@ namespace UnityEngine.Networking
         private readonly string path;
         private FileStream stream;
 
-        public bool removeFileOnAbort { get; set; }
-
         public DownloadHandlerFile(string path)
         {
             this.path = path;
@@ -121,10 +119,6 @@ namespace UnityEngine.Networking
                 ReceiveData(new byte[0], 0);
             }
             Close();
-            if (!success && removeFileOnAbort && File.Exists(path))
-            {
-                File.Delete(path);
-            }
             base.CompleteContent(success);
         }
 
@@ -146,10 +140,6 @@ namespace UnityEngine.Networking
     public partial class DownloadHandlerTexture : DownloadHandler
     {
         private Texture2D made;
-
-        public DownloadHandlerTexture()
-        {
-        }
 
         public DownloadHandlerTexture(bool readable)
         {

@@ -65,8 +65,6 @@ namespace UnityEngine.Networking
         public string method { get; set; } = kHttpVerbGET;
         public DownloadHandler downloadHandler { get; set; }
         public UploadHandler uploadHandler { get; set; }
-        /// <summary>Seconds before the request fails; 0 waits for ever.</summary>
-        public int timeout { get; set; }
         public long responseCode { get; private set; }
         public string error { get; private set; }
         public Result result { get; private set; } = Result.InProgress;
@@ -104,11 +102,6 @@ namespace UnityEngine.Networking
             return new UnityWebRequest(uri, kHttpVerbDELETE);
         }
 
-        public static UnityWebRequest Head(string uri)
-        {
-            return new UnityWebRequest(uri, kHttpVerbHEAD);
-        }
-
         public static UnityWebRequest Put(string uri, byte[] bodyData)
         {
             return new UnityWebRequest(uri, kHttpVerbPUT, new DownloadHandlerBuffer(), new UploadHandlerRaw(bodyData));
@@ -132,12 +125,12 @@ namespace UnityEngine.Networking
             return new UnityWebRequest(uri, kHttpVerbPOST, new DownloadHandlerBuffer(), upload);
         }
 
-        public static byte[] GenerateBoundary()
+        internal static byte[] GenerateBoundary()
         {
             return System.Text.Encoding.ASCII.GetBytes("----StandInBoundary" + Guid.NewGuid().ToString("N"));
         }
 
-        public static byte[] SerializeFormSections(List<IMultipartFormSection> multipartFormSections, byte[] boundary)
+        internal static byte[] SerializeFormSections(List<IMultipartFormSection> multipartFormSections, byte[] boundary)
         {
             string b = System.Text.Encoding.ASCII.GetString(boundary);
             var body = new MemoryStream();
@@ -177,11 +170,6 @@ namespace UnityEngine.Networking
         public void SetRequestHeader(string name, string value)
         {
             requestHeaders[name] = value;
-        }
-
-        public string GetRequestHeader(string name)
-        {
-            return requestHeaders.TryGetValue(name, out var v) ? v : null;
         }
 
         public string GetResponseHeader(string name)
@@ -285,10 +273,6 @@ namespace UnityEngine.Networking
                 throw new InvalidOperationException("UnityWebRequest has already been sent; its state cannot be altered");
             }
             cancel = new CancellationTokenSource();
-            if (timeout > 0)
-            {
-                cancel.CancelAfter(TimeSpan.FromSeconds(timeout));
-            }
             byte[] body = uploadHandler != null ? uploadHandler.ReadBody() : null;
             string contentType = uploadHandler != null ? uploadHandler.contentType : null;
             var headers = new Dictionary<string, string>(requestHeaders, StringComparer.OrdinalIgnoreCase);
@@ -375,7 +359,7 @@ namespace UnityEngine.Networking
             }
             catch (OperationCanceledException)
             {
-                Finish(0, Result.ConnectionError, timeout > 0 ? "Request timeout" : "Request aborted");
+                Finish(0, Result.ConnectionError, "Request aborted");
             }
             catch (Exception e)
             {
