@@ -159,6 +159,27 @@ namespace Tests
         }
 
         [Fact]
+        public void AFileBundleLoadCutShortIsExhumedByTheNextAsker()
+        {
+            File.Copy(Path.Combine(AppContext.BaseDirectory, "ServerData", "assets", "testbundle.unity3d"), InternalDir.Bundle.Path + "/testbundle.unity3d");
+            var manager = new GameObject("bundles").AddComponent<AssetBundlesManager>();
+            manager.Mode = AssetBundlesLoadMode.File;
+            var first = new GameObject("first").AddComponent<BundleUser>();
+            var second = new GameObject("second").AddComponent<BundleUser>();
+
+            first.Ask("testbundle");
+            first.Leave();
+            second.Ask("testbundle");
+
+            Assert.True(Host.RunUntil(() => second.AskStatus != AssetBundleAskStatus.Waiting, 10));
+            Assert.Equal(AssetBundleAskStatus.BundleAvailable, second.AskStatus);
+            Assert.Equal(AssetBundleAskStatus.BundleUnavailable, first.AskStatus);
+            Assert.Equal(4, second.AssetBundleLoaded.Bundle.LoadAllAssetsAsync().allAssets.Length);
+            Assert.Single(Host.Logs, l => l.Contains("On Loading Dying"));
+            Assert.Single(Host.Logs, l => l.Contains("Exhumed"));
+        }
+
+        [Fact]
         public void StoppingANestableCoroutineStopsItsBranchesAndAbortsItsRequest()
         {
             var host = new GameObject("host").AddComponent<WebCommunicationManager>();
@@ -242,6 +263,17 @@ namespace Tests
                 {
                     yield return null;
                 }
+            }
+
+            public void Ask(string bundle)
+            {
+                Name = bundle;
+                AskForAssetBundle();
+            }
+
+            public void Leave()
+            {
+                AssetBundleNoLongerNeeded(true);
             }
 
             public override void OnAskStatusChanged() { }
