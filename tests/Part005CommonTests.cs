@@ -727,6 +727,38 @@ namespace Tests
         }
 
         [Fact]
+        public void TexturesScaleAndResizeImageBytes()
+        {
+            Host.Reset();
+            // A PNG header is all the stand-in reads: it gives the size.
+            byte[] png = { 0x89, 0x50, 0x4E, 0x47, 0x0D, 0x0A, 0x1A, 0x0A, 0, 0, 0, 13, 0x49, 0x48, 0x44, 0x52, 0, 0, 0, 40, 0, 0, 0, 20, 8, 6, 0, 0, 0, 0, 0, 0, 0 };
+            byte[] bytes = (byte[])png.Clone();
+            Textures.ResizeImageBytes(ref bytes, 10f);
+            Texture2D resized = new Texture2D(2, 2);
+            Assert.True(resized.LoadImage(bytes));
+            Assert.Equal(new[] { 0xFF, 0xD8 }, new int[] { bytes[0], bytes[1] });
+            Assert.Equal(10, resized.width);
+            Assert.Equal(5, resized.height);
+
+            // Small enough: re-encoded at its own size.
+            bytes = (byte[])png.Clone();
+            Textures.ResizeImageBytes(ref bytes, 50f);
+            Assert.True(resized.LoadImage(bytes));
+            Assert.Equal(40, resized.width);
+            Assert.Equal(20, resized.height);
+
+            // Scaling samples the source bilinearly from the left edge of each new pixel.
+            Texture2D source = new Texture2D(2, 1);
+            source.SetPixels32(new Color32[] { new Color32(0, 0, 0, 255), new Color32(255, 255, 255, 255) });
+            Texture2D scaled = null;
+            source.ScaleTexture(4, 1, ref scaled, TextureFormat.RGBA32);
+            Color32[] pixels = scaled.GetPixels32();
+            Assert.Equal(new byte[] { 0, 0, 128, 255 }, new[] { pixels[0].r, pixels[1].r, pixels[2].r, pixels[3].r });
+            Assert.Equal(TextureFormat.RGBA32, scaled.format);
+            Assert.Empty(Host.Exceptions);
+        }
+
+        [Fact]
         public void AddressablesInstanceFollowsEnableAndDestroy()
         {
             Host.Reset();
