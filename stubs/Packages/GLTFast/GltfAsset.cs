@@ -57,7 +57,7 @@ namespace GLTFast
                 var node = nodes[i];
                 var go = new GameObject(string.IsNullOrEmpty(node.Name) ? "Node-" + node.LogicalIndex : node.Name);
                 go.transform.SetParent(node.VisualParent != null ? built[node.VisualParent].transform : sceneObject.transform, false);
-                var t = node.LocalTransform;
+                var t = node.LocalTransform.GetDecomposed();
                 go.transform.localPosition = new Vector3(-t.Translation.X, t.Translation.Y, t.Translation.Z);
                 go.transform.localRotation = new Quaternion(t.Rotation.X, -t.Rotation.Y, -t.Rotation.Z, t.Rotation.W);
                 go.transform.localScale = new Vector3(t.Scale.X, t.Scale.Y, t.Scale.Z);
