@@ -16,6 +16,9 @@ namespace LorlaRo.Common
         [SerializeField]
         CoroutineStatus _status = CoroutineStatus.Starting;
 
+        /// <summary>
+        /// A tracked node keeps its parent waiting (WaitingNested) until it dies.
+        /// </summary>
         [SerializeField]
         bool _isTrackable;
 
@@ -36,19 +39,6 @@ namespace LorlaRo.Common
         }
 
         /// <summary>
-        /// A tracked node keeps its parent waiting (WaitingNested) until it dies.
-        /// </summary>
-        public bool IsTrackable
-        {
-            get { return _isTrackable; }
-        }
-
-        public NestableCoroutine Parent
-        {
-            get { return parent; }
-        }
-
-        /// <summary>
         /// The engine coroutine of the node, done when the node has ended, so it can be yielded.
         /// </summary>
         public static explicit operator Coroutine(NestableCoroutine nestableCoroutine)
@@ -59,7 +49,7 @@ namespace LorlaRo.Common
         /// <summary>
         /// Links the node under its parent; a node asked under a dead parent is born dead.
         /// </summary>
-        public void Attach(MonoBehaviour owner, NestableCoroutine parent, bool isTrackable)
+        internal void Attach(MonoBehaviour owner, NestableCoroutine parent, bool isTrackable)
         {
             this.owner = owner;
             this.parent = parent;
@@ -80,7 +70,7 @@ namespace LorlaRo.Common
         /// <summary>
         /// Runs the routine on the owner; the first step runs at once, as StartCoroutine does.
         /// </summary>
-        public Coroutine Run(IEnumerator routine)
+        internal Coroutine Run(IEnumerator routine)
         {
             if (Status != CoroutineStatus.Starting)
             {
@@ -133,7 +123,7 @@ namespace LorlaRo.Common
         {
             foreach (NestableCoroutine child in children)
             {
-                if (child.IsTrackable && child.Status != CoroutineStatus.Dead)
+                if (child._isTrackable && child.Status != CoroutineStatus.Dead)
                 {
                     return true;
                 }
@@ -145,7 +135,7 @@ namespace LorlaRo.Common
         /// <summary>
         /// Stops the children first, then the node's own engine coroutine; a dead node is left as it is.
         /// </summary>
-        public void Stop()
+        internal void Stop()
         {
             if (Status == CoroutineStatus.Dead)
             {
