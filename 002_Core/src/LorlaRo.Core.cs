@@ -14,6 +14,7 @@ public enum Language: int
 {
     En,
     Zh,
+    Chinese_Simplified = Zh,
     None,
     It,
     Tr,
@@ -425,6 +426,11 @@ public enum GenericStringKey {
     ParlaiModuleName,
     MapLayerLayoutMapping,
     MapLayerLayoutPrizeM2E,
+    SaleNotYetAvailable,
+    SaleOngoingAuction,
+    SaleOngoingTokenAvailable,
+    SaleNoLongerAvailable,
+    ForSale,
 
     // Start at 500
     ResendConfirmationEmail = 500,

@@ -6,4 +6,5 @@ public enum ResourcesObjectType
     GameObject,
     Texture,
     VideoClip,
+    AudioClip,
 }

@@ -1,5 +1,4 @@
 using UnityEngine;
-using LorlaRo.Core.Web;
 using LorlaRo.Environment;
 using System;
 

@@ -41,7 +41,7 @@ public class NFTSingleAsker : BrandedWebComunicationAsker
         // fields.
         this.stringFormFields.Clear();
         this.stringFormFields.Add(
-            new COTFoundation.Misc.FormField("nft_id", nftId, false, null, null, null, null)
+            new FormField("nft_id", nftId, false, null, null, null, null)
         );
 
         this.Download(true);

@@ -1,9 +1,7 @@
 using System;
 using System.Collections;
 using LorlaRo.Common;
-using LorlaRo.Core.Teleport;
 using LorlaRo.LightManager;
-using LorlaRo.NFT.Runtime.Environment.Scripts;
 using UnityEngine;
 
 /// <summary>

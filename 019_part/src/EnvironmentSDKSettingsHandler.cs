@@ -1,7 +1,6 @@
 using System;
 using LorlaRo.Environment.NFT;
 using LorlaRo.LightManager;
-using LorlaRo.NFT.Runtime.Environment.Scripts;
 using UnityEngine;
 
 /// <summary>

@@ -21,7 +21,11 @@ namespace UnityEngine
 
         public int pixelWidth { get { return targetTexture != null ? targetTexture.width : Screen.width; } }
         public int pixelHeight { get { return targetTexture != null ? targetTexture.height : Screen.height; } }
-        public float aspect { get { return pixelHeight > 0 ? (float)pixelWidth / pixelHeight : 1f; } }
+        float? m_Aspect;
+        /// <summary>The screen's (or target's) ratio unless set.</summary>
+        public float aspect { get { return m_Aspect ?? (pixelHeight > 0 ? (float)pixelWidth / pixelHeight : 1f); } set { m_Aspect = value; } }
+        /// <summary>Kept as set; nothing is drawn.</summary>
+        public Matrix4x4 projectionMatrix { get; set; } = Matrix4x4.identity;
 
         /// <summary>The first enabled camera tagged MainCamera.</summary>
         public static Camera main

@@ -158,6 +158,7 @@ namespace UnityEngine.SceneManagement
             return op;
         }
         public static AsyncOperation UnloadSceneAsync(Scene scene, UnloadSceneOptions options) { return UnloadSceneAsync(scene); }
+        public static AsyncOperation UnloadSceneAsync(string sceneName, UnloadSceneOptions options) { return UnloadSceneAsync(GetSceneByName(sceneName)); }
 
         /// <summary>Runs the loads and unloads asked since the last frame (a held async load waits for allowSceneActivation).</summary>
         internal static void ProcessPending()

@@ -45,6 +45,23 @@ namespace UnityEngine
             }
             return true;
         }
+
+        /// <summary>This collider alone hit by the ray (what Physics.Raycast finds on it).</summary>
+        public bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance)
+        {
+            float distance;
+            Vector3 normal;
+            hitInfo = default(RaycastHit);
+            if (!IntersectRay(ray, maxDistance, out distance, out normal))
+            {
+                return false;
+            }
+            hitInfo.m_Collider = this;
+            hitInfo.distance = distance;
+            hitInfo.point = ray.GetPoint(distance);
+            hitInfo.normal = normal;
+            return true;
+        }
     }
 
     public partial class BoxCollider

@@ -9,6 +9,8 @@ namespace LorlaRo.Common
         Active,
         Activating,
         Deactivating,
-        Inactive = Deactive
+        Inactive = Deactive,
+        ActivationRequest = Activating,
+        DeactivationRequest = Deactivating
     }
 }

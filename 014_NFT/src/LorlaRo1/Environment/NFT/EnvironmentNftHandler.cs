@@ -97,7 +97,7 @@ namespace LorlaRo.Environment.NFT
                         {
                             this.StopNestableCoroutine(cxperienceNFTBuilderCreationCoroutine);
                         }
-                        this.StartNestableCoroutine(ExperienceNFTBuilderCreation(), out cxperienceNFTBuilderCreationCoroutine);
+                        this.StartNestableCoroutine(ExperienceNFTBuilderCreation(), ref cxperienceNFTBuilderCreationCoroutine);
                         
                         break;
                 }
@@ -224,11 +224,10 @@ namespace LorlaRo.Environment.NFT
 
             bool allOk = false;
 
-            // Named success like its parameter; it records the loader's result and unsubscribes,
-            // so only the first loadingEnd counts.
-            void success(bool success)
+            // It records the loader's result and unsubscribes, so only the first loadingEnd counts.
+            void success(bool result)
             {
-                allOk = success;
+                allOk = result;
 
                 glbLoader.loadingEnd -= success;
             }
