@@ -1,3 +1,4 @@
+using LorlaRo;
 using LorlaRo.Common;
 using UnityEngine;
 
@@ -65,8 +66,8 @@ public class ARInteractionsControllableManager : MonoBehaviour
         }
         switch(EnvironmentManager.main.LastEnvironmentData.selderexLiveEnvironmentType)
         {
-            case EnvironmentType.NFT_EXPERIENCE_LIVE:
-            case EnvironmentType.NFT_BUILDER_LIVE:
+            case EnvironmentType.UnitySDKBundle:
+            case EnvironmentType.BuilderFile:
                 // Only NFT live environment types that contain an SDK or Builder item in their
                 // children, inactive ones included, get a joystick; every other type gets nothing.
                 if (GameObjects.TryGetComponentInChildren<EnvironmentNFTItem_SDK>(obj.gameObject, out _, true)

@@ -1,3 +1,4 @@
+using LorlaRo;
 using TMPro;
 
 using UnityEngine;

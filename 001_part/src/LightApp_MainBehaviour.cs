@@ -1,5 +1,7 @@
 using System.Collections;
+using LorlaRo;
 using LorlaRo.Core;
+using LorlaRo.Experiences;
 using UnityEngine;
 
 /// <summary>
@@ -24,7 +26,7 @@ public class LightApp_MainBehaviour : MonoBehaviour
         yield return null;
         // Waits while the capture scene is active or while a scene or additive-scene switch is in
         // progress.
-        while (ChangeSceneManager.main.ActualScene == SceneName.CaptureScene || ChangeSceneManager.main.ChangeSceneStatus == ChangeSceneStatus.CHANGING || AdditiveSceneSwitcher.main.IsSwitchingAdditiveScene)
+        while (ChangeSceneManager.main.ActualScene == SceneName.CaptureScene || ChangeSceneManager.main.ChangeSceneStatus == ChangeSceneStatus.Changing || AdditiveSceneSwitcher.main.IsSwitchingAdditiveScene)
         {
             yield return null;
         }
@@ -37,7 +39,7 @@ public class LightApp_MainBehaviour : MonoBehaviour
         // The download callback sets done so the wait loop below can end; the bool it passes is
         // stored in well, which is not read afterwards.
         System.Action<bool> BrandedCaptureEndedCB = (bool value) => { done = true; well = value; };
-        if(envCreationType == EnvCreationType.TWO)
+        if(envCreationType == EnvCreationType.ByApp)
         {
             ExperieceInLandInfoAsker selderexAssetInLandInfoAsker = gameObject.AddComponent<ExperieceInLandInfoAsker>();
             selderexAssetInLandInfoAsker.SetSelderexDefautUrlsMWS();
@@ -57,12 +59,12 @@ public class LightApp_MainBehaviour : MonoBehaviour
                 // AR experience is shown instead.
                 if (string.IsNullOrEmpty(errorMessage))
                 {
-                    SelderexLiveStringKeyData selderexLiveStringKeyData = SelderexLiveStringKeyData.GetOneNew(this, SelderexLiveStringKey.SELDEREX_LIVE_ERROR_ACCESS_TO_AR_LANDS_EXPERIENCE_WITHOUT_INTERNET); ;
-                    UserInterfaceBridge.OpenSimpleDialogPopUp(LocalizedStringsManager.main.GetString(selderexLiveStringKeyData), onCancelCallback: null);
+                    SelderexLiveStringKeyData selderexLiveStringKeyData = SelderexLiveStringKeyData.GetOneNew(this, SelderexLiveStringKey.NoConnectionError); ;
+                    UserInterfaceBridge.OpenSimpleDialogPopUp(LocalizedStringsManager.main.GetString(selderexLiveStringKeyData));
                 }
                 else
                 {
-                    UserInterfaceBridge.OpenSimpleDialogPopUp(errorMessage, onCancelCallback: null);
+                    UserInterfaceBridge.OpenSimpleDialogPopUp(errorMessage);
                 }
             }
             // This runs even after an error, since allOk is never set to false.
@@ -95,7 +97,7 @@ public class LightApp_MainBehaviour : MonoBehaviour
 
             // Waits for the environment load to leave the LOADING status, whether it succeeds or
             // fails.
-            while (EnvironmentManager.main.Status == EventEnvironmentManagerStatus.LOADING)
+            while (EnvironmentManager.main.Status == EventEnvironmentManagerStatus.Loading)
             {
                 
                 yield return null;

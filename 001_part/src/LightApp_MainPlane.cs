@@ -17,12 +17,12 @@ public class LightApp_MainPlane : MainPlaneManager
         {
             switch (Status)
             {
-                case MainPlaneStatus.UNAVAILABLE:
-                case MainPlaneStatus.READY_TO_DETECT:
+                case MainPlaneStatus.WaitingForRelocalization:
+                case MainPlaneStatus.GoingToBeSetted:
                     {
                         break;
                     }
-                case MainPlaneStatus.NONE:
+                case MainPlaneStatus.Unsetted:
                     {
                         // Without a camera, only the centre points are reset and the transform
                         // keeps its current position.
@@ -38,7 +38,7 @@ public class LightApp_MainPlane : MainPlaneManager
                         
                         break;
                     }
-                case MainPlaneStatus.VIEW_PLANE_HORIZONTAL:
+                case MainPlaneStatus.Setted:
                     {
                         // Moves the plane to the centre stored by SetNewDetectedPlane.
                         transform.position = lastPlaneCenterPoint;
@@ -72,7 +72,7 @@ public class LightApp_MainPlane : MainPlaneManager
         yield return null;
         if (TrackableManager.main != null && TrackableManager.main.PlanesCount != 0)
         {
-            Status = MainPlaneStatus.READY_TO_DETECT;
+            Status = MainPlaneStatus.GoingToBeSetted;
             Vector3 center = ArManager.main.ArCamera.transform.position;
             center -= Vector3.up * defaultHeight;
             // Uses the last registered plane, with a centre point defaultHeight below the camera.
@@ -85,7 +85,7 @@ public class LightApp_MainPlane : MainPlaneManager
     }
 
     /// <summary>
-    /// Status is set after lastPlaneCenterPoint, because the VIEW_PLANE_HORIZONTAL handler reads
+    /// Status is set after lastPlaneCenterPoint, because the Setted handler reads
     /// that point.
     /// </summary>
     public virtual void SetNewDetectedPlane(TrackableEventHandler trackableEventHandler, Vector3 planeStartPoint, bool setStartPoint = true)
@@ -94,6 +94,6 @@ public class LightApp_MainPlane : MainPlaneManager
         {
             lastPlaneCenterPoint = planeStartPoint;
         }
-        Status = MainPlaneStatus.VIEW_PLANE_HORIZONTAL;
+        Status = MainPlaneStatus.Setted;
     }
 }

@@ -5,6 +5,7 @@ using Battlehub.SplineEditor;
 using GaussianSplatting.Runtime;
 using Unity.SharpZipLib.Utils;
 using System.IO;
+using LorlaRo;
 using LorlaRo.Common;
 
 /// <summary>
@@ -29,7 +30,7 @@ public class VideoMaker_MainBehaviour : MonoBehaviour
 	public int height = 1080;
 	public int fov = 90;
 	public int retryMaxTimes = 1;
-	public ExperienceType experienceType = ExperienceType.geolocalizedExperience;
+	public ExperienceType experienceType = ExperienceType.Geo;
 
 
 
@@ -223,7 +224,7 @@ public class VideoMaker_MainBehaviour : MonoBehaviour
 
 		// Blocks until the lobby has been left and all scene switches have finished. Otherwise the
 		// environment request could land in the wrong scene.
-		while (LorlaRo.Core.ChangeSceneManager.main.ActualScene == LorlaRo.Core.SceneName.Lobby || LorlaRo.Core.ChangeSceneManager.main.ChangeSceneStatus == LorlaRo.Core.ChangeSceneStatus.Started || AdditiveSceneSwitcher.main.IsSwitchingAdditiveScene)
+		while (LorlaRo.Core.ChangeSceneManager.main.ActualScene == LorlaRo.Core.SceneName.Lobby || LorlaRo.Core.ChangeSceneManager.main.ChangeSceneStatus == LorlaRo.Core.ChangeSceneStatus.Changing || AdditiveSceneSwitcher.main.IsSwitchingAdditiveScene)
 		{
 			yield return null;
 		}
@@ -375,14 +376,14 @@ public class VideoMaker_MainBehaviour : MonoBehaviour
 			// and the environment loads from empty data.
 			switch (experienceType)
 			{
-				case ExperienceType.geolocalizedExperience:
+				case ExperienceType.Geo:
 					expData = experieceInLand.experienceData.geolocalizedExperience;
 					break;
-				case ExperienceType.guestExperience:
+				case ExperienceType.Virtual:
 					Debug.LogError("Not Implemented");
 					System.Console.WriteLine("Not Implemented");
 					break;
-				case ExperienceType.none:
+				case ExperienceType.None:
 				default:
 					break;
 			}
@@ -424,13 +425,13 @@ public class VideoMaker_MainBehaviour : MonoBehaviour
 
 			// Polls until the loading status ends. Any final status other than loaded counts as
 			// failure.
-			while(EnvironmentManager.main.Status == EventEnvironmentManagerStatus.loading)
+			while(EnvironmentManager.main.Status == EventEnvironmentManagerStatus.Loading)
 			{
 				yield return null;
 			}
 
 
-			if(EnvironmentManager.main.Status != EventEnvironmentManagerStatus.loaded)
+			if(EnvironmentManager.main.Status != EventEnvironmentManagerStatus.Loaded)
 			{
 				retry = false;
 			}

@@ -7,6 +7,8 @@ namespace LorlaRo.Core
     {
         Main,
         SelderexLive,
-        Login
+        Login,
+        CaptureScene,
+        Lobby
     }
 }
