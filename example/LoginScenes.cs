@@ -50,10 +50,12 @@ namespace Example
                 .Set("_webServiceVersion", WebServiceVersion.v2).Set("dontDestroyOnLoad", true);
             settings.GetComponent<BrandedSettingManager>().Set("brand", BrandBuild.SELDEREX).Set("dontDestroyOnLoad", true);
 
-            GameObject services = New("ServerServiceCenterProvider", typeof(ServerServiceCenterProvider), typeof(ServiceStatusAsker), typeof(SelderexServerServiceCenterManager));
+            GameObject services = New("ServerServiceCenterProvider", typeof(ServerServiceCenterProvider), typeof(ServiceStatusAsker), typeof(SelderexServerServiceCenterManager), typeof(DataUpdater));
             services.GetComponent<ServerServiceCenterProvider>().Set("dontDestroyOnLoad", true);
             SelderexServerServiceCenterManager selderex = services.GetComponent<SelderexServerServiceCenterManager>();
             selderex.appStatusAsker = services.GetComponent<ServiceStatusAsker>();
+            // the status poller records its last poll on the updater that refreshes it after a long pause
+            services.GetComponent<DataUpdater>().Set("updateOldDataReference", selderex);
             selderex.Set("_serverService", ServerService.SELDEREX)
                 .Set("_lastApkUrl", baseUrl + "download/app_latest.apk").Set("_siteUrl", baseUrl)
                 .Set("_marketplaceURL", baseUrl + "marketplace/").Set("_marketplaceURLStaging", baseUrl + "marketplace/")
