@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using BriviNix;
+using LorlaRo;
 using SimpleJSON;
 using UnityEngine;
 using UnityEngine.Networking;

@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using LorlaRo;
 using LorlaRo.Common;
 using LorlaRo.LightManager;
 using UnityEngine;

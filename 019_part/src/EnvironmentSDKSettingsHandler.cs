@@ -1,4 +1,6 @@
 using System;
+using BriviNix;
+using LorlaRo;
 using LorlaRo.Environment.NFT;
 using LorlaRo.LightManager;
 using UnityEngine;
@@ -124,10 +126,10 @@ public class EnvironmentSDKSettingsHandler : MonoBehaviour
                 if (eventEnvironment.SelderexLiveEnvironmentData.version>=new Version("0.3.0"))
                 {
                     if (eventEnvironment.SelderexLiveEnvironmentData.envExpType ==
-                        EnvExperienceType.SinglePlayerExperience)
+                        EnvExperienceType.Virtual)
                     {
                         builderLightModifierAsker.ParseFromSDK_0_3_0(sdkLightSettings, 
-                            preferenceSettingType: LightPreferenceSetting.Dark);
+                            preferenceSettingType: LightPreferenceSetting.Off);
                     }
                     else
                     {
@@ -228,7 +230,7 @@ public class EnvironmentSDKSettingsHandler : MonoBehaviour
         // in.
         switch (EnvironmentManager.main.LastEnvironmentData.selderexLiveEnvironmentType)
         {
-            case EnvironmentType.Builder:
+            case EnvironmentType.BuilderFile:
                 var nftExperienceItems = eventEnvironment.gameObject.GetComponentsInChildren<EnvironmentNFTItem_Builder>(true);
                 EnvironmentNftHandler.main.SetExperienceNftItems_Builder(nftExperienceItems);
                 
@@ -236,7 +238,7 @@ public class EnvironmentSDKSettingsHandler : MonoBehaviour
             
             
             
-            case EnvironmentType.SDK:
+            case EnvironmentType.UnitySDKBundle:
                 // Unlike the earlier lookups, this search skips inactive children; with no asset
                 // the token items are left unchanged.
                 var selderexSdkAsset = eventEnvironment.GetComponentInChildren<BriviNix.SelderexAsset>();
