@@ -1,23 +1,10 @@
 // Stand-in for the engine's rendering members the builder file loader uses (UnityEngine.Material.mainTextureScale,
-// RenderTexture.GetTemporary/ReleaseTemporary, Mesh.uv/triangles): values kept; nothing is drawn.
+// Mesh.uv/triangles): values kept; nothing is drawn.
 namespace UnityEngine
 {
     public partial class Material
     {
         public Vector2 mainTextureScale { get; set; } = Vector2.one;
-    }
-
-    public partial class RenderTexture
-    {
-        /// <summary>A new render texture of the asked size (the stand-in keeps no pool).</summary>
-        public static RenderTexture GetTemporary(int width, int height, int depthBuffer)
-        {
-            return new RenderTexture(width, height, depthBuffer);
-        }
-
-        public static void ReleaseTemporary(RenderTexture temp)
-        {
-        }
     }
 
     public partial class Mesh
