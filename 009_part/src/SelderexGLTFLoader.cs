@@ -37,9 +37,6 @@ public class SelderexGLTFLoader : MonoBehaviour
     void Start()
     {
         Init();
-        m_GltfAsset.OnLoadingPercentage += GltfAsset_OnLoadingPercentage;
-        m_GltfAsset.OnLoadBufferPercentage += GltfAsset_OnLoadBufferPercentage;
-        m_GltfAsset.OnAnimationCurvePercentage += GltfAsset_OnAnimationCurvePercentage;
     }
 
     void OnDestroy()
@@ -99,6 +96,9 @@ public class SelderexGLTFLoader : MonoBehaviour
         }
 
         m_GltfAsset = m_GLTFastGameObject.AddComponent<GltfAsset>();
+        m_GltfAsset.OnLoadingPercentage += GltfAsset_OnLoadingPercentage;
+        m_GltfAsset.OnLoadBufferPercentage += GltfAsset_OnLoadBufferPercentage;
+        m_GltfAsset.OnAnimationCurvePercentage += GltfAsset_OnAnimationCurvePercentage;
         // Disables the component's own startup load so the only load is the explicit one below,
         // which uses the chosen defer agent.
         m_GltfAsset.LoadOnStartup = false;
