@@ -265,5 +265,143 @@ namespace Tests
                 Host.Reset();
             }
         }
+
+        // ---------- job 3: trackables, markers and AR light ----------
+
+        public class CountingAmountListener : MarkerAmountListener
+        {
+            public readonly List<bool> notZero = new List<bool>();
+            protected override void OnZeroMarkerFounds() { notZero.Add(false); }
+            protected override void OnNotZeroMarkerFounds() { notZero.Add(true); }
+        }
+
+        static bool Shown(GameObject go)
+        {
+            return go.GetComponent<MeshRenderer>().enabled && go.GetComponent<BoxCollider>().enabled;
+        }
+
+        [Fact]
+        public void TrackablesRegisterAndSwitchTheirContentAndMarkerManagerCountsThemForTheListeners()
+        {
+            Host.Reset();
+            FakeArManager fake = null;
+            FakeArSystem session = null;
+            TrackableEventHandler marker = null;
+            GameObject content = null;
+            ResetPositionOnMarkerLost follower = null;
+            CountingAmountListener amount = null;
+            Host.Build(() =>
+            {
+                Managers();
+                fake = FakeRig(true);
+                session = fake.GetComponentInChildren<FakeArSystem>();
+                session.useDefaultPlane = true;
+                session.defaultPlanePrefab = Host.NewPrefab("DefaultPlane", typeof(MeshRenderer), typeof(BoxCollider)).AddComponent<FakeArTrackableEventHandler>();
+                Set(session.defaultPlanePrefab, "_type", ArTrackableType.Plane);
+                new GameObject("TrackableManager", typeof(FakeTrackableManager));
+                Set(new GameObject("MarkerManager").AddComponent<MarkerManager>(), "trackableEvenHandlers", new TrackableEventHandler[0]);
+                marker = new GameObject("Marker", typeof(MeshRenderer), typeof(BoxCollider)).AddComponent<FakeArTrackableEventHandler>();
+                content = new GameObject("Content", typeof(MeshRenderer), typeof(BoxCollider), typeof(Canvas));
+                content.transform.SetParent(marker.transform, false);
+                follower = new GameObject("Follower").AddComponent<ResetPositionOnMarkerLost>();
+                follower.trackableEventHandler = marker;
+                follower.defaultPos = new Vector3(1f, 2f, 3f);
+                amount = new GameObject("MarkerAmount").AddComponent<CountingAmountListener>();
+            });
+            Host.Step(2);
+            TrackableManager trackables = TrackableManager.main;
+            MarkerManager markers = MarkerManager.main;
+            // The started session placed its default plane; it and the marker register and are found.
+            Assert.Equal(2, trackables.TrackableCount);
+            Assert.Same(session.defaultPlane, Assert.Single(trackables.GetPlaneTrackableEventHandlers()));
+            Assert.Equal(new Vector3(0f, 0f, 1.5f), session.defaultPlane.transform.position);
+            Assert.Equal(2, markers.MarkersFoundCount);
+            Assert.Same(session.defaultPlane, markers.LastMarkerFound);
+            Assert.Equal(new[] { true, true }, amount.notZero);
+            // Found: the content shows; the marker's own renderer and collider only with ShowMarker.
+            Assert.True(Shown(content) && content.GetComponent<Canvas>().enabled);
+            Assert.False(marker.GetComponent<MeshRenderer>().enabled || marker.GetComponent<BoxCollider>().enabled);
+            marker.ShowMarker = true;
+            Assert.True(Shown(marker.gameObject));
+
+            // Lost (the editor toggle stands in for a tracker): all hidden, the listener back in place.
+            follower.transform.position = Vector3.zero;
+            marker.setLost = true;
+            Validate(marker);
+            Assert.False(Shown(content) || content.GetComponent<Canvas>().enabled || marker.GetComponent<MeshRenderer>().enabled);
+            Assert.Equal(ARTrackableStatus.Lost, marker.TrackableStatus);
+            Assert.Equal(new Vector3(1f, 2f, 3f), follower.transform.position);
+            Assert.Equal(1, markers.MarkersFoundCount);
+            Assert.DoesNotContain(marker, markers.MarkersFound);
+            session.defaultPlane.setLost = true;
+            Validate(session.defaultPlane);
+            Assert.Equal(0, markers.MarkersFoundCount);
+            Assert.Equal(new[] { true, true, true, false }, amount.notZero);
+
+            // A re-run session puts a fresh default plane, and removing it puts another: one stays registered.
+            TrackableEventHandler first = session.defaultPlane;
+            fake.ReInitArSession();
+            Host.Step();
+            TrackableEventHandler second = session.defaultPlane;
+            trackables.RemoveTrackable(second);
+            Host.Step(2);
+            Assert.True(first == null && second == null && session.defaultPlane != null);
+            Assert.Equal(2, trackables.TrackableCount);
+            Assert.Same(session.defaultPlane, Assert.Single(trackables.GetPlaneTrackableEventHandlers()));
+            Assert.Empty(Host.Exceptions);
+            Host.Reset();
+        }
+
+        [Fact]
+        public void ArLightsAndTheReflectionProbeFollowTheLightManagersIntensity()
+        {
+            Host.Reset();
+            FakeArLightManager lights = null;
+            ReflectionProbe probe = null;
+            Light sceneLight = null, attached = null;
+            Host.Build(() =>
+            {
+                Managers();
+                FakeRig(true);
+                lights = new GameObject("ArLightManager").AddComponent<FakeArLightManager>();
+                lights.setAmbientLight = true;
+                GameObject probeObject = new GameObject("Probe", typeof(ReflectionProbe), typeof(ReflectionProbeArLightListener));
+                ReflectionProbeArLightListener listener = probeObject.GetComponent<ReflectionProbeArLightListener>();
+                Validate(listener);
+                listener.minIntensity = 0.2f;
+                probe = probeObject.GetComponent<ReflectionProbe>();
+                sceneLight = new GameObject("SceneLight", typeof(Light), typeof(ArLight)).GetComponent<Light>();
+                attached = new GameObject("Sun", typeof(Light)).GetComponent<Light>();
+                attached.intensity = 2f;
+            });
+            Host.Step();
+            // The simulated light estimate: fixed ambient gradient and reflections.
+            Assert.Same(lights, ArLightManager.main);
+            Assert.Equal(UnityEngine.Rendering.AmbientMode.Trilight, RenderSettings.ambientMode);
+            Assert.Equal(0.8f, RenderSettings.ambientSkyColor.r, 4);
+            Assert.Equal(0.7f, RenderSettings.ambientEquatorColor.g, 4);
+            Assert.Equal(0.2f, RenderSettings.ambientGroundColor.b, 4);
+            Assert.Equal(0.7f, RenderSettings.reflectionIntensity, 4);
+            ArLight sceneArLight = sceneLight.GetComponent<ArLight>();
+            Assert.True(ArLightManager.Contains(sceneArLight));
+
+            // A light attached through ArBridge after the start joins with its correction.
+            ArBridge.AttachArLight(attached.gameObject, attached, 0.5f);
+            Host.Step();
+            ArLight arLight = attached.GetComponent<ArLight>();
+            Assert.True(ArLightManager.Contains(arLight));
+            ArLightManager.main.LastIntensity = 0.5f;
+            Assert.Equal(0.6f, probe.intensity, 4);
+            Assert.Equal(1f, attached.intensity, 4);
+            ArLightManager.main.LastIntensity = 1f;
+            Assert.Equal(1f, probe.intensity, 4);
+            Assert.Equal(0.5f, attached.intensity, 4);
+            Assert.Equal(1f, sceneLight.intensity, 4);
+            Object.Destroy(attached.gameObject);
+            Host.Step();
+            Assert.False(ArLightManager.Contains(arLight));
+            Assert.Empty(Host.Exceptions);
+            Host.Reset();
+        }
     }
 }

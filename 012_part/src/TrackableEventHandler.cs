@@ -135,6 +135,7 @@ public abstract class TrackableEventHandler : MonoBehaviour
         }
 
         ArManager.ArStart -= OnArStart;
+        UnregisterToTrackableArSystemEvents();
     }
 
     protected virtual void Start()
