@@ -9,6 +9,7 @@ using StandInServer;
 using StandInSignIn;
 using UnityEngine;
 using UnityEngine.SceneManagement;
+using UnityEngine.UI;
 using Xunit;
 
 namespace Tests
@@ -93,6 +94,103 @@ namespace Tests
             Users.UpdateBalance();
             Until(() => Users.UserData.selderexTokenBalance.treasure_balance == 9f);
             Assert.Equal((12.5f, 3.25f), (Users.UserData.selderexTokenBalance.balanceSum, Users.UserData.selderexTokenBalance.selderexManagedBalance));
+        }
+
+        /// <summary>An asker of the project added like a scene holds it, asked once its Start has set its URL.</summary>
+        static T Ask<T>(Action<T> download, Func<T, bool> answered) where T : Component
+        {
+            var asker = new GameObject(typeof(T).Name).AddComponent<T>();
+            Host.Step();
+            download(asker);
+            Until(() => answered(asker));
+            return asker;
+        }
+
+        [Fact]
+        public void UserLookUpTermsAndMarketplaceLinksWithLoginToken()
+        {
+            Assert.True(Boot());
+            // a guest has no marketplace token: the page opens without one
+            MarketplaceManager.main.OpenExternalURLWithLogin(url + "shop", false);
+            Until(() => Host.OpenedUrls.Count == 1);
+            Assert.Equal(url + "shop", Host.OpenedUrls[0]);
+
+            EmailLogin("marco@example.test", "marco-secret");
+            var users = Ask<SelderexUsersInfoAsker>(a => a.Download(new[] { "0b5e2a8c-1f3d-4c8e-9a61-3c2f6d7e8a01", "nobody", Users.UserData.Uuid }), a => a.lastDataRecived.result);
+            Assert.Equal(new[] { "Anna Rossi", "Marco Bianchi" }, users.lastDataRecived.users.Select(u => u.public_name));
+
+            bool? terms = null;
+            Ask<UserTermsAsker>(a => { a.LastDataRecivedChanged += ok => terms = ok && a.lastDataRecived.result; a.Download(false, UserTermsType.M2E); }, a => terms != null);
+            Assert.True(terms);
+            bool loaded = false;
+            Users.LoadData(() => loaded = true);
+            Until(() => loaded);
+            Assert.False(Users.UserData.termsMappingAccepted);
+            Assert.True(Users.UserData.termsAppLoginAccepted);
+
+            // the profile page opens with a one-use marketplace token that logs in as the same user
+            bool? opened = null;
+            MarketplaceManager.main.OpenLoggedAccountOnMarketplace((ok, message) => opened = ok, MarketplaceManager.ProfileTab.MappingsRewards);
+            Until(() => opened != null);
+            string page = Host.OpenedUrls.Last();
+            Assert.StartsWith(url + "marketplace/login-token?action=profile&token=mkt-", page);
+            Assert.EndsWith("&connect-wallet=false&profile-tab=mappings-rewards", page);
+            string token = page.Split("token=")[1].Split('&')[0];
+            MarketplaceLoginTokenAskerData login = default;
+            MarketplaceManager.main.AskForAMarketplaceLoginToken(token, (ok, data) => login = data, true);
+            Until(() => login.user_uuid != null);
+            Assert.Equal(Users.UserData.Uuid, login.user_uuid);
+            // used once: a second exchange fails with the server's error in a dialog
+            MarketplaceManager.main.AskForAMarketplaceLoginToken(token, (ok, data) => login = data, true);
+            Until(() => !login.result);
+            Assert.Equal("Invalid or used login token", LastDialog.text);
+
+            MarketplaceManager.main.OpendLandInSite("8f2a", "77");
+            Until(() => Host.OpenedUrls.Count == 3);
+            Assert.Matches("^" + url + "marketplace//lands/77\\?login-token=mkt-[0-9a-f]+&action=map-land&connect-wallet=false$", Host.OpenedUrls[2]);
+        }
+
+        [Fact]
+        public void LocalizedStringsOfEachGroupFollowChangeLanguage()
+        {
+            Assert.True(Boot());
+            Enum[] keys = { GenericStringKey.Languages, SelderexLiveStringKey.EnterInSelderexLive, TreasureStringKey.Subscribe, SelderexARExpStringKey.OpenNewContentTitle,
+                SelderexCommunityStringKey.SearchDotDotDot, CollectiblesStringKey.CollectibleLabel, SelderexExperiencesStringKey.Featured, NFTStringKey.OpenInAr,
+                Map2EarnStringKey.MapToEarnLabel, TooltipStringKey.TooltipMicrophone, ClothesStringKey.Male, BroadcastStringKey.Broadcast_Username,
+                ParlAIStringKey.ParlAISelectAI, MainAppStringKey.FirstOpeningPopUp_Title, ProfileStringKey.WalletConnect, DialogsStringKey.Title_Error };
+            var holder = new GameObject("labels");
+            var data = keys.Select(k =>
+            {
+                var d = (StringKeyData)holder.AddComponent(typeof(StringKeyData).Assembly.GetType(k.GetType().Name + "Data"));
+                d.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).First(f => f.FieldType == k.GetType()).SetValue(d, k);
+                return d;
+            }).ToList();
+            Assert.Equal(LoginScenes.GroupManagers.Keys.OrderBy(g => g), data.Select(d => d.GroupStringKeyDataType).OrderBy(g => g));
+            string[] Expected(string lang) => keys.Select(k => System.Xml.Linq.XDocument.Load(Path.Combine(server.DataFolder, "public/localization/selderex", lang + ".xml"))
+                .Descendants("string").First(e => (string)e.Attribute("name") == k.ToString()).Value).ToArray();
+            Assert.Equal(Expected("en"), data.Select(LocalizedStringsManager.main.GetString));
+
+            var label = new GameObject("label", typeof(Text), typeof(GenericStringKeyData));
+            label.GetComponent<GenericStringKeyData>().genericStringKey = GenericStringKey.Language;
+            var listener = label.AddComponent<TextStringKeyLanguageListener>();
+            listener.stringKeyData = label.GetComponent<GenericStringKeyData>();
+            listener.toUpper = true;
+            Host.Step();
+            Assert.Equal("LANGUAGE", label.GetComponent<Text>().text);
+
+            var heard = new System.Collections.Generic.List<string>();
+            Action<Language> will = l => heard.Add("will " + l + " from " + LanguagesManager.main.ActualLanguage), changed = l => heard.Add("changed " + l);
+            LanguagesManager.LanguageWillChanged += will;
+            LanguagesManager.LanguageChanged += changed;
+            LanguagesManager.main.ChangeLanguage(Language.It);
+            LanguagesManager.main.ChangeLanguage(Language.It);
+            Until(() => label.GetComponent<Text>().text == "LINGUA" && LocalizedStringsManager.main.GetString(data[0]) == Expected("it")[0]);
+            LanguagesManager.LanguageWillChanged -= will;
+            LanguagesManager.LanguageChanged -= changed;
+            Assert.Equal(new[] { "will It from En", "changed It" }, heard.Take(2));
+            Assert.Single(heard, h => h.StartsWith("will"));
+            Assert.Equal(Expected("it"), data.Select(LocalizedStringsManager.main.GetString));
+            Assert.Equal("it", PlayerPrefs.GetString("Language"));
         }
 
         [Theory]
