@@ -5,22 +5,20 @@ using UnityEngine.SceneManagement;
 /// <summary>
 /// Puts the content of a Unity-bundle environment (the roots of its additive scene, or its
 /// instantiated prefab) under the OverEnvironment's content root, keeping their local poses, and
-/// hands the environment the spawn points found there. Registers itself with the environments
-/// provider on Start, like EnvBuilderLoader.
+/// hands the environment the spawn points found there. EnvironmentsProvider makes one in Awake.
 /// </summary>
 public class EnvBriviNixLoader : MonoBehaviour, IEnvBriviNixLoader
 {
-    void Start()
-    {
-        EnvironmentsProvider.main.briviNixEnvLoader = this;
-    }
-
     public void LoadSDKEnvScene(OverEnvironment overEnvironment, EnvironmentData selderexLiveEnvironmentData)
     {
         Scene scene = SceneManager.GetSceneByName(overEnvironment.sceneName);
         foreach (GameObject root in scene.GetRootGameObjects())
         {
-            AddContent(root, overEnvironment);
+            // the environment itself is made while this scene is the active one
+            if (root != overEnvironment.gameObject)
+            {
+                AddContent(root, overEnvironment);
+            }
         }
     }
 

@@ -66,6 +66,7 @@ public class EnvironmentsProvider : MonoBehaviour
     protected void Awake()
     {
         main = this;
+        briviNixEnvLoader = gameObject.AddComponent<EnvBriviNixLoader>();
 
         ReadPrefList();
         DeleteFromLastGLBList();
