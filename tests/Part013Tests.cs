@@ -89,15 +89,19 @@ namespace Tests
             return data;
         }
 
-        static List<string> changes = new List<string>();
+        static readonly List<string> changes = new List<string>();
+
+        static Part013Tests()
+        {
+            EnvironmentManager.OverEnvironmentWillChange += e => changes.Add("will:" + (e != null));
+            EnvironmentManager.OverEnvironmentChanging += e => changes.Add("changing:" + (e != null));
+            EnvironmentManager.OverEnvironmentChanged += e => changes.Add("changed:" + (e != null));
+        }
 
         /// <summary>An asker for the environment asked of the manager; the manager's change events recorded.</summary>
         static EnvironmentAsker Ask(EnvironmentData data)
         {
             changes.Clear();
-            EnvironmentManager.OverEnvironmentWillChange += e => changes.Add("will:" + (e != null));
-            EnvironmentManager.OverEnvironmentChanging += e => changes.Add("changing:" + (e != null));
-            EnvironmentManager.OverEnvironmentChanged += e => changes.Add("changed:" + (e != null));
             var asker = new GameObject("Asker").AddComponent<EnvironmentAsker>();
             asker.selderexLiveEnvironmentData = data;
             EnvironmentManager.main.AskForEnvironment(asker);
