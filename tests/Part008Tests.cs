@@ -167,5 +167,111 @@ namespace Tests
             Assert.False(Physics.GetIgnoreLayerCollision(player, 0));
             Assert.Empty(Host.Exceptions);
         }
+
+        // ---------- job 5: touch control of the view ----------
+
+        OverInputAndControllerControlCenter center;
+        ArCameraScreenTouchBehaviour rotation;
+
+        /// <summary>The avatar scene (not moving the camera) with touch input on the AR camera and the
+        /// control center over its two touch behaviours.</summary>
+        void BuildTouchScene()
+        {
+            BuildScene(OverLiveControllerMode.ControllerFollowDirectlyInputs_ButDontUpdateCameraPose, InputType.External, ar =>
+            {
+                cam.gameObject.AddComponent<LorlaRo.Common.InputManager>();
+                cam.gameObject.AddComponent<TouchManager>();
+                new GameObject("DeviceOrientation", typeof(LorlaRo.Core.DeviceOrientationManager));
+                center = new GameObject("ControlCenter").AddComponent<OverInputAndControllerControlCenter>();
+                Set(center, "touchPlayerMovement", new GameObject("TouchMovement").AddComponent<SelderexExperiencePlayerMovement>());
+                rotation = new GameObject("TouchRotation").AddComponent<ArCameraScreenTouchBehaviour>();
+                rotation.rotateOnDrag = true;
+                Set(center, "touchPlayerRotation", rotation);
+            });
+        }
+
+        static readonly Vector2 Middle = new Vector2(540, 960);
+
+        /// <summary>Fingers down at the given positions, moved by step each frame, then lifted.</summary>
+        static void Drag(int frames, Vector2 step, params Vector2[] fingers)
+        {
+            for (int i = 0; i < frames; i++)
+            {
+                Vector2[] at = new Vector2[fingers.Length];
+                for (int f = 0; f < fingers.Length; f++)
+                {
+                    at[f] = fingers[f] + step * i;
+                }
+                Input.SetTouchPositions(at);
+                Host.Step();
+            }
+            Input.ClearTouches();
+            Host.Step();
+        }
+
+        [Fact]
+        public void ControlCenterSwitchesTouchPanAndTwistAgainstDragRotationWithItsLock()
+        {
+            BuildTouchScene();
+            List<bool> placement = new List<bool>();
+            center.IsEnvPlacementEnabledChanged += placement.Add;
+
+            // Placement on, rotation off: one finger pans the camera space against the drag, half a
+            // metre a frame for 30 px, on the ground plane.
+            center.DeactivateArCameraScreenTouchRotation();
+            center.ActivateEnvironmentPlacement();
+            Drag(10, new Vector2(-30, 0), Middle);
+            Assert.Equal(new Vector3(4.5f, 0, 0), pivot.position);
+            Assert.Equal(0f, Yaw(pivot), 3);
+            // A pan that would leave distanceLimit (20 m) around the reference is dropped.
+            Drag(60, new Vector2(-30, 0), Middle);
+            Assert.InRange(pivot.position.x, 19f, 20f);
+
+            // Two fingers twisting counter-clockwise turn it to the right, without moving it.
+            Vector3 before = pivot.position;
+            for (int i = 0; i < 6; i++)
+            {
+                float a = i * 10 * Mathf.Deg2Rad;
+                Vector2 arm = new Vector2(Mathf.Cos(a), Mathf.Sin(a)) * 200;
+                Input.SetTouchPositions(Middle - arm, Middle + arm);
+                Host.Step();
+            }
+            Input.ClearTouches();
+            Host.Step();
+            Assert.InRange(Yaw(pivot), 40f, 120f);
+            Assert.Equal(before, pivot.position);
+
+            // Rotation on, placement off: a drag right turns the yaw by 1000 * dragRotSpeed degrees
+            // a screen width, and no longer pans.
+            center.DeactivateEnvironmentPlacement();
+            center.ActivateArCameraScreenTouchRotation();
+            Assert.Equal(new[] { true, false }, placement);
+            Assert.False(center.IsEnvPlacementEnabled);
+            float yaw = Yaw(pivot);
+            Drag(10, new Vector2(20, 0), Middle);
+            Assert.Equal(yaw + 9 * 20 * 100f / Screen.width, Yaw(pivot), 2);
+            Assert.Equal(before, pivot.position);
+
+            // A long press without drag locks the rotation until the finger lifts.
+            yaw = Yaw(pivot);
+            Drag(20, Vector2.zero, Middle);
+            Assert.Equal(yaw, Yaw(pivot), 3);
+            Input.SetTouchPositions(Middle);
+            Host.Step(20);
+            Drag(10, new Vector2(20, 0), Middle);
+            Assert.Equal(yaw, Yaw(pivot), 3);
+            Drag(10, new Vector2(-20, 0), Middle);
+            Assert.Equal(yaw - 9 * 20 * 100f / Screen.width, Yaw(pivot), 2);
+
+            // LockRotaton holds until UnlockRotaton.
+            rotation.LockRotaton();
+            yaw = Yaw(pivot);
+            Drag(10, new Vector2(20, 0), Middle);
+            Assert.Equal(yaw, Yaw(pivot), 3);
+            rotation.UnlockRotaton();
+            Drag(10, new Vector2(20, 0), Middle);
+            Assert.NotEqual(yaw, Yaw(pivot), 1);
+            Assert.Empty(Host.Exceptions);
+        }
     }
 }
