@@ -1,0 +1,96 @@
+// Stand-in backend: land parcels (MWS api/v1/app/land, field hex_id: the parcel, its owner and its scans), the
+// builder projects published on a land (MWS api/v1/builder/project/land/{hexId}), the media of their builder
+// files (/lands/files/) and NFT details asked with a GET. Data: data/lands/lands.json (owner and mapper uuids of
+// data/users.json) and data/lands/files/; "{base}/" in them stands for this server's base URL.
+using System.IO;
+using System.Linq;
+using System.Text.Json.Nodes;
+
+namespace StandInServer
+{
+    public partial class BackendServer
+    {
+        private JsonObject LandByHex(string hexId)
+        {
+            return (JsonObject)Json("lands/lands.json")["lands"].AsArray().FirstOrDefault(l => (string)l["hex_id"] == hexId);
+        }
+
+        /// <summary>The public profile of a user of users.json, or null.</summary>
+        private JsonObject PublicUser(string uuid)
+        {
+            var user = uuid == null ? null : UserById(uuid);
+            return user == null ? null : new JsonObject
+            {
+                ["uuid"] = (string)user["uuid"], ["username"] = (string)user["username"],
+                ["public_name"] = (string)user["public_name"], ["user_pic_url"] = BaseUrl + (string)user["user_pic_url"]
+            };
+        }
+
+        /// <summary>
+        /// The parcel with the asked hex_id: its owner's profile, user_perspective 1 when the Authorization
+        /// token's account owns it, and its scans with their mappers; 404 if unknown.
+        /// </summary>
+        [Route("GET", "/api/v1/app/land")]
+        private Response Land(Request r)
+        {
+            var land = LandByHex(r["hex_id"]);
+            if (land == null)
+            {
+                return Response.Json(new JsonObject { ["result"] = false, ["message"] = "No land with hex id " + r["hex_id"] }, 404);
+            }
+            var answer = (JsonObject)JsonNode.Parse(WithBase(land.ToJsonString()));
+            string owner = (string)answer["owner_uuid"];
+            answer.Remove("owner_uuid");
+            answer.Remove("project_publications");
+            answer["user"] = PublicUser(owner);
+            var caller = UserByToken(r.Header("Authorization"));
+            answer["user_perspective"] = caller != null && (string)caller["uuid"] == owner ? 1 : 0;
+            foreach (JsonObject scan in answer["mappings"].AsArray())
+            {
+                scan["user_mapper"] = PublicUser((string)scan["mapper_uuid"]);
+                scan.Remove("mapper_uuid");
+                scan["hex_id"] = (string)answer["hex_id"];
+                scan["sentence_id"] = (string)answer["sentence_id"];
+            }
+            answer["result"] = true;
+            answer["message"] = "";
+            return Response.Json(answer);
+        }
+
+        /// <summary>The builder projects published on the land; result false with a message for an unknown hex.</summary>
+        [Route("POST", "/api/v1/builder/project/land/{hexId}")]
+        private Response BuilderProjectsOfLand(Request r)
+        {
+            var land = LandByHex(r["hexId"]);
+            if (land == null)
+            {
+                return Response.Json(new JsonObject { ["result"] = false, ["message"] = "No land with hex id " + r["hexId"] });
+            }
+            return Response.Json(new JsonObject
+            {
+                ["result"] = true, ["message"] = "",
+                ["project_publications"] = JsonNode.Parse(WithBase(land["project_publications"].ToJsonString()))
+            });
+        }
+
+        /// <summary>NFTSingleAsker asks for an NFT's details with a GET (its default verb): the same answer as the POST.</summary>
+        [Route("GET", "/api/v1/user/nft")]
+        private Response NftDetailsByGet(Request r)
+        {
+            return NftDetails(r);
+        }
+
+        /// <summary>A file of data/lands/files; a .selderex builder file is sent with its URLs on this server.</summary>
+        [Route("GET", "/lands/files/{*rest}")]
+        private Response LandFile(Request r)
+        {
+            string root = Path.GetFullPath(DataPath("lands/files"));
+            string full = Path.GetFullPath(Path.Combine(root, r["rest"] ?? ""));
+            if (!full.StartsWith(root + Path.DirectorySeparatorChar) || !System.IO.File.Exists(full))
+            {
+                return Response.Json(new JsonObject { ["result"] = false, ["message"] = "Not found: " + r["rest"] }, 404);
+            }
+            return full.EndsWith(".selderex") ? Response.Text(WithBase(System.IO.File.ReadAllText(full)), 200, "application/json") : Response.File(full);
+        }
+    }
+}
