@@ -121,8 +121,8 @@ public class EnvironmentSDKSettingsHandler : MonoBehaviour
                 var sdkLightSettings = selderexSDKAsset.selderexLightModifierData;
                 var builderLightModifierAsker = selderexSDKAsset.gameObject.AddComponent<LightModifierAsker>();
 
-                // Data version 0.3.0 or later uses the newer parser; single-player experiences get
-                // the Dark light preference, others the parser's default.
+                // Data version 0.3.0 or later uses the newer parser; single-player (virtual) experiences get
+                // the dark (Off) default light, others the parser's default.
                 if (eventEnvironment.SelderexLiveEnvironmentData.version>=new Version("0.3.0"))
                 {
                     if (eventEnvironment.SelderexLiveEnvironmentData.envExpType ==
