@@ -121,8 +121,12 @@ namespace Tests
                 Assert.Same(gyro, ArManager.main);
                 Assert.Equal(ARSessionStatus.Paused, gyro.ArSessionStatus);
                 Assert.False(ArBridge.IsArStarted());
+                // Without a supported main system, enabling it changes nothing.
+                systems.EnableMainArSystem(true, false, false);
+                Assert.Same(gyro, ArManager.main);
 
                 // The app enables it, with the camera feed and the skybox: the session starts.
+                gyro.ArCamera.fieldOfView = 50f;
                 systems.EnableSecondaryArSystem(true, true, true);
                 Host.Step(2);
                 Assert.Equal(ARSessionStatus.Started, gyro.ArSessionStatus);
@@ -138,12 +142,19 @@ namespace Tests
                 Assert.True(Vector3.Distance(Vector3.down, gyro.ArCamera.transform.forward) < 1e-4f);
                 Assert.True(gyro.IsSkyBoxEnabled);
                 Assert.Equal(CameraClearFlags.Depth, gyro.ArCamera.clearFlags);
+                Assert.Equal(50f, gyro.ArCamera.GetComponentInChildren<ARSkyBoxCamera>().camera.fieldOfView);
                 // The feed plays, sized to its 4:3 frames over the 600 high canvas.
                 OnlyGyroArCamera feed = gyro.onlyGyroArCamera;
                 Assert.True(feed.canvasRectTrans.gameObject.activeSelf);
                 Assert.Same(feed.rawImage.texture, feed.quadMaterial.mainTexture);
                 Assert.Equal(800f, feed.rawImageRectTrans.rect.width, 3);
                 Assert.Equal(600f, feed.rawImageRectTrans.rect.height, 3);
+                // World canvases placed now take the AR camera; the updater's one follows later changes.
+                Canvas placed = new GameObject("Placed", typeof(Canvas), typeof(SelderexArWorldCanvas)).GetComponent<Canvas>();
+                Canvas follows = new GameObject("Follows", typeof(Canvas), typeof(WorldCanvasArCameraUpdater)).GetComponent<Canvas>();
+                Host.Step();
+                Assert.Same(gyro.ArCamera, placed.worldCamera);
+                Assert.Same(gyro.ArCamera, follows.worldCamera);
 
                 // Enabled inactive, without feed or skybox: the session pauses.
                 systems.EnableSecondaryArSystem(false, false, false);
@@ -166,6 +177,8 @@ namespace Tests
                 Assert.Equal(ARSessionStatus.Started, fake.ArSessionStatus);
                 Assert.Equal(2, bridgeStarted);
                 Assert.Same(fake.ArCamera, ArBridge.ActualArCamera);
+                Assert.Same(fake.ArCamera, follows.worldCamera);
+                Assert.Same(gyro.ArCamera, placed.worldCamera);
                 Assert.True(poses >= 1);
                 Assert.Equal(20f, fake.ArCamera.transform.localEulerAngles.y, 3);
 

@@ -14,6 +14,11 @@ public class ARSkyBoxCamera : MonoBehaviour
         {
             UpdateFieldOfView();
         }
+        else if (started)
+        {
+            // Re-enabled before AR started: OnDisable dropped the subscription Start made.
+            ArManager.ArStart += OnArStart;
+        }
     }
 
     private void OnDisable()
