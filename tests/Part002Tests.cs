@@ -193,6 +193,105 @@ namespace Tests
             Assert.Equal("it", PlayerPrefs.GetString("Language"));
         }
 
+        static string Loaded => string.Join(",", Enumerable.Range(0, SceneManager.sceneCount).Select(i => SceneManager.GetSceneAt(i).name));
+
+        [Fact]
+        public void ChangeSceneManagerAndAdditiveLightingScenes()
+        {
+            Host.RegisterScene("SelderexLive", () => new GameObject("Live"));
+            Host.RegisterScene("CityLight", () => new GameObject("City Light", typeof(Light)));
+            Host.RegisterScene("NightLight", () => new GameObject("Night Light", typeof(Light)));
+            Assert.True(Boot());
+            var switcher = AdditiveSceneSwitcher.main;
+            // the default lighting scene comes with the home scene
+            Until(() => switcher.actualLightingScenesName != "" && !switcher.IsSwitchingAdditiveScene);
+            Assert.Equal("Main,SimpleLightScene", Loaded);
+
+            var done = new System.Collections.Generic.List<string>();
+            switcher.ChangeLightData("CityLight", () => done.Add("city"));
+            switcher.ChangeLightData("SimpleLightScene", () => done.Add("default"));
+            switcher.ChangeLightData("NightLight", () => done.Add("night"));
+            Until(() => !switcher.IsSwitchingAdditiveScene);
+            Assert.Equal(new[] { "city", "night" }, done);
+            Assert.Equal(("Main,NightLight", "NightLight"), (Loaded, SceneManager.GetActiveScene().name));
+            switcher.UnloadSceneData("NightLight", () => done.Add("unloaded"));
+            Until(() => done.Count == 3);
+            Assert.Equal(("Main,SimpleLightScene", "SimpleLightScene"), (Loaded, switcher.actualLightingScenesName));
+
+            // a scene change: Changing then Changed; lighting follows only into the home scene
+            var statuses = new System.Collections.Generic.List<string>();
+            Action<ChangeSceneStatus, SceneName> seen = (st, sc) => statuses.Add(st + " " + sc);
+            ChangeSceneManager.ChangeSceneStatusChanged += seen;
+            ChangeSceneManager.main.ChangeScene(SceneName.SelderexLive);
+            Until(() => ChangeSceneManager.main.ChangeSceneStatus == ChangeSceneStatus.Changed);
+            Host.Step(5);
+            Assert.Equal(("SelderexLive", SceneName.SelderexLive, ""), (Loaded, ChangeSceneManager.main.ActualScene, switcher.actualLightingScenesName));
+            ChangeSceneManager.main.ChangeScene(SceneName.Main, async: true, allowSceneActivation: false);
+            Host.Step(10);
+            Assert.Equal("SelderexLive", SceneManager.GetActiveScene().name);
+            ChangeSceneManager.main.AllowSceneChange();
+            Until(() => Loaded == "Main,SimpleLightScene");
+            ChangeSceneManager.ChangeSceneStatusChanged -= seen;
+            Assert.Equal(new[] { "Changing SelderexLive", "Changed SelderexLive", "Changing Main", "Changed Main" }, statuses);
+        }
+
+        [Fact]
+        public void OrientationEventsReachActivablesAndRotators()
+        {
+            Assert.True(Boot());
+            Input.deviceOrientation = DeviceOrientation.Portrait;
+            OrientationActivable shown = null;
+            OrientationRotatorAndLocator rotator = null;
+            Host.Build(() =>
+            {
+                // a turning frame, the panel fading inside it, and the panel's activable on the frame
+                var frame = new GameObject("Frame", typeof(RectTransform), typeof(ActivableCanvasFadeView));
+                var panel = new GameObject("Panel", typeof(RectTransform), typeof(CanvasGroup), typeof(CanvasFadeView));
+                panel.transform.SetParent(frame.transform);
+                frame.GetComponent<ActivableCanvasFadeView>().view = panel.GetComponent<CanvasFadeView>();
+                shown = new GameObject("OnlyInPortrait").AddComponent<OrientationActivable>();
+                shown.activable = frame.GetComponent<ActivableCanvasFadeView>();
+                shown.Set("orientationCanvasGroup", new System.Collections.Generic.List<OrientationActivationData> { new OrientationActivationData { deviceOrientation = DeviceOrientation.Portrait, active = true }, new OrientationActivationData { deviceOrientation = DeviceOrientation.LandscapeLeft } });
+                rotator = frame.AddComponent<OrientationRotatorAndLocator>();
+                rotator.useActivable = true;
+                rotator.activable = (ActivableCanvasFadeView)shown.activable;
+                rotator.Set("orientationRotations", new System.Collections.Generic.List<OrientationRotatorAndLocator.OrientationRotation> {
+                    new OrientationRotatorAndLocator.OrientationRotation { deviceOrientation = DeviceOrientation.Portrait },
+                    new OrientationRotatorAndLocator.OrientationRotation { deviceOrientation = DeviceOrientation.LandscapeRight, eulers = new Vector3(0, 0, 90), setAlsoPos = true, pos = new Vector3(40, 0, 0) } });
+            });
+            var fade = (ActivableCanvasFadeView)shown.activable;
+            Until(() => fade.Status == ActivationStatus.Active);
+
+            Input.deviceOrientation = DeviceOrientation.LandscapeLeft;
+            Until(() => fade.Status == ActivationStatus.Deactive);
+            Input.deviceOrientation = DeviceOrientation.FaceUp;   // not considered: nothing moves
+            Host.Step(3);
+            Assert.Equal(DeviceOrientation.LandscapeLeft, DeviceOrientationManager.main.ActualDeviceOrientation);
+            // the rotator fades out, turns and moves, then fades back in
+            Input.deviceOrientation = DeviceOrientation.Portrait;
+            Until(() => fade.Status == ActivationStatus.Active);
+            Input.deviceOrientation = DeviceOrientation.LandscapeRight;
+            Host.Step();
+            Assert.Equal((ActivationStatus.Deactivating, 0f), (fade.Status, rotator.transform.localEulerAngles.z));
+            Until(() => fade.Status == ActivationStatus.Active);
+            Assert.Equal((90f, 40f), (Mathf.Round(rotator.transform.localEulerAngles.z), ((RectTransform)rotator.transform).anchoredPosition.x));
+            rotator.ForcePosRot(new Vector3(5, 0, 0), new Vector3(0, 0, 45));
+            Input.deviceOrientation = DeviceOrientation.Portrait;
+            Until(() => fade.Status == ActivationStatus.Active);
+            Assert.Equal((45f, 5f), (Mathf.Round(rotator.transform.localEulerAngles.z), ((RectTransform)rotator.transform).anchoredPosition.x));
+
+            var screen = new System.Collections.Generic.List<string>();
+            ScreenOrientationManager.OrientationChanged now = o => screen.Add("now " + o), later = o => screen.Add("later " + o);
+            ScreenOrientationManager.orientationChanged += now;
+            ScreenOrientationManager.orientationChangedLastFrame += later;
+            ScreenOrientationManager.main.SetScreenOrientation(ScreenOrientation.LandscapeRight);
+            Host.Step(3);
+            ScreenOrientationManager.orientationChanged -= now;
+            ScreenOrientationManager.orientationChangedLastFrame -= later;
+            Assert.Equal(new[] { "now LandscapeRight", "later LandscapeRight" }, screen);
+            Assert.True(Screen.autorotateToLandscapeRight && !Screen.autorotateToPortrait);
+        }
+
         [Theory]
         [InlineData("none", null, true, null)]
         [InlineData("none", "tok-anna-saved", true, "anna")]
