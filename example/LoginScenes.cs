@@ -104,10 +104,8 @@ namespace Example
             marketplace.GetComponent<MarketplaceManager>().marketplaceTokenAsker = marketplace.GetComponent<MarketplacePWSTokenAsker>();
             marketplace.GetComponent<MarketplaceManager>().marketplaceLoginTokenAsker = marketplace.GetComponent<MarketplaceLoginTokenAsker>();
 
-            New("DeviceOrientationManager", typeof(DeviceOrientationManager)).GetComponent<DeviceOrientationManager>().ConsideredOrientations =
-                new[] { DeviceOrientation.Portrait, DeviceOrientation.LandscapeLeft, DeviceOrientation.LandscapeRight };
-            New("ScreenOrientationManager", typeof(ScreenOrientationManager)).GetComponent<ScreenOrientationManager>().ConsideredOrientations =
-                new[] { ScreenOrientation.Portrait, ScreenOrientation.LandscapeLeft, ScreenOrientation.LandscapeRight };
+            New("DeviceOrientationManager", typeof(DeviceOrientationManager));
+            New("ScreenOrientationManager", typeof(ScreenOrientationManager));
             New("PermissionManager", typeof(PermissionManager));
             New("SecurityManager", typeof(SecurityManager));
         }

@@ -14,8 +14,12 @@ namespace Example
             {
                 case "login":
                     return LoginStart.Run(args);
+                case "light":
+                    return LightStart.Run(args);
+                case "videomaker":
+                    return VideoMakerStart.Run(args);
                 default:
-                    Console.Error.WriteLine("usage: dotnet run --project example -- login");
+                    Console.Error.WriteLine("usage: dotnet run --project example -- login | light <hexId> | videomaker --hexId <id> --outputFolderPath <dir>");
                     return 2;
             }
         }

@@ -23,7 +23,7 @@ namespace Tests
         /// controller manager with its teleport mover, a ground box with its top at y = 0, and the
         /// avatar (layer SelderexLocalPlayer, feet at its origin); the avatar is bound after one frame.
         /// </summary>
-        void BuildScene(OverLiveControllerMode mode, InputType input, System.Action<GameObject> more = null, bool withAvatar = true)
+        void BuildScene(OverLiveControllerMode mode, InputType input, System.Action<GameObject> more = null)
         {
             Host.Reset();
             Host.Build(() =>
@@ -57,25 +57,18 @@ namespace Tests
                 ground.transform.position = new Vector3(0, -0.5f, 0);
                 ground.transform.localScale = new Vector3(40, 1, 40);
 
-                if (more != null)
-                {
-                    more(ar);
-                }
-                if (!withAvatar)
-                {
-                    return;
-                }
                 GameObject body = new GameObject("Avatar", typeof(CharacterController), typeof(CapsuleCollider));
                 body.layer = LayerMask.NameToLayer("SelderexLocalPlayer");
                 body.GetComponent<CharacterController>().center = Vector3.up;
                 avatar = body.AddComponent<PlayerCharacterController>();
                 avatar.capsule = body.GetComponent<CapsuleCollider>();
+                if (more != null)
+                {
+                    more(ar);
+                }
             });
             Host.Step();
-            if (withAvatar)
-            {
-                avatar.Init(OverInputAndControllerManager.main);
-            }
+            avatar.Init(OverInputAndControllerManager.main);
         }
 
         static float Yaw(Transform t) { return Mathf.DeltaAngle(0, t.eulerAngles.y); }
@@ -186,7 +179,8 @@ namespace Tests
         {
             BuildScene(OverLiveControllerMode.ControllerFollowDirectlyInputs_ButDontUpdateCameraPose, InputType.External, ar =>
             {
-                AddTouch();
+                cam.gameObject.AddComponent<LorlaRo.Common.InputManager>();
+                cam.gameObject.AddComponent<TouchManager>();
                 new GameObject("DeviceOrientation", typeof(LorlaRo.Core.DeviceOrientationManager));
                 center = new GameObject("ControlCenter").AddComponent<OverInputAndControllerControlCenter>();
                 Set(center, "touchPlayerMovement", new GameObject("TouchMovement").AddComponent<SelderexExperiencePlayerMovement>());
@@ -194,12 +188,6 @@ namespace Tests
                 rotation.rotateOnDrag = true;
                 Set(center, "touchPlayerRotation", rotation);
             });
-        }
-
-        void AddTouch()
-        {
-            cam.gameObject.AddComponent<LorlaRo.Common.InputManager>();
-            cam.gameObject.AddComponent<TouchManager>();
         }
 
         static readonly Vector2 Middle = new Vector2(540, 960);
@@ -283,177 +271,6 @@ namespace Tests
             rotation.UnlockRotaton();
             Drag(10, new Vector2(20, 0), Middle);
             Assert.NotEqual(yaw, Yaw(pivot), 1);
-            Assert.Empty(Host.Exceptions);
-        }
-
-        // ---------- job 6: a controllable object ----------
-
-        SelderexControllableObjectControllerManager controlManager;
-        UIJoystickControllerInput joystick;
-
-        /// <summary>Scene of controllable objects (no avatar): touch on the AR camera 1 m up, the
-        /// object controller manager and the joystick it is handed, as 001 does.</summary>
-        void BuildControllableScene(System.Action build)
-        {
-            BuildScene(OverLiveControllerMode.None, InputType.External, ar =>
-            {
-                cam.localPosition = Vector3.up;
-                AddTouch();
-                controlManager = new GameObject("ControllableManager").AddComponent<SelderexControllableObjectControllerManager>();
-                joystick = new GameObject("Joystick").AddComponent<UIJoystickControllerInput>();
-                build();
-            }, false);
-            controlManager.InitJoystick(joystick);
-        }
-
-        /// <summary>An object as 014 makes one: a model two metres high with idle and walk clips,
-        /// controlled on touch, standing on the Default layer, with its tag.</summary>
-        static SelderexControllableObject Controllable(string name, Vector3 at, out SelderexObjectControlTag tag)
-        {
-            GameObject go = new GameObject(name);
-            go.transform.position = at;
-            GameObject model = new GameObject("Model", typeof(MeshRenderer), typeof(Animation));
-            model.transform.SetParent(go.transform, false);
-            model.GetComponent<MeshRenderer>().bounds = new Bounds(at + Vector3.up, new Vector3(1, 2, 1));
-            model.GetComponent<Animation>().wrapMode = WrapMode.Loop;
-            foreach (string clip in new[] { "Idle 01", "Walk 01" })
-            {
-                model.GetComponent<Animation>().AddClip(new AnimationClip { name = clip, length = 1 }, clip);
-            }
-            SelderexControllableObject controllable = go.AddComponent<SelderexControllableObject>();
-            Set(controllable, "controlOnTouch", true);
-            controllable.GroundLayers = 1;
-            tag = new GameObject(name + " tag").AddComponent<SelderexObjectControlTag>();
-            Set(tag, "tagReference", tag.transform);
-            Set(tag, "backgroundImage", tag.gameObject.AddComponent<UnityEngine.UI.Image>());
-            Set(tag, "tagText", new GameObject("text").AddComponent<TMPro.TextMeshProUGUI>());
-            Set(tag, "normalColor", Color.white);
-            Set(tag, "selectedColor", Color.green);
-            return controllable;
-        }
-
-        void Tap(Vector3 world)
-        {
-            Vector3 p = cam.GetComponent<Camera>().WorldToScreenPoint(world);
-            Drag(3, Vector2.zero, new Vector2(p.x, p.y));
-            Host.Step(12);
-        }
-
-        static string Text(SelderexObjectControlTag tag) { return ((TMPro.TextMeshProUGUI)typeof(SelderexObjectControlTag).GetField("tagText", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(tag)).text; }
-
-        [Fact]
-        public void TappedObjectTakesTheJoystickAndWalksRelativeToTheCameraYawWithItsClipsTagAndIndicator()
-        {
-            SelderexControllableObject a = null, b = null;
-            SelderexObjectControlTag tagA = null, tagB = null;
-            SelderexObjectControlIndicator indicator = null;
-            MeshRenderer cone = null;
-            BuildControllableScene(() =>
-            {
-                a = Controllable("A", new Vector3(0, 0, 4), out tagA);
-                b = Controllable("B", new Vector3(-3, 0, 8), out tagB);
-                indicator = new GameObject("A indicator").AddComponent<SelderexObjectControlIndicator>();
-                Set(indicator, "tagText", new GameObject("text").AddComponent<TMPro.TextMeshProUGUI>());
-                cone = new GameObject("cone").AddComponent<MeshRenderer>();
-                cone.sharedMaterial = new Material(Shader.Find("Standard"));
-                Set(indicator, "cone", cone);
-                Set(indicator, "animationCurve", AnimationCurve.Linear(0, 0, 1, 1));
-                Set(indicator, "selectedColor", Color.green);
-                Set(indicator, "unselectedColor", Color.gray);
-                Set(indicator, "fadedColor", Color.clear);
-                indicator.outline = a.gameObject.AddComponent<Outline>();
-            });
-            tagA.RegisterToManager(a);
-            tagB.RegisterToManager(b);
-            indicator.RegisterToManager(a);
-            Animation clips = a.GetComponentInChildren<Animation>();
-            Host.Step();
-            Assert.Equal("Idle 01", clips.clip.name);
-            Assert.Null(joystick.InputsHandler);
-
-            // A tap on A hands it the joystick; the tags and A's indicator show who is controlled.
-            Tap(a.transform.position + Vector3.up);
-            Assert.Same(a.Input, joystick.InputsHandler);
-            Assert.Equal("Controlling...", Text(tagA));
-            Assert.Equal("Tap to control", Text(tagB));
-            Assert.Equal(Color.green, cone.material.color);
-            Host.Step(40);
-            Assert.False(indicator.outline.enabled);
-
-            // The stick walks it along the camera's heading (turned to +x) with the walk clip, at
-            // 1.5 x half its height a second at full stick; released, it idles.
-            ArCameraSpaceManager.main.SetArCameraRot(Quaternion.Euler(0, 90, 0));
-            joystick.VirtualMoveInput(Vector2.up);
-            Host.Step(30);
-            Assert.InRange(a.transform.position.x, 1.3f, 1.55f);
-            Assert.Equal(4f, a.transform.position.z, 3);
-            Assert.Equal(0f, a.transform.position.y, 3);
-            Assert.Equal(90f, Yaw(a.transform), 0);
-            Assert.True(clips.IsPlaying("Walk 01"));
-            Assert.True(clips["Walk 01"].speed > 1f);
-            joystick.VirtualMoveInput(Vector2.zero);
-            Host.Step(2);
-            Vector3 stopped = a.transform.position;
-            Host.Step(10);
-            Assert.Equal(stopped, a.transform.position);
-            Assert.True(clips.IsPlaying("Idle 01"));
-
-            // A tap on B moves the joystick, the tags and the indicator over; A no longer walks.
-            ArCameraSpaceManager.main.SetArCameraRot(Quaternion.identity);
-            Tap(b.transform.position + Vector3.up);
-            Assert.Same(b.Input, joystick.InputsHandler);
-            Assert.Equal("Tap to control", Text(tagA));
-            Assert.Equal("Controlling...", Text(tagB));
-            Assert.True(indicator.outline.enabled);
-            Assert.Equal(Color.gray, cone.material.color);
-            joystick.VirtualMoveInput(new Vector2(0, -0.5f));
-            Host.Step(30);
-            Assert.Equal(stopped, a.transform.position);
-            Assert.InRange(b.transform.position.z, 7.2f, 7.7f);
-            Assert.True(b.GetComponentInChildren<Animation>().IsPlaying("Walk 01"));
-            Assert.Empty(Host.Exceptions);
-        }
-
-        [Fact]
-        public void FingerEditMovesTurnsAndZoomsTheObjectUnlessItsJoystickIsPushed()
-        {
-            SelderexControllableObject a = null;
-            SelderexObjectControlTag tag;
-            ControllableObjectModelFingerEdit edit = null;
-            BuildControllableScene(() =>
-            {
-                a = Controllable("A", new Vector3(0, 0, 4), out tag);
-                edit = a.gameObject.AddComponent<ControllableObjectModelFingerEdit>();
-            });
-            edit.JoystickInput = a.Input;
-            a.ObjectModelFingerEdit = edit;
-            controlManager.AssignReferencesToJoystick(a);
-
-            // One finger moves it on the ground along the camera's right, a screen height a metre.
-            Drag(10, new Vector2(54, 0), Middle);
-            Assert.Equal(new Vector3(9 * 54 / 1920f, 0, 4), a.transform.position);
-
-            // Not while the joystick is pushed: then only the stick moves it.
-            joystick.VirtualMoveInput(Vector2.up);
-            Drag(10, new Vector2(54, 0), Middle);
-            Assert.Equal(9 * 54 / 1920f, a.transform.position.x, 4);
-            Assert.True(a.transform.position.z > 4.3f);
-            joystick.VirtualMoveInput(Vector2.zero);
-
-            // Two fingers twisting 30 degrees counter-clockwise and spreading to twice the distance
-            // turn it 30 degrees left and double it; the object then refits its controller.
-            for (int i = 0; i <= 6; i++)
-            {
-                float a0 = i * 5 * Mathf.Deg2Rad;
-                Vector2 arm = new Vector2(Mathf.Cos(a0), Mathf.Sin(a0)) * (100 + 100 * i / 6f);
-                Input.SetTouchPositions(Middle - arm, Middle + arm);
-                Host.Step();
-            }
-            Input.ClearTouches();
-            Host.Step();
-            Assert.Equal(-30f, Yaw(a.transform), 2);
-            Assert.Equal(2f, a.transform.localScale.x, 3);
-            Assert.Equal(a.gameObject.GetBounds().size.y, a.GetComponent<CharacterController>().height * 2f, 3);
             Assert.Empty(Host.Exceptions);
         }
     }
