@@ -74,9 +74,66 @@ namespace Tests
                 env.GetComponent<EnvironmentManager>().environmentSpace = new GameObject("Space", typeof(EnvironmentSpace)).GetComponent<EnvironmentSpace>();
                 var provider = new GameObject("Provider", typeof(EnvironmentsProvider), typeof(IpfsAsker), typeof(EnvBuilderLoader)).GetComponent<EnvironmentsProvider>();
                 provider.GetComponent<IpfsAsker>().endPoint = "api/v1/ipfs/report";
+                provider.GetComponent<IpfsAsker>().UWRType = UWRType.POST;
                 Set(provider, "ipfsAsker", provider.GetComponent<IpfsAsker>());
                 Set(provider, "genericExperienceEnv", generic.GetComponent<OverEnvironment>());
                 new GameObject("Plane", typeof(GroundPlane)).transform.position = new Vector3(0, -1.2f, 0);
+            });
+        }
+
+        /// <summary>
+        /// The player: the input and controller manager (teleport allowed, its mover) and the avatar bound
+        /// to it; the teleporter of spawn points (its particles prefab) and the touch teleport generator.
+        /// </summary>
+        PlayerCharacterController Player()
+        {
+            PlayerCharacterController avatar = null;
+            Host.Build(() =>
+            {
+                var oim = new GameObject("Controller").AddComponent<OverInputAndControllerManager>();
+                oim.simpleMovableBehaviour = new GameObject("TeleportMover").AddComponent<SimpleMovableBehaviour>();
+                oim.simpleMovableBehaviour.useWorldSpace = true;
+                oim.simpleMovableBehaviour.ActivationAnimation = new AnimationData(AnimationCurve.Linear(0, 0, 1, 1), 0.5f);
+                oim.playerCollisionLayers = new List<bool> { true };
+                oim.playerNoCollisionLayers = new List<bool> { false };
+                Set(oim, "canTeleport", true);
+                Set(oim, "_overLiveCollisionMode", OverLiveCollisionMode.Collision);
+                Set(oim, "_controllerMode", OverLiveControllerMode.ControllerFollowDirectlyInputs_ButDontUpdateCameraPose);
+                Set(oim, "_inputType", InputType.External);
+                var ground = new GameObject("Ground", typeof(BoxCollider));
+                ground.transform.position = new Vector3(0, -1.7f, 0);
+                ground.transform.localScale = new Vector3(100, 1, 100);
+                var body = new GameObject("Avatar", typeof(CharacterController), typeof(CapsuleCollider));
+                avatar = body.AddComponent<PlayerCharacterController>();
+                avatar.capsule = body.GetComponent<CapsuleCollider>();
+                body.GetComponent<CharacterController>().center = Vector3.up;
+                var teleporter = new GameObject("Teleporter").AddComponent<EnvSpawnPointAndSelderexTeleporter>();
+                Set(teleporter, "particlesPrefab", Host.NewPrefab("Particles"));
+                new GameObject("TouchTeleport").AddComponent<TouchTeleportGenerator>().liveTeleport = teleporter;
+            });
+            Host.Step();
+            avatar.Init(OverInputAndControllerManager.main);
+            return avatar;
+        }
+
+        /// <summary>Within a frame's fall.</summary>
+        static void Near(Vector3 expected, Vector3 actual) => Assert.True(Vector3.Distance(expected, actual) < 0.05f, expected + " " + actual);
+
+        /// <summary>The Lobby scene of the bundle: spawn points a, b, console seats x (marco's) and y (anna's), an ambient and a video sound.</summary>
+        void RegisterLobby()
+        {
+            Host.RegisterScene("Lobby", () =>
+            {
+                var root = new GameObject("LobbyRoot");
+                foreach (var (id, console, user, x) in new[] { ("a", false, "", 1f), ("b", false, "", 2f), ("x", true, "7d41c0e3-52b9-4a0f-8e1c-9f2b6a4d3c02", 3f), ("y", true, "0b5e2a8c-1f3d-4c8e-9a61-3c2f6d7e8a01", 4f) })
+                {
+                    var sp = new GameObject(id, typeof(EnvSpawnPoint), typeof(SelderexTeleportPoint)).GetComponent<EnvSpawnPoint>();
+                    sp.transform.SetParent(root.transform);
+                    sp.transform.localPosition = new Vector3(x, 0, 5);
+                    (sp.id, sp.isConsole, sp.consoleUserId, sp.selderexTeleportPoint) = (id, console, user, sp.GetComponent<SelderexTeleportPoint>());
+                }
+                new GameObject("Ambient", typeof(AudioSource)).transform.SetParent(root.transform);
+                new GameObject("Screen", typeof(AudioSource), typeof(UnityEngine.Video.VideoPlayer)).transform.SetParent(root.transform);
             });
         }
 
@@ -187,6 +244,107 @@ namespace Tests
         }
 
         [Fact]
+        public void GlbCacheKeepsTheThreeLatestFoldersAndIpfsFilesAreReported()
+        {
+            foreach (string old in new[] { "old1", "old2", "old3", "old4" })
+            {
+                Directory.CreateDirectory(Path.Combine(SelderexGLBAssetDownloader.RootFileDirPath, old));
+            }
+            PlayerPrefs.SetString("LastGLBListPrefKey", "old1|old2|old3|old4");
+            World();
+            Assert.False(Directory.Exists(Path.Combine(SelderexGLBAssetDownloader.RootFileDirPath, "old4")));
+            Assert.True(Directory.Exists(Path.Combine(SelderexGLBAssetDownloader.RootFileDirPath, "old3")));
+
+            Ask(Data("env-builder-ipfs"));
+            Assert.True(Host.RunUntil(() => EnvironmentManager.main.Status == EventEnvironmentManagerStatus.Loaded, 100000));
+            Assert.Equal("land-ipfs|old1|old2|old3", PlayerPrefs.GetString("LastGLBListPrefKey"));
+            Assert.True(Host.RunUntil(() => server.IpfsReports.Count == 2, 300));
+            Assert.Equal(new[] { "env-builder-ipfs " + baseUrl + "ipfs/bafy0garden/builder_env.glb file_glb", "env-builder-ipfs " + baseUrl + "ipfs/bafy0garden/builder_env.glb file_selderex" },
+                server.IpfsReports.Select(r => string.Join(" ", r)));
+
+            // the next start keeps the three latest
+            UnityEngine.Object.Destroy(EnvironmentsProvider.main.gameObject);
+            Host.Step();
+            new GameObject("Provider", typeof(EnvironmentsProvider));
+            Assert.False(Directory.Exists(Path.Combine(SelderexGLBAssetDownloader.RootFileDirPath, "old3")));
+            Assert.True(Directory.Exists(Path.Combine(SelderexGLBAssetDownloader.RootFileDirPath, "land-ipfs")));
+        }
+
+        [Fact]
+        public void SpawnPointOnEnvironmentChangeFloorPlaneAndEnvironmentSound()
+        {
+            RegisterLobby();
+            World();
+            var avatar = Player();
+            var sound = new GameObject("Sound").AddComponent<EnvironmentSoundManager>();
+            sound.envMixerGroup = new UnityEngine.Audio.AudioMixerGroup { audioMixer = new UnityEngine.Audio.AudioMixer() };
+            sound.volumeCurve = AnimationCurve.Linear(0, 0, 1, 1);
+            sound.minMaxBustVolume = new Vector2(-40, 0);
+
+            // a console build seats the user on its own console seat
+            Set(AppSettingManager.Main, "_platformBuild", PlatformBuild.SelderexLiveBroadcaster);
+            var asker = Ask(Data("env-sdk-lobby"));
+            Assert.True(Host.RunUntil(() => EnvironmentManager.main.Status == EventEnvironmentManagerStatus.Loaded, 3000));
+            Host.Step();
+            var env = EnvironmentManager.main.OverEnvironment;
+            Vector3 Spawn(string id) => env.GetComponentsInChildren<EnvSpawnPoint>().Single(p => p.id == id).transform.position;
+            Near(Spawn("y"), avatar.transform.position);
+
+            // the environment's sounds: routed to the environment group and played; toggled; the volume curve
+            var ambient = GameObject.Find("Ambient").GetComponent<AudioSource>();
+            var screen = GameObject.Find("Screen").GetComponent<AudioSource>();
+            Assert.Same(sound.envMixerGroup, ambient.outputAudioMixerGroup);
+            Assert.Same(sound.envMixerGroup, screen.outputAudioMixerGroup);
+            Assert.True(ambient.isPlaying);
+            Assert.False(screen.isPlaying);
+            sound.ToggleAudio(false);
+            Assert.False(ambient.isPlaying);
+            Assert.False(screen.enabled);
+            sound.AdjustVolume(0.25f);
+            sound.envMixerGroup.audioMixer.GetFloat("EnvVolume", out float volume);
+            Assert.Equal(-30f, volume);
+            sound.AdjustVolume(0f);
+            sound.envMixerGroup.audioMixer.GetFloat("EnvVolume", out volume);
+            Assert.Equal(-80f, volume);
+            sound.RestorePreviewsVolume();
+            sound.envMixerGroup.audioMixer.GetFloat("EnvVolume", out volume);
+            Assert.Equal(-30f, volume);
+            var added = new GameObject("Added", typeof(AudioSource)).AddComponent<AudioSourceBehaviour>();
+            added.Init(added.GetComponent<AudioSource>());
+            sound.AddEnvAudio(added, true);
+            Assert.True(added.audioSource.isPlaying);
+            Assert.Same(sound.envMixerGroup, added.audioSource.outputAudioMixerGroup);
+
+            // the environment keeps to the floor plane as it moves
+            var plane = (GroundPlane)MainPlaneManager.main;
+            plane.transform.position = new Vector3(3, 0.5f, 0);
+            plane.Set(MainPlaneStatus.GoingToBeSetted);
+            plane.Set(MainPlaneStatus.Setted);
+            GameObject.Find("Ground").transform.position = new Vector3(0, 0, 0);
+            Assert.Equal(new Vector3(0, 0.5f, 0), EnvironmentManager.main.environmentSpace.transform.position);
+            Assert.Equal(new Vector3(0, 0.5f, 0), env.transform.position);
+
+            // elsewhere a random spawn point
+            EnvironmentManager.main.NotifyEnvironmentDisuse(asker);
+            Host.Step(3);
+            Assert.Empty(sound.envAudio);
+            Set(AppSettingManager.Main, "_platformBuild", PlatformBuild.Android);
+            asker = Ask(Data("env-sdk-lobby"));
+            Assert.True(Host.RunUntil(() => EnvironmentManager.main.Status == EventEnvironmentManagerStatus.Loaded, 3000));
+            Host.Step();
+            env = EnvironmentManager.main.OverEnvironment;
+            Assert.Contains(new[] { Spawn("a"), Spawn("b") }, p => Vector3.Distance(p, avatar.transform.position) < 0.05f);
+
+            // no spawn point: the environment's origin
+            EnvironmentManager.main.NotifyEnvironmentDisuse(asker);
+            Host.Step(3);
+            Ask(new EnvironmentData { selderexLiveEnvironmentType = EnvironmentType.InAppGenericEnv });
+            Assert.True(Host.RunUntil(() => EnvironmentManager.main.Status == EventEnvironmentManagerStatus.Loaded, 600));
+            Host.Step();
+            Near(EnvironmentManager.main.OverEnvironment.transform.position, avatar.transform.position);
+        }
+
+        [Fact]
         public void GltfLoaderBuildsTheModelUnderItsParentAndReportsABrokenFile()
         {
             var parent = new GameObject("Parent");
@@ -224,5 +382,6 @@ namespace Tests
     {
         protected override void OnStatusChange(bool changed) { }
         void Start() { Status = MainPlaneStatus.Setted; }
+        public void Set(MainPlaneStatus status) { Status = status; }
     }
 }
