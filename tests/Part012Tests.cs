@@ -288,6 +288,13 @@ namespace Tests
             protected override void OnNotZeroMarkerFounds() { notZero.Add(true); }
         }
 
+        public class MarkerMessages : MonoBehaviour
+        {
+            public readonly List<string> heard = new List<string>();
+            void OnMarkerFound(TrackableEventHandler teh) { heard.Add("found " + teh.name); }
+            void OnMarkerLost(TrackableEventHandler teh) { heard.Add("lost " + teh.name); }
+        }
+
         static bool Shown(GameObject go)
         {
             return go.GetComponent<MeshRenderer>().enabled && go.GetComponent<BoxCollider>().enabled;
@@ -303,6 +310,7 @@ namespace Tests
             GameObject content = null;
             ResetPositionOnMarkerLost follower = null;
             CountingAmountListener amount = null;
+            MarkerMessages messages = null;
             Host.Build(() =>
             {
                 Managers();
@@ -320,6 +328,8 @@ namespace Tests
                 follower.trackableEventHandler = marker;
                 follower.defaultPos = new Vector3(1f, 2f, 3f);
                 amount = new GameObject("MarkerAmount").AddComponent<CountingAmountListener>();
+                messages = new GameObject("Messages", typeof(MarkerMessages)).GetComponent<MarkerMessages>();
+                messages.gameObject.AddComponent<MarkerListenerMessenger>().trackableEvenHandler = marker;
             });
             Host.Step(2);
             TrackableManager trackables = TrackableManager.main;
@@ -350,6 +360,7 @@ namespace Tests
             Validate(session.defaultPlane);
             Assert.Equal(0, markers.MarkersFoundCount);
             Assert.Equal(new[] { true, true, true, false }, amount.notZero);
+            Assert.Equal(new[] { "found Marker", "lost Marker" }, messages.heard);
 
             // A re-run session puts a fresh default plane, and removing it puts another: one stays registered.
             TrackableEventHandler first = session.defaultPlane;
