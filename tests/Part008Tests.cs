@@ -23,7 +23,7 @@ namespace Tests
         /// controller manager with its teleport mover, a ground box with its top at y = 0, and the
         /// avatar (layer SelderexLocalPlayer, feet at its origin); the avatar is bound after one frame.
         /// </summary>
-        void BuildScene(OverLiveControllerMode mode, InputType input, System.Action<GameObject> more = null)
+        void BuildScene(OverLiveControllerMode mode, InputType input, System.Action<GameObject> more = null, bool withAvatar = true)
         {
             Host.Reset();
             Host.Build(() =>
@@ -57,18 +57,30 @@ namespace Tests
                 ground.transform.position = new Vector3(0, -0.5f, 0);
                 ground.transform.localScale = new Vector3(40, 1, 40);
 
+                if (more != null)
+                {
+                    more(ar);
+                }
+                if (!withAvatar)
+                {
+                    return;
+                }
                 GameObject body = new GameObject("Avatar", typeof(CharacterController), typeof(CapsuleCollider));
                 body.layer = LayerMask.NameToLayer("SelderexLocalPlayer");
                 body.GetComponent<CharacterController>().center = Vector3.up;
                 avatar = body.AddComponent<PlayerCharacterController>();
                 avatar.capsule = body.GetComponent<CapsuleCollider>();
-                if (more != null)
-                {
-                    more(ar);
-                }
             });
             Host.Step();
-            avatar.Init(OverInputAndControllerManager.main);
+            if (withAvatar)
+            {
+                avatar.Init(OverInputAndControllerManager.main);
+            }
+        }
+
+        static void Near(Vector3 expected, Vector3 actual)
+        {
+            Assert.True((expected - actual).magnitude < 1e-3f, expected + " expected, not " + actual);
         }
 
         static float Yaw(Transform t) { return Mathf.DeltaAngle(0, t.eulerAngles.y); }
@@ -179,8 +191,7 @@ namespace Tests
         {
             BuildScene(OverLiveControllerMode.ControllerFollowDirectlyInputs_ButDontUpdateCameraPose, InputType.External, ar =>
             {
-                cam.gameObject.AddComponent<LorlaRo.Common.InputManager>();
-                cam.gameObject.AddComponent<TouchManager>();
+                AddTouch();
                 new GameObject("DeviceOrientation", typeof(LorlaRo.Core.DeviceOrientationManager));
                 center = new GameObject("ControlCenter").AddComponent<OverInputAndControllerControlCenter>();
                 Set(center, "touchPlayerMovement", new GameObject("TouchMovement").AddComponent<SelderexExperiencePlayerMovement>());
@@ -188,6 +199,12 @@ namespace Tests
                 rotation.rotateOnDrag = true;
                 Set(center, "touchPlayerRotation", rotation);
             });
+        }
+
+        void AddTouch()
+        {
+            cam.gameObject.AddComponent<LorlaRo.Common.InputManager>();
+            cam.gameObject.AddComponent<TouchManager>();
         }
 
         static readonly Vector2 Middle = new Vector2(540, 960);
@@ -271,6 +288,271 @@ namespace Tests
             rotation.UnlockRotaton();
             Drag(10, new Vector2(20, 0), Middle);
             Assert.NotEqual(yaw, Yaw(pivot), 1);
+            Assert.Empty(Host.Exceptions);
+        }
+
+        // ---------- job 6: a controllable object ----------
+
+        SelderexControllableObjectControllerManager controlManager;
+        UIJoystickControllerInput joystick;
+
+        /// <summary>Scene of controllable objects (no avatar): touch on the AR camera 1 m up, the
+        /// object controller manager and the joystick it is handed, as 001 does.</summary>
+        void BuildControllableScene(System.Action build)
+        {
+            BuildScene(OverLiveControllerMode.None, InputType.External, ar =>
+            {
+                cam.localPosition = Vector3.up;
+                AddTouch();
+                controlManager = new GameObject("ControllableManager").AddComponent<SelderexControllableObjectControllerManager>();
+                joystick = new GameObject("Joystick").AddComponent<UIJoystickControllerInput>();
+                build();
+            }, false);
+            controlManager.InitJoystick(joystick);
+        }
+
+        /// <summary>An object as 014 makes one: a model two metres high with idle and walk clips,
+        /// controlled on touch, standing on the Default layer, with its tag.</summary>
+        static SelderexControllableObject Controllable(string name, Vector3 at, out SelderexObjectControlTag tag)
+        {
+            GameObject go = new GameObject(name);
+            go.transform.position = at;
+            GameObject model = new GameObject("Model", typeof(MeshRenderer), typeof(Animation));
+            model.transform.SetParent(go.transform, false);
+            model.GetComponent<MeshRenderer>().bounds = new Bounds(at + Vector3.up, new Vector3(1, 2, 1));
+            model.GetComponent<Animation>().wrapMode = WrapMode.Loop;
+            foreach (string clip in new[] { "Idle 01", "Walk 01" })
+            {
+                model.GetComponent<Animation>().AddClip(new AnimationClip { name = clip, length = 1 }, clip);
+            }
+            SelderexControllableObject controllable = go.AddComponent<SelderexControllableObject>();
+            Set(controllable, "controlOnTouch", true);
+            controllable.GroundLayers = 1;
+            tag = new GameObject(name + " tag").AddComponent<SelderexObjectControlTag>();
+            Set(tag, "tagReference", tag.transform);
+            Set(tag, "backgroundImage", tag.gameObject.AddComponent<UnityEngine.UI.Image>());
+            Set(tag, "tagText", new GameObject("text").AddComponent<TMPro.TextMeshProUGUI>());
+            Set(tag, "normalColor", Color.white);
+            Set(tag, "selectedColor", Color.green);
+            return controllable;
+        }
+
+        void Tap(Vector3 world)
+        {
+            Vector3 p = cam.GetComponent<Camera>().WorldToScreenPoint(world);
+            Drag(3, Vector2.zero, new Vector2(p.x, p.y));
+            Host.Step(12);
+        }
+
+        static string Text(SelderexObjectControlTag tag) { return ((TMPro.TextMeshProUGUI)typeof(SelderexObjectControlTag).GetField("tagText", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(tag)).text; }
+
+        [Fact]
+        public void TappedObjectTakesTheJoystickAndWalksRelativeToTheCameraYawWithItsClipsTagAndIndicator()
+        {
+            SelderexControllableObject a = null, b = null;
+            SelderexObjectControlTag tagA = null, tagB = null;
+            SelderexObjectControlIndicator indicator = null;
+            MeshRenderer cone = null;
+            BuildControllableScene(() =>
+            {
+                a = Controllable("A", new Vector3(0, 0, 4), out tagA);
+                b = Controllable("B", new Vector3(-3, 0, 8), out tagB);
+                indicator = new GameObject("A indicator").AddComponent<SelderexObjectControlIndicator>();
+                Set(indicator, "tagText", new GameObject("text").AddComponent<TMPro.TextMeshProUGUI>());
+                cone = new GameObject("cone").AddComponent<MeshRenderer>();
+                cone.sharedMaterial = new Material(Shader.Find("Standard"));
+                Set(indicator, "cone", cone);
+                Set(indicator, "animationCurve", AnimationCurve.Linear(0, 0, 1, 1));
+                Set(indicator, "selectedColor", Color.green);
+                Set(indicator, "unselectedColor", Color.gray);
+                Set(indicator, "fadedColor", Color.clear);
+                indicator.outline = a.gameObject.AddComponent<Outline>();
+            });
+            tagA.RegisterToManager(a);
+            tagB.RegisterToManager(b);
+            indicator.RegisterToManager(a);
+            Animation clips = a.GetComponentInChildren<Animation>();
+            Host.Step();
+            Assert.Equal("Idle 01", clips.clip.name);
+            Assert.Null(joystick.InputsHandler);
+
+            // A tap on A hands it the joystick; the tags and A's indicator show who is controlled.
+            Tap(a.transform.position + Vector3.up);
+            Assert.Same(a.Input, joystick.InputsHandler);
+            Assert.Equal("Controlling...", Text(tagA));
+            Assert.Equal("Tap to control", Text(tagB));
+            Assert.Equal(Color.green, cone.material.color);
+            Host.Step(40);
+            Assert.False(indicator.outline.enabled);
+
+            // The stick walks it along the camera's heading (turned to +x) with the walk clip, at
+            // 1.5 x half its height a second at full stick; released, it idles.
+            ArCameraSpaceManager.main.SetArCameraRot(Quaternion.Euler(0, 90, 0));
+            joystick.VirtualMoveInput(Vector2.up);
+            Host.Step(30);
+            Assert.InRange(a.transform.position.x, 1.3f, 1.55f);
+            Assert.Equal(4f, a.transform.position.z, 3);
+            Assert.Equal(0f, a.transform.position.y, 3);
+            Assert.Equal(90f, Yaw(a.transform), 0);
+            Assert.True(clips.IsPlaying("Walk 01"));
+            Assert.True(clips["Walk 01"].speed > 1f);
+            joystick.VirtualMoveInput(Vector2.zero);
+            Host.Step(2);
+            Vector3 stopped = a.transform.position;
+            Host.Step(10);
+            Assert.Equal(stopped, a.transform.position);
+            Assert.True(clips.IsPlaying("Idle 01"));
+
+            // A tap on B moves the joystick, the tags and the indicator over; A no longer walks.
+            ArCameraSpaceManager.main.SetArCameraRot(Quaternion.identity);
+            Tap(b.transform.position + Vector3.up);
+            Assert.Same(b.Input, joystick.InputsHandler);
+            Assert.Equal("Tap to control", Text(tagA));
+            Assert.Equal("Controlling...", Text(tagB));
+            Assert.True(indicator.outline.enabled);
+            Assert.Equal(Color.gray, cone.material.color);
+            joystick.VirtualMoveInput(new Vector2(0, -0.5f));
+            Host.Step(30);
+            Assert.Equal(stopped, a.transform.position);
+            Assert.InRange(b.transform.position.z, 7.2f, 7.7f);
+            Assert.True(b.GetComponentInChildren<Animation>().IsPlaying("Walk 01"));
+            Assert.Empty(Host.Exceptions);
+        }
+
+        [Fact]
+        public void FingerEditMovesTurnsAndZoomsTheObjectUnlessItsJoystickIsPushed()
+        {
+            SelderexControllableObject a = null;
+            SelderexObjectControlTag tag;
+            ControllableObjectModelFingerEdit edit = null;
+            BuildControllableScene(() =>
+            {
+                a = Controllable("A", new Vector3(0, 0, 4), out tag);
+                edit = a.gameObject.AddComponent<ControllableObjectModelFingerEdit>();
+            });
+            edit.JoystickInput = a.Input;
+            a.ObjectModelFingerEdit = edit;
+            controlManager.AssignReferencesToJoystick(a);
+
+            // One finger moves it on the ground along the camera's right, a screen height a metre.
+            Drag(10, new Vector2(54, 0), Middle);
+            Assert.Equal(new Vector3(9 * 54 / 1920f, 0, 4), a.transform.position);
+
+            // Not while the joystick is pushed: then only the stick moves it.
+            joystick.VirtualMoveInput(Vector2.up);
+            Drag(10, new Vector2(54, 0), Middle);
+            Assert.Equal(9 * 54 / 1920f, a.transform.position.x, 4);
+            Assert.True(a.transform.position.z > 4.3f);
+            joystick.VirtualMoveInput(Vector2.zero);
+
+            // Two fingers twisting 30 degrees counter-clockwise and spreading to twice the distance
+            // turn it 30 degrees left and double it; the object then refits its controller.
+            for (int i = 0; i <= 6; i++)
+            {
+                float a0 = i * 5 * Mathf.Deg2Rad;
+                Vector2 arm = new Vector2(Mathf.Cos(a0), Mathf.Sin(a0)) * (100 + 100 * i / 6f);
+                Input.SetTouchPositions(Middle - arm, Middle + arm);
+                Host.Step();
+            }
+            Input.ClearTouches();
+            Host.Step();
+            Assert.Equal(-30f, Yaw(a.transform), 2);
+            Assert.Equal(2f, a.transform.localScale.x, 3);
+            Assert.Equal(a.gameObject.GetBounds().size.y, a.GetComponent<CharacterController>().height * 2f, 3);
+            Assert.Empty(Host.Exceptions);
+        }
+
+        // ---------- job 7: teleport ----------
+
+        /// <summary>A teleport point: a floor marker on TransparentFX, a layer the player does not
+        /// collide with.</summary>
+        static SelderexTeleportPoint Point(string name, Vector3 at, float yaw)
+        {
+            GameObject go = new GameObject(name, typeof(BoxCollider));
+            go.layer = 1;
+            go.transform.SetPositionAndRotation(at, Quaternion.Euler(0, yaw, 0));
+            go.GetComponent<BoxCollider>().size = new Vector3(1, 0.2f, 1);
+            return go.AddComponent<SelderexTeleportPoint>();
+        }
+
+        void Press(Vector3 world)
+        {
+            Vector3 p = cam.GetComponent<Camera>().WorldToScreenPoint(world);
+            Drag(1, Vector2.zero, new Vector2(p.x, p.y));
+        }
+
+        [Fact]
+        public void PressOnAPointOrItsRedirectAndTeleportToMoveTheAvatarSuddenlyOrAnimatedWithTheirEvents()
+        {
+            SelderexTeleporter teleporter = null;
+            SelderexTeleportPoint near = null, far = null;
+            BuildScene(OverLiveControllerMode.ControllerFollowInputToMove_AndATargetToRotate, InputType.External, ar =>
+            {
+                cam.localPosition = new Vector3(0, 1.6f, 0);
+                AddTouch();
+                cam.GetComponent<Camera>().cullingMask = ~(1 << LayerMask.NameToLayer("SelderexLocalPlayer"));
+                oim.playerCollisionLayers = new List<bool> { true, false };
+                teleporter = new GameObject("Teleporter").AddComponent<SelderexTeleporter>();
+                near = Point("Near", new Vector3(0, 0, 5), 90);
+                far = Point("Far", new Vector3(-4, 0, 10), 0);
+                GameObject sign = new GameObject("Sign", typeof(BoxCollider));
+                sign.transform.SetParent(far.transform, false);
+                sign.transform.localPosition = new Vector3(2, 1.6f, 0);
+                sign.AddComponent<SelderexTeleportPointRedirect>();
+            });
+            List<string> events = new List<string>();
+            teleporter.GoingToTeleport += p => events.Add("Going " + p.name);
+            teleporter.TeleportStarted += p => events.Add("Started " + p.name);
+            teleporter.TeleportEnded += p => events.Add("Ended " + p.name);
+
+            // Not allowed to teleport: a press does nothing.
+            Press(near.transform.position);
+            Host.Step(30);
+            Assert.Empty(events);
+
+            // A press on a point: announced at once, started after teleportOffsetTime, then the
+            // avatar glides there over the mover's half second, the camera space with it.
+            oim.CanTeleport = true;
+            Press(near.transform.position);
+            Assert.Equal(new[] { "Going Near" }, events);
+            Near(Vector3.zero, avatar.transform.position);
+            Host.Step(8);
+            Assert.Equal(new[] { "Going Near", "Started Near" }, events);
+            Assert.InRange(avatar.transform.position.z, 0.5f, 4.5f);
+            Near(avatar.transform.position, pivot.position);
+            Host.Step(20);
+            Assert.Equal(new[] { "Going Near", "Started Near", "Ended Near" }, events);
+            Near(new Vector3(0, 0, 5), avatar.transform.position);
+            Near(new Vector3(0, 0, 5), pivot.position);
+            Assert.Equal(0f, Yaw(avatar.transform), 1);
+
+            // A press on the redirect's sign takes the avatar to the point it belongs to.
+            events.Clear();
+            Press(far.transform.TransformPoint(new Vector3(2, 1.6f, 0)));
+            Host.Step(30);
+            Assert.Equal(new[] { "Going Far", "Started Far", "Ended Far" }, events);
+            Near(far.transform.position, avatar.transform.position);
+
+            // TeleportTo, sudden and with the point's rotation: all in the same frame, the camera
+            // space aligned to the new heading; a point to destroy after use goes.
+            events.Clear();
+            near.SelderexTeleporter = teleporter;
+            near.destroyAfterTeleport = true;
+            teleporter.TeleportTo(near, true, true);
+            Assert.Equal(new[] { "Going Near", "Started Near", "Ended Near" }, events);
+            Near(new Vector3(0, 0, 5), avatar.transform.position);
+            Assert.Equal(90f, Yaw(avatar.transform), 1);
+            Assert.Equal(90f, Yaw(pivot), 1);
+            Host.Step();
+            Assert.True(near == null);
+            Assert.Equal(90f, Yaw(avatar.transform), 1);
+
+            // A random spot on the nav mesh within the teleporter's default radius, same height.
+            Vector3 before = far.transform.position;
+            far.MoveToRandomNavMeshPosition();
+            Vector3 moved = far.transform.position - before;
+            Assert.Equal(0f, moved.y);
+            Assert.InRange(moved.magnitude, 0.0001f, teleporter.randomDefaultRadius);
             Assert.Empty(Host.Exceptions);
         }
     }

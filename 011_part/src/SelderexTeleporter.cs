@@ -100,6 +100,9 @@ public class SelderexTeleporter : MonoBehaviour
         }
         // Subscribe before moving so a position reached at once is not missed.
         OverInputAndControllerManager.ForcedPositionReached += OnPositionReached;
+        // Stored before TeleportStarted so OnPositionReached ends the right point.
+        lastTeleportPoint = travelPortalTeleportPoint;
+        TeleportStarted(travelPortalTeleportPoint);
 
         // Rotation is only applied on a sudden move; otherwise setRot is ignored.
         if (setRot && suddenly)
@@ -110,10 +113,6 @@ public class SelderexTeleporter : MonoBehaviour
         {
             OverInputAndControllerManager.main.TeleportTo(travelPortalTeleportPoint.TargetPos, suddenly);
         }
-
-        // Stored before TeleportStarted so OnPositionReached ends the right point.
-        lastTeleportPoint = travelPortalTeleportPoint;
-        TeleportStarted(travelPortalTeleportPoint);
     }
 
     protected void OnPositionReached()
