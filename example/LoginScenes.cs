@@ -104,8 +104,10 @@ namespace Example
             marketplace.GetComponent<MarketplaceManager>().marketplaceTokenAsker = marketplace.GetComponent<MarketplacePWSTokenAsker>();
             marketplace.GetComponent<MarketplaceManager>().marketplaceLoginTokenAsker = marketplace.GetComponent<MarketplaceLoginTokenAsker>();
 
-            New("DeviceOrientationManager", typeof(DeviceOrientationManager));
-            New("ScreenOrientationManager", typeof(ScreenOrientationManager));
+            New("DeviceOrientationManager", typeof(DeviceOrientationManager)).GetComponent<DeviceOrientationManager>().ConsideredOrientations =
+                new[] { DeviceOrientation.Portrait, DeviceOrientation.LandscapeLeft, DeviceOrientation.LandscapeRight };
+            New("ScreenOrientationManager", typeof(ScreenOrientationManager)).GetComponent<ScreenOrientationManager>().ConsideredOrientations =
+                new[] { ScreenOrientation.Portrait, ScreenOrientation.LandscapeLeft, ScreenOrientation.LandscapeRight };
             New("PermissionManager", typeof(PermissionManager));
             New("SecurityManager", typeof(SecurityManager));
         }

@@ -193,6 +193,144 @@ namespace Tests
             Assert.Equal("it", PlayerPrefs.GetString("Language"));
         }
 
+        static string Loaded => string.Join(",", Enumerable.Range(0, SceneManager.sceneCount).Select(i => SceneManager.GetSceneAt(i).name));
+
+        [Fact]
+        public void ChangeSceneManagerAndAdditiveLightingScenes()
+        {
+            Host.RegisterScene("SelderexLive", () => new GameObject("Live"));
+            Host.RegisterScene("CityLight", () => new GameObject("City Light", typeof(Light)));
+            Host.RegisterScene("NightLight", () => new GameObject("Night Light", typeof(Light)));
+            Assert.True(Boot());
+            var switcher = AdditiveSceneSwitcher.main;
+            // the default lighting scene comes with the home scene
+            Until(() => switcher.actualLightingScenesName != "" && !switcher.IsSwitchingAdditiveScene);
+            Assert.Equal("Main,SimpleLightScene", Loaded);
+
+            var done = new System.Collections.Generic.List<string>();
+            switcher.ChangeLightData("CityLight", () => done.Add("city"));
+            switcher.ChangeLightData("SimpleLightScene", () => done.Add("default"));
+            switcher.ChangeLightData("NightLight", () => done.Add("night"));
+            Until(() => !switcher.IsSwitchingAdditiveScene);
+            Assert.Equal(new[] { "city", "night" }, done);
+            Assert.Equal(("Main,NightLight", "NightLight"), (Loaded, SceneManager.GetActiveScene().name));
+            switcher.UnloadSceneData("NightLight", () => done.Add("unloaded"));
+            Until(() => done.Count == 3);
+            Assert.Equal(("Main,SimpleLightScene", "SimpleLightScene"), (Loaded, switcher.actualLightingScenesName));
+
+            // a scene change: Changing then Changed; lighting follows only into the home scene
+            var statuses = new System.Collections.Generic.List<string>();
+            Action<ChangeSceneStatus, SceneName> seen = (st, sc) => statuses.Add(st + " " + sc);
+            ChangeSceneManager.ChangeSceneStatusChanged += seen;
+            ChangeSceneManager.main.ChangeScene(SceneName.SelderexLive);
+            Until(() => ChangeSceneManager.main.ChangeSceneStatus == ChangeSceneStatus.Changed);
+            Host.Step(5);
+            Assert.Equal(("SelderexLive", SceneName.SelderexLive, ""), (Loaded, ChangeSceneManager.main.ActualScene, switcher.actualLightingScenesName));
+            ChangeSceneManager.main.ChangeScene(SceneName.Main, async: true, allowSceneActivation: false);
+            Host.Step(10);
+            Assert.Equal("SelderexLive", SceneManager.GetActiveScene().name);
+            ChangeSceneManager.main.AllowSceneChange();
+            Until(() => Loaded == "Main,SimpleLightScene");
+            ChangeSceneManager.ChangeSceneStatusChanged -= seen;
+            Assert.Equal(new[] { "Changing SelderexLive", "Changed SelderexLive", "Changing Main", "Changed Main" }, statuses);
+        }
+
+        [Fact]
+        public void OrientationEventsReachActivablesAndRotators()
+        {
+            Assert.True(Boot());
+            Input.deviceOrientation = DeviceOrientation.Portrait;
+            OrientationActivable shown = null;
+            OrientationRotatorAndLocator rotator = null;
+            Host.Build(() =>
+            {
+                // a turning frame, the panel fading inside it, and the panel's activable on the frame
+                var frame = new GameObject("Frame", typeof(RectTransform), typeof(ActivableCanvasFadeView));
+                var panel = new GameObject("Panel", typeof(RectTransform), typeof(CanvasGroup), typeof(CanvasFadeView));
+                panel.transform.SetParent(frame.transform);
+                frame.GetComponent<ActivableCanvasFadeView>().view = panel.GetComponent<CanvasFadeView>();
+                shown = new GameObject("OnlyInPortrait").AddComponent<OrientationActivable>();
+                shown.activable = frame.GetComponent<ActivableCanvasFadeView>();
+                shown.Set("orientationCanvasGroup", new System.Collections.Generic.List<OrientationActivationData> { new OrientationActivationData { deviceOrientation = DeviceOrientation.Portrait, active = true }, new OrientationActivationData { deviceOrientation = DeviceOrientation.LandscapeLeft } });
+                rotator = frame.AddComponent<OrientationRotatorAndLocator>();
+                rotator.useActivable = true;
+                rotator.activable = (ActivableCanvasFadeView)shown.activable;
+                rotator.Set("orientationRotations", new System.Collections.Generic.List<OrientationRotatorAndLocator.OrientationRotation> {
+                    new OrientationRotatorAndLocator.OrientationRotation { deviceOrientation = DeviceOrientation.Portrait },
+                    new OrientationRotatorAndLocator.OrientationRotation { deviceOrientation = DeviceOrientation.LandscapeRight, eulers = new Vector3(0, 0, 90), setAlsoPos = true, pos = new Vector3(40, 0, 0) } });
+            });
+            var fade = (ActivableCanvasFadeView)shown.activable;
+            Until(() => fade.Status == ActivationStatus.Active);
+
+            Input.deviceOrientation = DeviceOrientation.LandscapeLeft;
+            Until(() => fade.Status == ActivationStatus.Deactive);
+            Input.deviceOrientation = DeviceOrientation.FaceUp;   // not considered: nothing moves
+            Host.Step(3);
+            Assert.Equal(DeviceOrientation.LandscapeLeft, DeviceOrientationManager.main.ActualDeviceOrientation);
+            // the rotator fades out, turns and moves, then fades back in
+            Input.deviceOrientation = DeviceOrientation.Portrait;
+            Until(() => fade.Status == ActivationStatus.Active);
+            Input.deviceOrientation = DeviceOrientation.LandscapeRight;
+            Host.Step();
+            Assert.Equal((ActivationStatus.Deactivating, 0f), (fade.Status, rotator.transform.localEulerAngles.z));
+            Until(() => fade.Status == ActivationStatus.Active);
+            Assert.Equal((90f, 40f), (Mathf.Round(rotator.transform.localEulerAngles.z), ((RectTransform)rotator.transform).anchoredPosition.x));
+            rotator.ForcePosRot(new Vector3(5, 0, 0), new Vector3(0, 0, 45));
+            Input.deviceOrientation = DeviceOrientation.Portrait;
+            Until(() => fade.Status == ActivationStatus.Active);
+            Assert.Equal((45f, 5f), (Mathf.Round(rotator.transform.localEulerAngles.z), ((RectTransform)rotator.transform).anchoredPosition.x));
+
+            var screen = new System.Collections.Generic.List<string>();
+            ScreenOrientationManager.OrientationChanged now = o => screen.Add("now " + o), later = o => screen.Add("later " + o);
+            ScreenOrientationManager.orientationChanged += now;
+            ScreenOrientationManager.orientationChangedLastFrame += later;
+            ScreenOrientationManager.main.SetScreenOrientation(ScreenOrientation.LandscapeRight);
+            Host.Step(3);
+            ScreenOrientationManager.orientationChanged -= now;
+            ScreenOrientationManager.orientationChangedLastFrame -= later;
+            Assert.Equal(new[] { "now LandscapeRight", "later LandscapeRight" }, screen);
+            Assert.True(Screen.autorotateToLandscapeRight && !Screen.autorotateToPortrait);
+        }
+
+        [Fact]
+        public void VideoDownloaderKeepsTheFileAndItsStatusAndDataUpdaterRefreshesAfterALongPause()
+        {
+            Assert.True(Boot());
+            var video = new GameObject("video").AddComponent<SelderexVideoDownloader>();
+            Host.Step();
+            var statuses = new System.Collections.Generic.List<FileStatus>();
+            video.FileStatusChanged += statuses.Add;
+            video.Initialize("clip7", "intro.mp4", url + "videos/intro.mp4");
+            Assert.Equal(Path.Combine(Application.persistentDataPath, "TempVideo/clip7/intro.mp4"), Path.GetFullPath(video.FilePath));
+            video.Download();
+            Until(() => video.FileStatus == FileStatus.Exists);
+            Assert.Equal(FileStatus.OnDownload, statuses[0]);
+            Assert.Equal(File.ReadAllBytes(Path.Combine(server.DataFolder, "public/videos/intro.mp4")), File.ReadAllBytes(video.FilePath));
+            Assert.Equal(32f, video.FileSize);
+            video.DeleteFile();
+            Assert.Equal((FileStatus.DoesNotExist, false), (video.FileStatus, File.Exists(video.FilePath)));
+            // a missing file on the server leaves nothing on disk
+            video.Initialize("clip8", "gone.mp4", url + "videos/gone.mp4");
+            video.Download();
+            Until(() => statuses.Count > 4 && video.FileStatus == FileStatus.DoesNotExist);
+            Assert.False(File.Exists(video.FilePath));
+
+            // the status poller is asked again only when the app resumes after more than 30 minutes
+            int Polls() => server.Received.Count(q => q.Path == "/status");
+            int polls = Polls();
+            foreach (float minutes in new[] { 20f, 31f })
+            {
+                // paused: real time goes on, game time stands still
+                Host.SetPause(true);
+                (Time.timeScale, Host.DeltaTime) = (0, 60);
+                Host.Step((int)minutes);
+                (Time.timeScale, Host.DeltaTime) = (1, 1f / 30f);
+                Host.SetPause(false);
+                Host.RunFor(2);
+            }
+            Assert.Equal(polls + 1, Polls());
+        }
+
         [Theory]
         [InlineData("none", null, true, null)]
         [InlineData("none", "tok-anna-saved", true, "anna")]
