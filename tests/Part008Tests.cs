@@ -108,11 +108,12 @@ namespace Tests
             Assert.Equal(p, pivot.position);
             Assert.Equal(90f, Yaw(pivot), 1);
 
-            // Not updating the camera pose: external input moves it by MoveInput alone, axes are
-            // not read and the camera space stays put.
-            BuildScene(OverLiveControllerMode.ControllerFollowDirectlyInputs_ButDontUpdateCameraPose, InputType.External);
+            // Not updating the camera pose: external input moves it by MoveInput alone (here from
+            // a joystick on the main handler), axes are not read and the camera space stays put.
+            BuildScene(OverLiveControllerMode.ControllerFollowDirectlyInputs_ButDontUpdateCameraPose, InputType.External,
+                ar => (joystick = new GameObject("Joystick").AddComponent<UIJoystickControllerInput>()).useMainInputsHandler = true);
             Host.SetAxis("Vertical", 1f);
-            oim.MoveInput(new Vector2(3, -4));
+            joystick.VirtualMoveInput(new Vector2(3, -4));
             Assert.Equal(new Vector2(0.6f, -0.8f), oim.MovementInput);
             Host.Step(30);
             p = avatar.transform.position;
@@ -187,15 +188,16 @@ namespace Tests
 
         /// <summary>The avatar scene (not moving the camera) with touch input on the AR camera and the
         /// control center over its two touch behaviours.</summary>
-        void BuildTouchScene()
+        void BuildTouchScene<T>(System.Action more = null) where T : ArCameraScreenTouchBehaviour
         {
             BuildScene(OverLiveControllerMode.ControllerFollowDirectlyInputs_ButDontUpdateCameraPose, InputType.External, ar =>
             {
+                more?.Invoke();
                 AddTouch();
                 new GameObject("DeviceOrientation", typeof(LorlaRo.Core.DeviceOrientationManager));
                 center = new GameObject("ControlCenter").AddComponent<OverInputAndControllerControlCenter>();
                 Set(center, "touchPlayerMovement", new GameObject("TouchMovement").AddComponent<SelderexExperiencePlayerMovement>());
-                rotation = new GameObject("TouchRotation").AddComponent<ArCameraScreenTouchBehaviour>();
+                rotation = new GameObject("TouchRotation").AddComponent<T>();
                 rotation.rotateOnDrag = true;
                 Set(center, "touchPlayerRotation", rotation);
             });
@@ -229,7 +231,7 @@ namespace Tests
         [Fact]
         public void ControlCenterSwitchesTouchPanAndTwistAgainstDragRotationWithItsLock()
         {
-            BuildTouchScene();
+            BuildTouchScene<ArCameraScreenTouchBehaviour>();
             List<bool> placement = new List<bool>();
             center.IsEnvPlacementEnabledChanged += placement.Add;
 
@@ -288,6 +290,28 @@ namespace Tests
             rotation.UnlockRotaton();
             Drag(10, new Vector2(20, 0), Middle);
             Assert.NotEqual(yaw, Yaw(pivot), 1);
+            Assert.Empty(Host.Exceptions);
+        }
+
+        [Fact]
+        public void DragRotationTakesTheLandscapeAxisAndIsOffOnTheLiveBroadcasterBuild()
+        {
+            foreach (DeviceOrientation orientation in new[] { DeviceOrientation.LandscapeLeft, DeviceOrientation.LandscapeRight })
+            {
+                BuildTouchScene<ArCameraScreenTouchBehaviour>(() => Input.deviceOrientation = orientation);
+                center.DeactivateEnvironmentPlacement();
+                Drag(10, new Vector2(0, 20), Middle);
+                float expected = 9 * 20 * 100f / Screen.height;
+                Assert.Equal(orientation == DeviceOrientation.LandscapeLeft ? expected : -expected, Yaw(pivot), 1);
+            }
+            foreach (PlatformBuild platform in new[] { PlatformBuild.SelderexLiveBroadcaster, PlatformBuild.Android })
+            {
+                BuildTouchScene<SelderexLiveArCameraScreenTouchBehaviour>();
+                Set(AppSettingManager.Main, "_platformBuild", platform);
+                center.DeactivateEnvironmentPlacement();
+                Drag(10, new Vector2(20, 0), Middle);
+                Assert.Equal(platform == PlatformBuild.Android ? 9 * 20 * 100f / Screen.width : 0f, Yaw(pivot), 1);
+            }
             Assert.Empty(Host.Exceptions);
         }
 
