@@ -345,6 +345,47 @@ namespace Tests
         }
 
         [Fact]
+        public void TouchTeleportByDoubleTapAndByPressOnTheFloor()
+        {
+            World();
+            var avatar = Player();
+            var eye = new GameObject("Eye", typeof(Camera), typeof(InputManager), typeof(TouchManager));
+            eye.transform.SetPositionAndRotation(new Vector3(0, 5, 0), Quaternion.Euler(90, 0, 0));
+            Ask(new EnvironmentData { selderexLiveEnvironmentType = EnvironmentType.InAppGenericEnv });
+            Assert.True(Host.RunUntil(() => EnvironmentManager.main.Status == EventEnvironmentManagerStatus.Loaded, 600));
+            var camera = eye.GetComponent<Camera>();
+            Vector2 Screen(float x, float z) => camera.WorldToScreenPoint(new Vector3(x, -1.2f, z));
+            void Tap(Vector2 at)
+            {
+                Input.SetTouchPositions(at);
+                Host.Step(2);
+                Input.ClearTouches();
+                Host.Step(3);
+            }
+
+            // a double tap on flat ground: the particles there, the player walked there
+            Tap(Screen(2, 3));
+            Tap(Screen(2, 3));
+            Assert.NotNull(GameObject.Find("Particles(Clone)"));
+            Host.RunFor(1.5f);
+            Near(new Vector3(2, -1.2f, 3), avatar.transform.position);
+
+            // a press on the floor that asks for it
+            var floor = GameObject.Find("Ground");
+            floor.AddComponent<TouchEnvironmentTeleportAsker>().selderexLiveTeleport = EnvSpawnPointAndSelderexTeleporter.mainEnvSpawnPointAndSelderexTeleporter;
+            Tap(Screen(-3, -1));
+            Host.RunFor(1.5f);
+            Near(new Vector3(-3, -1.2f, -1), avatar.transform.position);
+
+            // not while teleport is refused
+            OverInputAndControllerManager.main.CanTeleport = false;
+            Tap(Screen(1, 1));
+            Tap(Screen(1, 1));
+            Host.RunFor(1.5f);
+            Near(new Vector3(-3, -1.2f, -1), avatar.transform.position);
+        }
+
+        [Fact]
         public void GltfLoaderBuildsTheModelUnderItsParentAndReportsABrokenFile()
         {
             var parent = new GameObject("Parent");
