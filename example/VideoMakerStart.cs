@@ -1,7 +1,8 @@
 // `videomaker --hexId <id> --outputFolderPath <dir> [--width --height --fov --renderSpeed --expType
 // --inputMapPath --retryMaxTimes]`: the command-line video maker against the backend stand-in. Its
 // behaviour reads these arguments from the process's command line itself and prints Success or Failed;
-// this start runs frames until it quits. Option of the start: --logs (echo the engine log).
+// this start runs frames until it quits, then prints the splat map placed (if any), the camera's path and
+// the frames written. Option of the start: --logs (echo the engine log).
 using System;
 using System.IO;
 using System.Linq;
@@ -39,6 +40,11 @@ namespace Example
                 Host.AfterFrame += record;
                 Host.RunUntil(() => Host.QuitRequested, 20000);
                 Host.AfterFrame -= record;
+                GaussianSplatting.Runtime.GaussianSplatRenderer splat = UnityEngine.Object.FindObjectOfType<GaussianSplatting.Runtime.GaussianSplatRenderer>();
+                if (splat != null)
+                {
+                    Console.WriteLine("Splat map " + Path.GetFileName(splat.m_Asset.sourcePath) + " under " + splat.transform.parent.name + " at " + splat.transform.localPosition + ", scale " + splat.transform.localScale);
+                }
                 Console.WriteLine("Camera path: " + path.Count + " positions" + (path.Count > 0 ? " from " + path[0] + " via " + path[path.Count / 2] + " to " + path[path.Count - 1] : ""));
                 int i = Array.IndexOf(args, "--outputFolderPath");
                 string folder = i > 0 && i + 1 < args.Length ? args[i + 1] : null;

@@ -207,11 +207,18 @@ namespace Tests
         public void VideoMaker_RendersTheLandsExperienceAlongTheSpline_IntoTheOutputFolder_OrFails()
         {
             string folder = Path.Combine(temp, "video");
-            string output = RunVideoMaker("--hexId", Plaza, "--outputFolderPath", folder, "--width", "48", "--height", "27", "--fov", "60");
+            string map = Path.Combine(temp, "map.zip");
+            using (var zip = System.IO.Compression.ZipFile.Open(map, System.IO.Compression.ZipArchiveMode.Create))
+            {
+                using (var writer = new StreamWriter(zip.CreateEntry("data_OverSplat.txt").Open())) writer.Write("splats");
+            }
+            string output = RunVideoMaker("--hexId", Plaza, "--inputMapPath", map, "--outputFolderPath", folder, "--width", "48", "--height", "27", "--fov", "60");
             string[] lines = output.Split('\n').Select(l => l.Trim()).ToArray();
             Assert.Contains("Success", lines);
+            // the land's scan has a splat map: placed by its reposition data, y scale turned negative
+            Assert.Contains("Splat map data_OverSplat.txt under EnvironmentSpace at (0.00, -1.50, 0.00), scale (1.00, -1.00, 1.00)", lines);
             Assert.Contains("Camera path: 301 positions from (0.00, 2.00, -6.00) via (0.00, 2.00, 6.00) to (0.00, 2.00, -6.00)", lines);
-            string[] frames = Directory.GetFiles(folder).Select(Path.GetFileName).OrderBy(n => n).ToArray();
+            string[] frames = Directory.GetFiles(folder, "*.jpg").Select(Path.GetFileName).OrderBy(n => n).ToArray();
             Assert.Equal(Enumerable.Range(0, 300).Select(i => "frame" + i.ToString("000") + ".jpg"), frames);
             Texture2D frame = new Texture2D(1, 1);
             frame.LoadImage(File.ReadAllBytes(Path.Combine(folder, "frame299.jpg")));
