@@ -150,8 +150,10 @@ namespace Tests
         [Fact]
         public void PulseHexagon_AnimatesItsRange_AndRecentresOnTheArCamera_VersionTextShowsVersionAndBuild()
         {
+            // the light app's AR world, without its flow (whose character would move the camera)
             StartLightApp(Plaza);
-            Assert.True(Host.RunUntil(() => ArManager.main != null && ArManager.main.IsArStarted, 100));
+            UnityEngine.Object.Destroy(UnityEngine.Object.FindObjectOfType<LightApp_MainBehaviour>());
+            Assert.True(Host.RunUntil(() => ArManager.main != null, 100));
             Transform arCamera = ArManager.main.ArCamera.transform;
             arCamera.position = new Vector3(3, 1.5f, 4);
             GameObject hexagon = new GameObject("Hexagon", typeof(MeshRenderer));
