@@ -355,7 +355,9 @@ namespace Tests
             tag = new GameObject(name + " tag").AddComponent<SelderexObjectControlTag>();
             Set(tag, "tagReference", tag.transform);
             Set(tag, "backgroundImage", tag.gameObject.AddComponent<UnityEngine.UI.Image>());
-            Set(tag, "tagText", new GameObject("text").AddComponent<TMPro.TextMeshProUGUI>());
+            GameObject text = new GameObject("text");
+            text.transform.SetParent(tag.transform);
+            Set(tag, "tagText", text.AddComponent<TMPro.TextMeshProUGUI>());
             Set(tag, "normalColor", Color.white);
             Set(tag, "selectedColor", Color.green);
             return controllable;
@@ -368,7 +370,7 @@ namespace Tests
             Host.Step(12);
         }
 
-        static string Text(SelderexObjectControlTag tag) { return ((TMPro.TextMeshProUGUI)typeof(SelderexObjectControlTag).GetField("tagText", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(tag)).text; }
+        static string Text(SelderexObjectControlTag tag) { return tag.GetComponentInChildren<TMPro.TextMeshProUGUI>().text; }
 
         [Fact]
         public void TappedObjectTakesTheJoystickAndWalksRelativeToTheCameraYawWithItsClipsTagAndIndicator()
