@@ -331,6 +331,90 @@ namespace Tests
             Assert.Equal(polls + 1, Polls());
         }
 
+        [Fact]
+        public void SecurityManagerMd5AndFernetTokenAndAesRoundTrip()
+        {
+            Assert.Equal("900150983cd24fb0d6963f7d28e17f72", SecurityManager.HashMD5("abc"));
+            // the Fernet specification's own token for "hello"
+            byte[] specKey = Convert.FromBase64String("cw_0x689RpI-jtRR7oE8h_eQsKImvJapLeSbXpwF4e4=".Replace('-', '+').Replace('_', '/'));
+            Assert.Equal("gAAAAAAdwJ6wAAECAwQFBgcICQoLDA0ODy021cpGVWKZ_eEwCGM4BLLF_5CV9dOPmrhuVUPgJobwOz7JcbmrR64jVmpU4IwqDA==",
+                SimpleFernet.EncryptFernet(specKey, System.Text.Encoding.UTF8.GetBytes("hello"), new DateTime(1985, 10, 26, 8, 20, 0, DateTimeKind.Utc), Enumerable.Range(0, 16).Select(i => (byte)i).ToArray()));
+
+            // Encrypt: a Fernet token of data2 and the Unix time, keyed by PBKDF2-SHA256 of the prefixed data1
+            byte[] salt = System.Text.Encoding.ASCII.GetBytes("SALT_PLACEHOLDER"), password = System.Text.Encoding.UTF8.GetBytes("PASSWORD_PREFIX_PLACEHOLDERdevice-1");
+            byte[] key = SecurityManager.PBKDF2Sha256GetBytes(password, salt, 426);
+            Assert.Equal(System.Security.Cryptography.Rfc2898DeriveBytes.Pbkdf2(password, salt, 426, System.Security.Cryptography.HashAlgorithmName.SHA256, 32), key);
+            long now = DateTimeOffset.Now.ToUnixTimeSeconds();
+            byte[] token = Convert.FromBase64String(SecurityManager.Encrypt("device-1", "user-").Replace('-', '+').Replace('_', '/'));
+            Assert.Equal(0x80, token[0]);
+            Assert.Equal(new System.Security.Cryptography.HMACSHA256(key[..16]).ComputeHash(token[..^32]), token[^32..]);
+            using var aes = System.Security.Cryptography.Aes.Create();
+            aes.Key = key[16..];
+            string plain = System.Text.Encoding.UTF8.GetString(aes.DecryptCbc(token[25..^32], token[9..25]));
+            Assert.InRange(long.Parse(plain.Substring(5)), now, now + 2);
+            Assert.StartsWith("user-", plain);
+
+            var sealedText = SimpleAESEncryption.Encrypt("meet at the plaza", "pass-1");
+            Assert.NotEqual(sealedText.IV, SimpleAESEncryption.Encrypt("meet at the plaza", "pass-1").IV);
+            Assert.Equal("meet at the plaza", SimpleAESEncryption.Decrypt(sealedText, "pass-1"));
+            string wrong = null;
+            try { wrong = SimpleAESEncryption.Decrypt(sealedText, "pass-2"); } catch (System.Security.Cryptography.CryptographicException) { }
+            Assert.NotEqual("meet at the plaza", wrong);
+        }
+
+        class Permissions : PermissionAsker
+        {
+            public int granted;
+            protected override void OnPermissionCallback(bool ok) => granted += ok ? 1 : 0;
+        }
+
+        class Quality : QualityAndPerformanceSettingsManager
+        {
+            public void Lower() => TriggerSelderexQualityLevelChange();
+        }
+
+        [Fact]
+        public void PermissionsQualityChangeCheatReportAndLandStats()
+        {
+            Assert.True(Boot());
+            // granted at once; an asker on start and on enable asks twice at start, again on each enable
+            var camera = new GameObject("camera permission");
+            Host.Build(() => { var p = camera.AddComponent<Permissions>(); p.onEnable = true; p.permissionsEnum = PermissionsEnum.Camera; });
+            Host.Step();
+            camera.SetActive(false);
+            camera.SetActive(true);
+            Assert.Equal((3, false), (camera.GetComponent<Permissions>().granted, PermissionManager.main.IsSomeOneAsking));
+
+            int changes = 0;
+            Action heard = () => changes++;
+            QualityAndPerformanceSettingsManager.SelderexQualityLevelChange += heard;
+            new GameObject("quality").AddComponent<Quality>().Lower();
+            QualityAndPerformanceSettingsManager.SelderexQualityLevelChange -= heard;
+            Assert.Equal(1, changes);
+
+            // a cheat report goes out once it is accepted; an unknown account is refused and may be sent again
+            int Reports() => server.Received.Count(q => q.Path == "/user/barone");
+            bool? reported = null;
+            var barone = Ask<BaroneAsker>(a => { a.LastBaroneDataChanged += ok => reported = ok && a.lastBaroneData.result; a.Download("nobody", BaroneType.Emulator); }, a => reported != null);
+            Assert.False(reported);
+            reported = null;
+            barone.Download(Users.UserData.Uuid, BaroneType.HaveNoSIM);
+            Until(() => reported != null);
+            Assert.True(reported == true && barone.alreadyDone);
+            barone.Download(Users.UserData.Uuid, BaroneType.GPFFake);
+            Host.Step(10);
+            Assert.Equal(2, Reports());
+            Assert.Equal("2", server.Received.Last(q => q.Path == "/user/barone")["cheating_type"]);
+
+            bool? counted = null;
+            var stats = Ask<LandsSetStatsAsker>(a => { a.LastLandsStatsDataDataChanged += ok => counted = ok && a.lastLandsStatsData.result; a.Download("oauth", Users.UserData.oauthToken, "visit", "8a1e2f3c4d5b6a8"); }, a => counted != null);
+            Assert.True(counted);
+            counted = null;
+            stats.Download("oauth", "not-a-token", "visit", "8a1e2f3c4d5b6a8");
+            Until(() => counted != null);
+            Assert.False(counted);
+        }
+
         [Theory]
         [InlineData("none", null, true, null)]
         [InlineData("none", "tok-anna-saved", true, "anna")]
