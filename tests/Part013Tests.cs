@@ -120,11 +120,12 @@ namespace Tests
         static void Near(Vector3 expected, Vector3 actual) => Assert.True(Vector3.Distance(expected, actual) < 0.05f, expected + " " + actual);
 
         /// <summary>The Lobby scene of the bundle: spawn points a, b, console seats x (marco's) and y (anna's), an ambient and a video sound.</summary>
-        void RegisterLobby()
+        void RegisterLobby(Action<GameObject> more = null)
         {
             Host.RegisterScene("Lobby", () =>
             {
                 var root = new GameObject("LobbyRoot");
+                more?.Invoke(root);
                 foreach (var (id, console, user, x) in new[] { ("a", false, "", 1f), ("b", false, "", 2f), ("x", true, "7d41c0e3-52b9-4a0f-8e1c-9f2b6a4d3c02", 3f), ("y", true, "0b5e2a8c-1f3d-4c8e-9a61-3c2f6d7e8a01", 4f) })
                 {
                     var sp = new GameObject(id, typeof(EnvSpawnPoint), typeof(SelderexTeleportPoint)).GetComponent<EnvSpawnPoint>();
@@ -383,6 +384,77 @@ namespace Tests
             Tap(Screen(1, 1));
             Host.RunFor(1.5f);
             Near(new Vector3(-3, -1.2f, -1), avatar.transform.position);
+        }
+
+        /// <summary>The NFT handlers and the controllables' manager; the tag (its label and cone) and the placeholder prefabs.</summary>
+        static void NftHandlers()
+        {
+            GameObject tag = Host.NewPrefab("Tag", typeof(SelderexObjectControlIndicator), typeof(TMPro.TextMeshProUGUI));
+            var cone = new GameObject("Cone", typeof(MeshRenderer));
+            cone.transform.SetParent(tag.transform);
+            Set(tag.GetComponent<SelderexObjectControlIndicator>(), "cone", cone.GetComponent<MeshRenderer>());
+            Set(tag.GetComponent<SelderexObjectControlIndicator>(), "tagText", tag.GetComponent<TMPro.TextMeshProUGUI>());
+            Host.Build(() =>
+            {
+                new GameObject("Controllables", typeof(SelderexControllableObjectControllerManager));
+                new GameObject("Light", typeof(LightSettingManager));
+                new GameObject("SdkSettings", typeof(EnvironmentSDKSettingsHandler));
+                var nft = new GameObject("Nft").AddComponent<LorlaRo.Environment.NFT.EnvironmentNftHandler>();
+                Set(nft, "objectTagPrefab", tag.GetComponent<SelderexObjectControlIndicator>());
+                Set(nft, "placeholderPrefab", Host.NewPrefab("Placeholder"));
+            });
+        }
+
+        [Fact]
+        public void SdkEnvironmentShowsOnlyTheOwnedNftsEachFetchedLoadedAndPlaced()
+        {
+            RegisterLobby(root =>
+            {
+                var sdk = new GameObject("SdkAsset", typeof(BriviNix.SelderexAsset), typeof(BriviNix.SelderexGeneralSettings), typeof(BriviNix.SelderexLightSettings));
+                sdk.transform.SetParent(root.transform);
+                sdk.GetComponent<BriviNix.SelderexAsset>().Init();
+                foreach (var (id, x, controllable) in new[] { ("walker-101", 1f, true), ("statue-7", 2f, true), ("lamp-3", 3f, false) })
+                {
+                    var item = new GameObject(id).AddComponent<BriviNix.NftExperienceItem>();
+                    item.transform.SetParent(sdk.transform);
+                    item.transform.localPosition = new Vector3(x, 0, 2);
+                    item.transform.localScale = Vector3.one * 2;
+                    (item.NftId, item.IsControllable) = (id, controllable);
+                }
+            });
+            World();
+            NftHandlers();
+            Ask(Data("env-sdk-lobby"));
+            Assert.True(Host.RunUntil(() => GameObject.Find("Walker 101") != null && GameObject.Find("Lamp 3") != null, 100000));
+            Host.Step();
+
+            var asked = server.Received.Single(r => r.Path == "/api/v1/user/nft/ownership");
+            Assert.Equal("walker-101,statue-7,lamp-3", asked["nft_ids"]);
+            Assert.Null(GameObject.Find("Statue 7"));
+            Assert.NotNull(GameObject.Find("statue-7"));
+            Assert.Null(GameObject.Find("walker-101"));
+            Assert.Null(GameObject.Find("Placeholder(Clone)"));
+            Assert.True(File.Exists(Path.Combine(SelderexGLBAssetDownloader.RootFileDirPath, "walker-101", "nft_model.glb")));
+
+            // the walker: placed where its slot was, controllable with an outline and its tag, walker speeds
+            var walker = UnityEngine.Object.FindObjectOfType<SelderexControllableObject>().gameObject;
+            Assert.Equal("Walker 101", walker.name);
+            var sdkAsset = GameObject.Find("SdkAsset").transform;
+            Assert.Same(sdkAsset, walker.transform.parent);
+            Assert.Equal(new Vector3(1, 0, 2), walker.transform.localPosition);
+            Assert.Equal(Vector3.one * 2, walker.transform.Find("Walker 101").localScale);
+            Assert.NotNull(walker.transform.Find("Walker 101/Nft/NftBody/NftHead"));
+            var control = walker.GetComponent<SelderexControllableObject>();
+            Assert.Equal((0.6f, 2.7f), (control.MoveSpeedMultiplierOverride, control.AnimationSpeedMultiplierOverride));
+            Assert.Equal(Outline.Mode.OutlineVisible, walker.GetComponent<Outline>().OutlineMode);
+            Assert.True(walker.GetComponentInChildren<SelderexObjectControlIndicator>().gameObject.activeSelf);
+
+            // the lamp is not controllable: placed as it is
+            var lamp = GameObject.Find("Lamp 3");
+            Assert.Equal("Lamp 3", lamp.transform.parent.name);
+            lamp = lamp.transform.parent.gameObject;
+            Assert.Equal(new Vector3(3, 0, 2), lamp.transform.localPosition);
+            Assert.Null(lamp.GetComponent<SelderexControllableObject>());
         }
 
         [Fact]

@@ -231,8 +231,8 @@ public class EnvironmentNFTCreator : MonoBehaviour
         }
 
         UpdateMetadata(ref nftFileData);
-        PrepareNFTObject(go, nftFileData);
         callback?.Invoke(true, go);
+        PrepareNFTObject(go, nftFileData);
     }
 
     private void UpdateMetadata(ref NFTSingle nftSingleData)

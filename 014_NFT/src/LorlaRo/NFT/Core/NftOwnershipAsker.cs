@@ -42,6 +42,7 @@ namespace LorlaRo.NFT.Core
         private void Awake()
         {
             this.endPoint = "api/v1/user/nft/ownership";
+            UWRType = UWRType.POST;
         }
 
         public void Download(string envId, string[] nftIds, bool forceReset)
