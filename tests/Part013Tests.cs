@@ -441,7 +441,7 @@ namespace Tests
             Assert.Equal("Walker 101", walker.name);
             var sdkAsset = GameObject.Find("SdkAsset").transform;
             Assert.Same(sdkAsset, walker.transform.parent);
-            Assert.Equal(new Vector3(1, 0, 2), walker.transform.localPosition);
+            Assert.Equal((1f, 2f), (walker.transform.localPosition.x, walker.transform.localPosition.z)); // y: falling as it may
             Assert.Equal(Vector3.one * 2, walker.transform.Find("Walker 101").localScale);
             Assert.NotNull(walker.transform.Find("Walker 101/Nft/NftBody/NftHead"));
             var control = walker.GetComponent<SelderexControllableObject>();
