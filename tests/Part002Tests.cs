@@ -415,6 +415,45 @@ namespace Tests
             Assert.False(counted);
         }
 
+        class PickLast : ILoginProfileSelector
+        {
+            public string offered;
+            public void SelectAProfile(System.Collections.Generic.List<UserData> profiles, Action<bool, UserData> pick, Action close)
+            {
+                offered = string.Join(",", profiles.Select(u => u.username));
+                pick(true, profiles.Last());
+            }
+        }
+
+        [Fact]
+        public void ProviderErrorsWalletLoginAndProfileChoice()
+        {
+            Assert.True(Boot());
+            Until(() => ChangeSceneManager.main.ActualScene == SceneName.Main);   // log-in errors show as dialogs outside the Login scene
+            var providers = SignInProviders.Install("");
+            Users.Login(LoginType.Facebook);   // cancelled in the provider's sheet
+            Until(() => LastDialog != null && Users.IsLogged);
+            Assert.Equal(("Error", "The sign-in was cancelled or failed.", true), (LastDialog.title, LastDialog.text, Users.UserData.isGuest));
+            providers.Account = "marco.wc";
+            providers.WeChatInstalled = false;
+            Users.Login(LoginType.WeChat);
+            Until(() => LastDialog.text == "WeChat is not installed." && Users.IsLogged);
+
+            providers.Account = "0x9A8B7C6D5E4F3A2B1C0D9E8F7A6B5C4D3E2F1A0B";   // marco's wallet
+            Users.Login(LoginType.Metamask);
+            Until(() => Users.IsLogged && !Users.UserData.isGuest);
+            Assert.Equal("marco", Users.UserData.username);
+
+            // marco's log-in brings his linked studio profile: the selector picks it
+            var selector = new PickLast();
+            Users.loginProfileSelector = selector;
+            providers.Account = "marco.fb";
+            Users.Login(LoginType.Facebook);
+            Until(() => selector.offered != null && Users.IsLogged);
+            Assert.Equal(("marco,marco_studio", "marco_studio"), (selector.offered, Users.UserData.username));
+            Assert.Equal("e2c9a7b1-0d4f-4e6a-b8c3-5f1a2d3e4c03", (string)server.UserByToken(PlayerPrefs.GetString(UserKeys.LastSelderexLoginToken))["uuid"]);
+        }
+
         [Theory]
         [InlineData("none", null, true, null)]
         [InlineData("none", "tok-anna-saved", true, "anna")]
