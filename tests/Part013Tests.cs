@@ -54,7 +54,7 @@ namespace Tests
         /// manager and space, provider (generic environment prefab, IPFS asker), the builder loader, the
         /// ground plane (set on Start) and the bundles manager.
         /// </summary>
-        void World()
+        void World(Action<GameObject> content = null)
         {
             PlayerPrefs.SetString(UserKeys.LastSelderexLoginToken, "tok-anna-saved");
             Host.LoadScene("Login");
@@ -67,6 +67,7 @@ namespace Tests
             var plane = GameObject.CreatePrimitive(PrimitiveType.Plane);
             plane.transform.SetParent(all.transform);
             generic.GetComponent<OverEnvironment>().genericShadowPlaneRender = plane.GetComponent<Renderer>();
+            content?.Invoke(all);
             Host.Build(() =>
             {
                 new GameObject("Bundles", typeof(AssetBundlesManager));
@@ -455,6 +456,55 @@ namespace Tests
             lamp = lamp.transform.parent.gameObject;
             Assert.Equal(new Vector3(3, 0, 2), lamp.transform.localPosition);
             Assert.Null(lamp.GetComponent<SelderexControllableObject>());
+        }
+
+        [Fact]
+        public void BuilderEnvironmentBuildsItsImageAudioVideoAndModelItems()
+        {
+            World(all =>
+            {
+                foreach (var (id, name, url, type, x) in new[] { ("pic-1", "pic", "assets/red4x3.png", AssetType.Image, 1f), ("sound-1", "sound", "lands/files/chime.mp3", AssetType.Audio, 2f),
+                    ("film-1", "film", "videos/intro.mp4", AssetType.Video, 3f), ("statue-b", "nft_model.glb", "env/files/nft_model.glb", AssetType.Glb, 4f), ("", "empty", "", AssetType.Image, 5f) })
+                {
+                    var item = new GameObject(name).AddComponent<EnvironmentNFTItem_Builder>();
+                    item.transform.SetParent(all.transform);
+                    item.transform.localPosition = new Vector3(x, 0, 0);
+                    (item.ObjectId, item.ObjectName, item.UrlSource, item.Assetype) = (id, name, baseUrl + url, type);
+                }
+            });
+            NftHandlers();
+            Set(LorlaRo.Environment.NFT.EnvironmentNftHandler.main, "audioTexture", new Texture2D(8, 8));
+            Ask(Data("env-builder-garden"));
+            Assert.True(Host.RunUntil(() => UnityEngine.Object.FindObjectsOfType<SelderexControllableObject>().Length == 5, 100000));
+            Host.Step();
+            var all = EnvironmentManager.main.OverEnvironment.all.transform;
+            // the layout's own controllable model too
+            Assert.Contains(UnityEngine.Object.FindObjectsOfType<SelderexControllableObject>(), c => c.name == "Statue");
+            var placed = UnityEngine.Object.FindObjectsOfType<SelderexControllableObject>().Where(c => c.name != "Statue").OrderBy(c => c.transform.localPosition.x).ToArray();
+            Assert.All(placed, c => Assert.Same(all, c.transform.parent));
+            Assert.Equal(new[] { 1f, 2f, 3f, 4f }, placed.Select(c => c.transform.localPosition.x));
+            Assert.All(placed, c => Assert.NotNull(c.GetComponent<Outline>()));
+            Assert.All(placed, c => Assert.NotNull(c.GetComponentInChildren<SelderexObjectControlIndicator>()));
+            Assert.Null(GameObject.Find("empty"));
+            Assert.Null(GameObject.Find("Placeholder(Clone)"));
+
+            // the 4x3 picture on a two-sided quad one metre wide
+            var faces = placed[0].GetComponentsInChildren<MeshRenderer>().Where(r => r.GetComponentInParent<SelderexObjectControlIndicator>() == null).ToArray();
+            Assert.Equal(2, faces.Length);
+            Assert.All(faces, f => Assert.Equal(new Vector3(1, 0.75f, 1), f.transform.localScale));
+            Assert.Equal(4, faces[0].material.mainTexture.width);
+            // the sound: looping, 3D, playing
+            var source = placed[1].GetComponentInChildren<AudioSource>();
+            Assert.Equal((true, 1f, true), (source.loop, source.spatialBlend, source.isPlaying));
+            Assert.NotNull(source.clip);
+            // the video from its URL, fitted to its 16:9 frame
+            var video = placed[2].GetComponentInChildren<UnityEngine.Video.VideoPlayer>();
+            Assert.Equal(baseUrl + "videos/intro.mp4", video.url);
+            Assert.Equal(new Vector3(1, 0.5625f, 1), video.transform.localScale);
+            // the model, cached under its id
+            Assert.Equal("nft_model.glb", placed[3].name);
+            Assert.NotNull(placed[3].transform.Find("nft_model.glb/Nft/NftBody"));
+            Assert.True(File.Exists(Path.Combine(SelderexGLBAssetDownloader.RootFileDirPath, "statue-b", "nft_model.glb")));
         }
 
         [Fact]
