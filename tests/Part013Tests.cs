@@ -246,6 +246,41 @@ namespace Tests
         }
 
         [Fact]
+        public void EnvironmentStaysWhileAskedAndACachedBuilderFileIsNotFetchedAgain()
+        {
+            World();
+            var data = Data("env-builder-garden");
+            int Fetches() => server.Received.Count(r => r.Path.StartsWith("/env/files/builder_env."));
+            var first = Ask(data);
+            Assert.True(Host.RunUntil(() => EnvironmentManager.main.Status == EventEnvironmentManagerStatus.Loaded, 100000));
+            var env = EnvironmentManager.main.OverEnvironment;
+            Assert.Equal(2, Fetches());
+            var second = Ask(data);
+            EnvironmentManager.main.NotifyEnvironmentDisuse(first);
+            Host.Step(3);
+            Assert.Same(env, EnvironmentManager.main.OverEnvironment);
+            Assert.Empty(changes);
+            EnvironmentManager.main.NotifyEnvironmentDisuse(second);
+            Host.Step(3);
+            Assert.Equal(EventEnvironmentManagerStatus.Unloaded, EnvironmentManager.main.Status);
+
+            // asked again: from the cache, nothing downloaded
+            Ask(data);
+            Assert.True(Host.RunUntil(() => EnvironmentManager.main.Status == EventEnvironmentManagerStatus.Loaded, 100000));
+            Assert.Equal(2, Fetches());
+            Assert.NotNull(EnvironmentManager.main.OverEnvironment.all.transform.Find("Temp GLTF/Environment/EnvironmentRoot"));
+
+            // without the cache the loader reads the model from its URL, the layout is fetched again
+            EnvironmentManager.main.NotifyEnvironmentDisuse(EnvironmentManager.main.environmentAskers[0]);
+            Host.Step(3);
+            Set(AppSettingManager.Main, "useCache", false);
+            Ask(data);
+            Assert.True(Host.RunUntil(() => EnvironmentManager.main.Status == EventEnvironmentManagerStatus.Loaded, 100000));
+            Assert.Equal(4, Fetches());
+            Assert.NotNull(EnvironmentManager.main.OverEnvironment.all.transform.Find("Temp GLTF/Environment/EnvironmentRoot"));
+        }
+
+        [Fact]
         public void GlbCacheKeepsTheThreeLatestFoldersAndIpfsFilesAreReported()
         {
             foreach (string old in new[] { "old1", "old2", "old3", "old4" })
@@ -378,6 +413,16 @@ namespace Tests
             Tap(Screen(-3, -1));
             Host.RunFor(1.5f);
             Near(new Vector3(-3, -1.2f, -1), avatar.transform.position);
+
+            // not onto a step too small to stand on
+            var step = new GameObject("Step", typeof(BoxCollider));
+            step.transform.position = new Vector3(1, -1.1f, 1);
+            step.transform.localScale = Vector3.one * 0.2f;
+            Tap(Screen(1, 1));
+            Tap(Screen(1, 1));
+            Host.RunFor(1.5f);
+            Near(new Vector3(-3, -1.2f, -1), avatar.transform.position);
+            UnityEngine.Object.Destroy(step);
 
             // not while teleport is refused
             OverInputAndControllerManager.main.CanTeleport = false;
