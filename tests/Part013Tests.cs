@@ -422,14 +422,20 @@ namespace Tests
             Tap(Screen(1, 1));
             Host.RunFor(1.5f);
             Near(new Vector3(-3, -1.2f, -1), avatar.transform.position);
+            // with the navigation mesh (the stand-in's: any point is on it) the hit point is taken
+            TouchTeleportGenerator.main.useNavMesh = true;
+            Tap(Screen(1, 1));
+            Tap(Screen(1, 1));
+            Host.RunFor(1.5f);
+            Near(new Vector3(1, -1f, 1), avatar.transform.position);
             UnityEngine.Object.Destroy(step);
 
             // not while teleport is refused
             OverInputAndControllerManager.main.CanTeleport = false;
-            Tap(Screen(1, 1));
-            Tap(Screen(1, 1));
+            Tap(Screen(-2, 2));
+            Tap(Screen(-2, 2));
             Host.RunFor(1.5f);
-            Near(new Vector3(-3, -1.2f, -1), avatar.transform.position);
+            Near(new Vector3(1, -1.2f, 1), avatar.transform.position);
         }
 
         /// <summary>The NFT handlers and the controllables' manager; the tag (its label and cone) and the placeholder prefabs.</summary>
