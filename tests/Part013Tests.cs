@@ -202,6 +202,15 @@ namespace Tests
             Assert.True(env == null);
             Assert.Equal(new[] { "will:False", "changing:False", "changed:False" }, changes);
 
+            // an older bundle holding prefabs: the first one under the environment's content
+            asker = Ask(Data("env-sdk-prefab"));
+            Assert.True(Host.RunUntil(() => EnvironmentManager.main.Status == EventEnvironmentManagerStatus.Loaded, 3000));
+            env = EnvironmentManager.main.OverEnvironment;
+            Assert.Equal(new[] { "Cube(Clone)" }, env.all.transform.GetChildren().Select(t => t.name).Where(n => n != "Plane"));
+            Assert.Same(EnvironmentManager.main.transform, env.transform.parent);
+            EnvironmentManager.main.NotifyEnvironmentDisuse(asker);
+            Host.Step(3);
+
             // a generic in-app environment: the provider's own prefab, its shadow plane hidden for NoPlane
             Ask(new EnvironmentData { selderexLiveEnvironmentType = EnvironmentType.InAppGenericEnv_NoPlane });
             Assert.True(Host.RunUntil(() => EnvironmentManager.main.Status == EventEnvironmentManagerStatus.Loaded, 600));
