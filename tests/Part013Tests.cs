@@ -43,7 +43,7 @@ namespace Tests
         }
 
         /// <summary>A nestable coroutine that runs until the test ends, as a caller's task would.</summary>
-        static NestableCoroutine Task(MonoBehaviour owner)
+        static NestableCoroutine Running(MonoBehaviour owner)
         {
             return owner.StartNestableCoroutine(Forever());
             static IEnumerator Forever() { while (true) yield return null; }
@@ -577,7 +577,7 @@ namespace Tests
             GameObject completed = null;
             loader.OnLoadingPercentage += progress.Add;
             loader.loadingEnd += ends.Add;
-            Task load = loader.LoadUrl(baseUrl + "env/files/builder_env.glb", parent.transform, Task(parent.AddComponent<EmptyBehaviour>()), onLoadCompleted: go => completed = go);
+            Task load = loader.LoadUrl(baseUrl + "env/files/builder_env.glb", parent.transform, Running(parent.AddComponent<EmptyBehaviour>()), onLoadCompleted: go => completed = go);
             Assert.True(Host.RunUntil(() => load.IsCompleted, 100000));
             Host.Step();
             Assert.Equal(new[] { true }, ends);
@@ -591,7 +591,7 @@ namespace Tests
             ends.Clear();
             broken.loadingEnd += ends.Add;
             completed = null;
-            load = broken.LoadUrl(baseUrl + "env/files/broken.glb", parent.transform, Task(parent.GetComponent<EmptyBehaviour>()), onLoadCompleted: go => completed = go);
+            load = broken.LoadUrl(baseUrl + "env/files/broken.glb", parent.transform, Running(parent.GetComponent<EmptyBehaviour>()), onLoadCompleted: go => completed = go);
             Assert.True(Host.RunUntil(() => load.IsCompleted, 100000));
             Assert.Equal(new[] { false }, ends);
             Assert.Null(completed);
