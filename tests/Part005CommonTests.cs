@@ -145,19 +145,7 @@ namespace Tests
     [Collection("Engine")]
     public class Part005ActivationTests
     {
-        internal static void Set(object target, string field, object value)
-        {
-            for (Type type = target.GetType(); type != null; type = type.BaseType)
-            {
-                System.Reflection.FieldInfo info = type.GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly);
-                if (info != null)
-                {
-                    info.SetValue(target, value);
-                    return;
-                }
-            }
-            throw new MissingFieldException(target.GetType().Name, field);
-        }
+        internal static void Set(object target, string field, object value) { Part006Tests.Set(target, field, value); }
 
         /// <summary>Frames until done, checking each frame on the way.</summary>
         internal static int RunFrames(Func<bool> done, Action eachFrame = null, int maxFrames = 1000)

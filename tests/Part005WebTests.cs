@@ -40,19 +40,7 @@ namespace Tests
             try { Directory.Delete(temp, true); } catch (IOException) { }
         }
 
-        static void Set(object target, string field, object value)
-        {
-            for (Type t = target.GetType(); t != null; t = t.BaseType)
-            {
-                FieldInfo f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-                if (f != null)
-                {
-                    f.SetValue(target, value);
-                    return;
-                }
-            }
-            throw new MissingFieldException(target.GetType().Name, field);
-        }
+        static void Set(object target, string field, object value) { Part006Tests.Set(target, field, value); }
 
         int Hits(string path) => server.Received.Count(r => r.Path == path);
 
