@@ -8,36 +8,15 @@ using UnityEngine.UI;
 
 namespace TMPro
 {
-    public partial class TMP_InputField : Selectable
+    public partial class TMP_InputField : TextInputField
     {
-        [Serializable]
-        public partial class SubmitEvent : UnityEvent<string> { }
-
-        [Serializable]
-        public partial class OnChangeEvent : UnityEvent<string> { }
-
         [Serializable]
         public partial class TouchScreenKeyboardEvent : UnityEvent<TouchScreenKeyboard.Status> { }
 
-        [SerializeField] protected string m_Text = string.Empty;
-        [SerializeField] private SubmitEvent m_OnEndEdit = new SubmitEvent();
-        [SerializeField] private OnChangeEvent m_OnValueChanged = new OnChangeEvent();
         [SerializeField] private TouchScreenKeyboardEvent m_OnTouchScreenKeyboardStatusChanged = new TouchScreenKeyboardEvent();
 
         private TouchScreenKeyboard m_SoftKeyboard;
         private TouchScreenKeyboard.Status m_KeyboardStatus;
-
-        public SubmitEvent onEndEdit
-        {
-            get { return m_OnEndEdit; }
-            set { m_OnEndEdit = value; }
-        }
-
-        public OnChangeEvent onValueChanged
-        {
-            get { return m_OnValueChanged; }
-            set { m_OnValueChanged = value; }
-        }
 
         public TouchScreenKeyboardEvent onTouchScreenKeyboardStatusChanged
         {
@@ -51,22 +30,6 @@ namespace TMPro
             get { return m_SoftKeyboard; }
         }
 
-        /// <summary>Setting another text sends it to onValueChanged.</summary>
-        public string text
-        {
-            get { return m_Text; }
-            set
-            {
-                string newText = value ?? string.Empty;
-                if (m_Text == newText)
-                {
-                    return;
-                }
-                m_Text = newText;
-                m_OnValueChanged.Invoke(m_Text);
-            }
-        }
-
         /// <summary>Starts editing: opens the on-screen keyboard with the current text.</summary>
         public void ActivateInputField()
         {
@@ -75,10 +38,10 @@ namespace TMPro
         }
 
         /// <summary>Ends editing (focus lost, Enter or keyboard closed): the text goes to onEndEdit.</summary>
-        public void DeactivateInputField()
+        public override void DeactivateInputField()
         {
             m_SoftKeyboard = null;
-            m_OnEndEdit.Invoke(m_Text);
+            base.DeactivateInputField();
         }
 
         /// <summary>

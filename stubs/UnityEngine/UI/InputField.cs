@@ -1,12 +1,18 @@
 // Stand-in for the engine's UnityEngine.UI.InputField (text, onValueChanged on each change,
 // onEndEdit when editing ends) and UnityEngine.TouchScreenKeyboard (the on-screen keyboard, whose
-// status the device, here the host or a test, sets).
+// status the device, here the host or a test, sets). InputField and TextMesh Pro's TMP_InputField
+// share TextInputField, a stand-in base (no engine name) holding that text and those events.
 using System;
 using UnityEngine.Events;
 
 namespace UnityEngine.UI
 {
-    public partial class InputField : Selectable
+    public partial class InputField : TextInputField
+    {
+    }
+
+    /// <summary>The text and edit events InputField and TMP_InputField have alike.</summary>
+    public abstract partial class TextInputField : Selectable
     {
         [Serializable]
         public partial class SubmitEvent : UnityEvent<string> { }
@@ -47,7 +53,7 @@ namespace UnityEngine.UI
         }
 
         /// <summary>Ends editing (focus lost or Enter): the text goes to onEndEdit.</summary>
-        public void DeactivateInputField()
+        public virtual void DeactivateInputField()
         {
             m_OnEndEdit.Invoke(m_Text);
         }
