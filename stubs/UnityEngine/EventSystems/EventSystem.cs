@@ -88,7 +88,7 @@ namespace UnityEngine.EventSystems
             List<Graphic> hits = new List<Graphic>();
             foreach (Graphic graphic in Object.FindObjectsOfType<Graphic>())
             {
-                if (graphic.IsActive() && graphic.raycastTarget && BlocksRaycasts(graphic.transform)
+                if (graphic.IsActive() && graphic.raycastTarget && GroupsAllow(graphic.transform, group => group.blocksRaycasts)
                     && RectTransformUtility.RectangleContainsScreenPoint(graphic.rectTransform, eventData.position, CanvasCamera(graphic.transform)))
                 {
                     hits.Add(graphic);
@@ -101,12 +101,13 @@ namespace UnityEngine.EventSystems
             }
         }
 
-        private static bool BlocksRaycasts(Transform transform)
+        /// <summary>False when an enabled CanvasGroup on the object or above it does not allow it.</summary>
+        internal static bool GroupsAllow(Transform transform, System.Func<CanvasGroup, bool> allows)
         {
             for (Transform t = transform; t != null; t = t.parent)
             {
                 CanvasGroup group = t.GetComponent<CanvasGroup>();
-                if (group != null && group.enabled && !group.blocksRaycasts)
+                if (group != null && group.enabled && !allows(group))
                 {
                     return false;
                 }

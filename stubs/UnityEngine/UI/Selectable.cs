@@ -21,19 +21,7 @@ namespace UnityEngine.UI
         /// <summary>Interactable itself and no parent CanvasGroup forbidding interaction.</summary>
         public virtual bool IsInteractable()
         {
-            if (!m_Interactable)
-            {
-                return false;
-            }
-            for (Transform t = transform; t != null; t = t.parent)
-            {
-                CanvasGroup group = t.GetComponent<CanvasGroup>();
-                if (group != null && group.enabled && !group.interactable)
-                {
-                    return false;
-                }
-            }
-            return true;
+            return m_Interactable && EventSystem.GroupsAllow(transform, group => group.interactable);
         }
 
         protected override void OnDisable()
