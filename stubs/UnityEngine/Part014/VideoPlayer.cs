@@ -21,7 +21,6 @@ namespace UnityEngine.Video
         public bool isLooping { get; set; }
         public VideoRenderMode renderMode { get; set; }
         public Renderer targetMaterialRenderer { get; set; }
-        public bool isPrepared { get; private set; }
         public uint width { get; private set; }
         public uint height { get; private set; }
 
@@ -29,7 +28,6 @@ namespace UnityEngine.Video
         {
             width = 1280;
             height = 720;
-            isPrepared = true;
             prepareCompleted?.Invoke(this);
         }
     }

@@ -24,11 +24,6 @@ namespace UnityEngine.UI
             return m_Interactable && EventSystem.GroupsAllow(transform, group => group.interactable);
         }
 
-        protected override void OnDisable()
-        {
-            base.OnDisable();
-        }
-
         public virtual void OnPointerDown(PointerEventData eventData) { }
 
         public virtual void OnPointerUp(PointerEventData eventData) { }
@@ -117,18 +112,6 @@ namespace UnityEngine.UI
         {
             get { return m_OnValueChanged; }
             set { m_OnValueChanged = value; }
-        }
-
-        public float minValue
-        {
-            get { return m_MinValue; }
-            set { m_MinValue = value; }
-        }
-
-        public float maxValue
-        {
-            get { return m_MaxValue; }
-            set { m_MaxValue = value; }
         }
 
         public virtual float value
