@@ -56,7 +56,7 @@ namespace UnityEngine
         /// <summary>The box enclosing the capsule (axis Y) through the transform.</summary>
         public override Bounds bounds
         {
-            get { return ColliderShapes.Box(transform, center, new Vector3(radius * 2f, Mathf.Max(height, radius * 2f), radius * 2f)); }
+            get { return ColliderShapes.Capsule(transform, center, radius, height); }
         }
     }
 
@@ -65,15 +65,16 @@ namespace UnityEngine
         /// <summary>The box enclosing the capsule (axis Y) through the transform.</summary>
         public override Bounds bounds
         {
-            get { return ColliderShapes.Box(transform, center, new Vector3(radius * 2f, Mathf.Max(height, radius * 2f), radius * 2f)); }
+            get { return ColliderShapes.Capsule(transform, center, radius, height); }
         }
     }
 
     internal static class ColliderShapes
     {
-        /// <summary>World bounds of a local box (center, size) through the transform.</summary>
-        internal static Bounds Box(Transform t, Vector3 center, Vector3 size)
+        /// <summary>World bounds of the box enclosing a local capsule (axis Y) through the transform.</summary>
+        internal static Bounds Capsule(Transform t, Vector3 center, float radius, float height)
         {
+            Vector3 size = new Vector3(radius * 2f, Mathf.Max(height, radius * 2f), radius * 2f);
             Bounds b = new Bounds(t.TransformPoint(center), Vector3.zero);
             for (int i = 0; i < 8; i++)
             {
