@@ -189,12 +189,7 @@ public class SimpleUserInterfaceBridge : MonoBehaviour, IUserInterfaceBridgeImpl
     /// </summary>
     public OverlayLoaderAskerBase GetMainOverlayLoaderAsker(GameObject obj, bool arSecondaryLoader = false)
     {
-        SimpleOverlayLoaderAsker loader = obj.GetComponent<SimpleOverlayLoaderAsker>();
-        if (loader == null)
-        {
-            loader = obj.AddComponent<SimpleOverlayLoaderAsker>();
-        }
-        return loader;
+        return obj.GetOrAddComponent<SimpleOverlayLoaderAsker>();
     }
 
     public void AddNotification(string text, float secondsOn)
