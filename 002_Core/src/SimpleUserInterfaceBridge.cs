@@ -4,10 +4,10 @@ using UnityEngine;
 using UnityEngine.Events;
 
 /// <summary>
-/// The plainest dialog system behind UserInterfaceBridge: every dialog, toast and notification is
-/// kept (title, text, buttons) and logged; a dialog stays open until one of its buttons is pressed
-/// through PressButton, which closes it and runs that button's callback. Registers itself as the
-/// bridge implementation in Awake and survives scene loads.
+/// The plainest dialog system behind UserInterfaceBridge: every dialog is kept (title, text,
+/// buttons) and logged, toasts and notifications are only logged; a dialog stays open until one of
+/// its buttons is pressed through PressButton, which closes it and runs that button's callback.
+/// Registers itself as the bridge implementation in Awake and survives scene loads.
 /// </summary>
 public class SimpleUserInterfaceBridge : MonoBehaviour, IUserInterfaceBridgeImplementation
 {
@@ -25,12 +25,8 @@ public class SimpleUserInterfaceBridge : MonoBehaviour, IUserInterfaceBridgeImpl
 
     public static SimpleUserInterfaceBridge main;
 
-    public static event Action<Dialog> DialogOpened = (d) => { };
-
     [Header("Dialogs")]
     public List<Dialog> dialogs = new List<Dialog>();
-    public List<string> toasts = new List<string>();
-    public List<string> notifications = new List<string>();
 
     public float mainCanvasHeight = 1920;
 
@@ -115,7 +111,7 @@ public class SimpleUserInterfaceBridge : MonoBehaviour, IUserInterfaceBridgeImpl
     /// Keeps and logs a dialog; a button with no label is shown as "OK" (main), "Cancel" (left)
     /// or "Other" (middle).
     /// </summary>
-    protected Dialog Open(string title, string text, string buttonText, UnityAction<string> onClick, string leftButtonText, UnityAction<string> onLeftClick, string middleButtonText, UnityAction<string> onMiddleClick, int buttonCount)
+    protected void Open(string title, string text, string buttonText, UnityAction<string> onClick, string leftButtonText, UnityAction<string> onLeftClick, string middleButtonText, UnityAction<string> onMiddleClick, int buttonCount)
     {
         Dialog dialog = new Dialog();
         dialog.title = title ?? "";
@@ -129,8 +125,6 @@ public class SimpleUserInterfaceBridge : MonoBehaviour, IUserInterfaceBridgeImpl
         }
         dialogs.Add(dialog);
         Debug.Log("[Dialog] \"" + dialog.title + "\": " + dialog.text + " [" + string.Join(" | ", dialog.buttons) + "]");
-        DialogOpened(dialog);
-        return dialog;
     }
 
     public void OpenSimpleDialogPopUp(string title, string text, string buttonText = null, UnityAction onClickEvent = null, bool suddenly = false, bool enableBackgoundButton = false, bool enableWaitingDots = false, bool buttonEnabled = true, bool enableSlider = false, Func<float> sliderFunc = null, bool allowCloseOnClick = true)
@@ -175,7 +169,6 @@ public class SimpleUserInterfaceBridge : MonoBehaviour, IUserInterfaceBridgeImpl
 
     public void OpenSimpleTaostPopUp(string text)
     {
-        toasts.Add(text);
         Debug.Log("[Toast] " + text);
     }
 
@@ -194,7 +187,6 @@ public class SimpleUserInterfaceBridge : MonoBehaviour, IUserInterfaceBridgeImpl
 
     public void AddNotification(string text, float secondsOn)
     {
-        notifications.Add(text);
         Debug.Log("[Notification " + secondsOn + " s] " + text);
     }
 }
