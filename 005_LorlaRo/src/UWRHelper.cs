@@ -180,12 +180,6 @@ public class UWRHelper
         return Send(webCommunicationHandlerType, headers, needProgress);
     }
 
-    public IEnumerator WaitForRequest(string url, WWWForm form, WebCommunicationHandlerType webCommunicationHandlerType = WebCommunicationHandlerType.None, List<UWRHeaderField> headers = null, bool needProgress = false)
-    {
-        request = UnityWebRequest.Post(url, form);
-        return Send(webCommunicationHandlerType, headers, needProgress);
-    }
-
     #endregion
 
     /// <summary>
