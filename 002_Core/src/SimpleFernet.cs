@@ -15,14 +15,6 @@ public static class SimpleFernet
     /// </summary>
     public static string EncryptFernet(byte[] key, byte[] data, DateTime? timestamp = null, byte[] iv = null, bool trimEnd = false)
     {
-        if (key == null || key.Length != 32)
-        {
-            throw new ArgumentException("The Fernet key must be 32 bytes long.", "key");
-        }
-        if (data == null)
-        {
-            throw new ArgumentNullException("data");
-        }
         if (iv == null)
         {
             iv = new byte[16];
@@ -30,10 +22,6 @@ public static class SimpleFernet
             {
                 random.GetBytes(iv);
             }
-        }
-        else if (iv.Length != 16)
-        {
-            throw new ArgumentException("The IV must be 16 bytes long.", "iv");
         }
 
         byte[] signingKey = new byte[16];
