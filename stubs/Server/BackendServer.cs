@@ -182,13 +182,15 @@ namespace StandInServer
         /// <summary>Full path of a file under the data folder's public/ for a URL path, or null.</summary>
         public string PublicFile(string urlPath)
         {
-            string root = Path.GetFullPath(Path.Combine(DataFolder, "public"));
-            string full = Path.GetFullPath(Path.Combine(root, Uri.UnescapeDataString(urlPath).TrimStart('/')));
-            if (!full.StartsWith(root, StringComparison.Ordinal) || !System.IO.File.Exists(full))
-            {
-                return null;
-            }
-            return full;
+            return FileUnder("public", Uri.UnescapeDataString(urlPath).TrimStart('/'));
+        }
+
+        /// <summary>Full path of an existing file under a folder of the data folder, or null (also for a path leading out of it).</summary>
+        private string FileUnder(string folder, string relative)
+        {
+            string root = Path.GetFullPath(DataPath(folder));
+            string full = Path.GetFullPath(Path.Combine(root, relative ?? ""));
+            return full.StartsWith(root + Path.DirectorySeparatorChar, StringComparison.Ordinal) && System.IO.File.Exists(full) ? full : null;
         }
 
         /// <summary>Full path of a file in the data folder.</summary>

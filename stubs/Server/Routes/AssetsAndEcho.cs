@@ -12,9 +12,8 @@ namespace StandInServer
         [Route("HEAD", "/assets/{*path}")]
         private Response Asset(Request request)
         {
-            string root = System.IO.Path.GetFullPath(DataPath("assets"));
-            string full = System.IO.Path.GetFullPath(System.IO.Path.Combine(root, request.RouteValues["path"]));
-            if (!full.StartsWith(root + System.IO.Path.DirectorySeparatorChar) || !System.IO.File.Exists(full))
+            string full = FileUnder("assets", request.RouteValues["path"]);
+            if (full == null)
             {
                 return Response.Json(new JsonObject { ["result"] = false, ["message"] = "Not found: " + request.Path }, 404);
             }

@@ -33,21 +33,21 @@ namespace StandInServer
         [Route("GET", "/env/files/{*rest}")]
         private Response EnvironmentFile(Request r)
         {
-            return EnvFile(r["rest"]);
+            return DataFile("env/files", r["rest"]);
         }
 
         /// <summary>An /ipfs/&lt;cid&gt;/&lt;name&gt; URL serves the file of data/env/files named by its last segment.</summary>
         [Route("GET", "/ipfs/{*rest}")]
         private Response IpfsFile(Request r)
         {
-            return EnvFile(Path.GetFileName(r["rest"]));
+            return DataFile("env/files", Path.GetFileName(r["rest"]));
         }
 
-        private Response EnvFile(string relative)
+        /// <summary>A file under a folder of the data folder (404 when missing); a .selderex file is sent with its URLs on this server.</summary>
+        private Response DataFile(string folder, string relative)
         {
-            string root = Path.GetFullPath(DataPath("env/files"));
-            string full = Path.GetFullPath(Path.Combine(root, relative ?? ""));
-            if (!full.StartsWith(root + Path.DirectorySeparatorChar) || !System.IO.File.Exists(full))
+            string full = FileUnder(folder, relative);
+            if (full == null)
             {
                 return Response.Json(new JsonObject { ["result"] = false, ["message"] = "Not found: " + relative }, 404);
             }

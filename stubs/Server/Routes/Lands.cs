@@ -2,7 +2,6 @@
 // builder projects published on a land (MWS api/v1/builder/project/land/{hexId}), the media of their builder
 // files (/lands/files/) and NFT details asked with a GET. Data: data/lands/lands.json (owner and mapper uuids of
 // data/users.json) and data/lands/files/; "{base}/" in them stands for this server's base URL.
-using System.IO;
 using System.Linq;
 using System.Text.Json.Nodes;
 
@@ -84,13 +83,7 @@ namespace StandInServer
         [Route("GET", "/lands/files/{*rest}")]
         private Response LandFile(Request r)
         {
-            string root = Path.GetFullPath(DataPath("lands/files"));
-            string full = Path.GetFullPath(Path.Combine(root, r["rest"] ?? ""));
-            if (!full.StartsWith(root + Path.DirectorySeparatorChar) || !System.IO.File.Exists(full))
-            {
-                return Response.Json(new JsonObject { ["result"] = false, ["message"] = "Not found: " + r["rest"] }, 404);
-            }
-            return full.EndsWith(".selderex") ? Response.Text(WithBase(System.IO.File.ReadAllText(full)), 200, "application/json") : Response.File(full);
+            return DataFile("lands/files", r["rest"]);
         }
     }
 }
