@@ -1,6 +1,6 @@
 // Stand-in backend: land parcels (MWS api/v1/app/land, field hex_id: the parcel, its owner and its scans), the
 // builder projects published on a land (MWS api/v1/builder/project/land/{hexId}), the media of their builder
-// files (/lands/files/) and NFT details asked with a GET. Data: data/lands/lands.json (owner and mapper uuids of
+// files (/lands/files/). Data: data/lands/lands.json (owner and mapper uuids of
 // data/users.json) and data/lands/files/; "{base}/" in them stands for this server's base URL.
 using System.Linq;
 using System.Text.Json.Nodes;
@@ -70,13 +70,6 @@ namespace StandInServer
                 ["result"] = true, ["message"] = "",
                 ["project_publications"] = JsonNode.Parse(WithBase(land["project_publications"].ToJsonString()))
             });
-        }
-
-        /// <summary>NFTSingleAsker asks for an NFT's details with a GET (its default verb): the same answer as the POST.</summary>
-        [Route("GET", "/api/v1/user/nft")]
-        private Response NftDetailsByGet(Request r)
-        {
-            return NftDetails(r);
         }
 
         /// <summary>A file of data/lands/files; a .selderex builder file is sent with its URLs on this server.</summary>

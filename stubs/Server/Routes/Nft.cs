@@ -8,8 +8,9 @@ namespace StandInServer
 {
     public partial class BackendServer
     {
-        /// <summary>The NFT with the asked nft_id (its metadata as one object); result false if unknown.</summary>
+        /// <summary>The NFT with the asked nft_id (its metadata as one object); result false if unknown. NFTSingleAsker asks with a GET (its default verb).</summary>
         [Route("POST", "/api/v1/user/nft")]
+        [Route("GET", "/api/v1/user/nft")]
         private Response NftDetails(Request r)
         {
             var nft = Json("env/nfts.json")["nfts"].AsArray().FirstOrDefault(n => (string)n["nft_id"] == r["nft_id"]);
