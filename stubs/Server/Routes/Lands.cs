@@ -14,15 +14,11 @@ namespace StandInServer
             return (JsonObject)Json("lands/lands.json")["lands"].AsArray().FirstOrDefault(l => (string)l["hex_id"] == hexId);
         }
 
-        /// <summary>The public profile of a user of users.json, or null.</summary>
+        /// <summary>The public profile of the user of users.json with this uuid, or null.</summary>
         private JsonObject PublicUser(string uuid)
         {
-            var user = uuid == null ? null : UserById(uuid);
-            return user == null ? null : new JsonObject
-            {
-                ["uuid"] = (string)user["uuid"], ["username"] = (string)user["username"],
-                ["public_name"] = (string)user["public_name"], ["user_pic_url"] = BaseUrl + (string)user["user_pic_url"]
-            };
+            var user = UserById(uuid);
+            return user == null ? null : PublicUser(user);
         }
 
         /// <summary>
