@@ -17,6 +17,12 @@ namespace StandInServer
             return text.Replace("{base}/", BaseUrl);
         }
 
+        /// <summary>A copy of a data node with "{base}/" replaced by this server's base URL.</summary>
+        private JsonNode WithBase(JsonNode node)
+        {
+            return JsonNode.Parse(WithBase(node.ToJsonString()));
+        }
+
         /// <summary>The environment with this uuid, its file URLs on this server; result false if unknown.</summary>
         [Route("GET", "/api/v1/environment/{uuid}")]
         private Response EnvironmentByUuid(Request r)
@@ -26,7 +32,7 @@ namespace StandInServer
             {
                 return Response.Json(new JsonObject { ["result"] = false, ["message"] = "Unknown environment " + r["uuid"] }, 404);
             }
-            return Response.Json(new JsonObject { ["result"] = true, ["environment"] = JsonNode.Parse(WithBase(env.ToJsonString())) });
+            return Response.Json(new JsonObject { ["result"] = true, ["environment"] = WithBase(env) });
         }
 
         /// <summary>A file of data/env/files; a .selderex layout is sent with its URLs on this server.</summary>

@@ -33,7 +33,7 @@ namespace StandInServer
             {
                 return Response.Json(new JsonObject { ["result"] = false, ["message"] = "No land with hex id " + r["hex_id"] }, 404);
             }
-            var answer = (JsonObject)JsonNode.Parse(WithBase(land.ToJsonString()));
+            var answer = (JsonObject)WithBase(land);
             string owner = (string)answer["owner_uuid"];
             answer.Remove("owner_uuid");
             answer.Remove("project_publications");
@@ -64,7 +64,7 @@ namespace StandInServer
             return Response.Json(new JsonObject
             {
                 ["result"] = true, ["message"] = "",
-                ["project_publications"] = JsonNode.Parse(WithBase(land["project_publications"].ToJsonString()))
+                ["project_publications"] = WithBase(land["project_publications"])
             });
         }
 

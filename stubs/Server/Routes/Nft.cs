@@ -18,7 +18,7 @@ namespace StandInServer
             {
                 return Response.Json(new JsonObject { ["result"] = false, ["message"] = "Unknown NFT " + r["nft_id"] });
             }
-            return Response.Json(new JsonObject { ["result"] = true, ["nft"] = JsonNode.Parse(WithBase(nft.ToJsonString())), ["message"] = "" });
+            return Response.Json(new JsonObject { ["result"] = true, ["nft"] = WithBase(nft), ["message"] = "" });
         }
 
         /// <summary>
