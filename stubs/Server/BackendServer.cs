@@ -176,7 +176,7 @@ namespace StandInServer
                     return Response.File(file);
                 }
             }
-            return Response.Json(new JsonObject { ["result"] = false, ["message"] = "Not found: " + request.Method + " " + request.Path }, 404);
+            return Response.Failure("Not found: " + request.Method + " " + request.Path, 404);
         }
 
         /// <summary>Full path of a file under the data folder's public/ for a URL path, or null.</summary>

@@ -206,6 +206,12 @@ namespace StandInServer
             return new Response { Status = status, Body = Encoding.UTF8.GetBytes(node == null ? "null" : node.ToJsonString(Options)) };
         }
 
+        /// <summary>The backend's refusal: {"result": false, "message": message}.</summary>
+        public static Response Failure(string message, int status = 200)
+        {
+            return Json(new JsonObject { ["result"] = false, ["message"] = message }, status);
+        }
+
         /// <summary>An object (anonymous types welcome) serialized as JSON with its member names as written.</summary>
         public static Response Json(object value, int status = 200)
         {

@@ -15,7 +15,7 @@ namespace StandInServer
             string full = FileUnder("assets", request.RouteValues["path"]);
             if (full == null)
             {
-                return Response.Json(new JsonObject { ["result"] = false, ["message"] = "Not found: " + request.Path }, 404);
+                return Response.Failure("Not found: " + request.Path, 404);
             }
             return Response.File(full);
         }

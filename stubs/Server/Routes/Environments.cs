@@ -30,7 +30,7 @@ namespace StandInServer
             var env = Json("env/environments.json")["environments"].AsArray().FirstOrDefault(e => (string)e["uuid"] == r["uuid"]);
             if (env == null)
             {
-                return Response.Json(new JsonObject { ["result"] = false, ["message"] = "Unknown environment " + r["uuid"] }, 404);
+                return Response.Failure("Unknown environment " + r["uuid"], 404);
             }
             return Response.Json(new JsonObject { ["result"] = true, ["environment"] = WithBase(env) });
         }
@@ -55,7 +55,7 @@ namespace StandInServer
             string full = FileUnder(folder, relative);
             if (full == null)
             {
-                return Response.Json(new JsonObject { ["result"] = false, ["message"] = "Not found: " + relative }, 404);
+                return Response.Failure("Not found: " + relative, 404);
             }
             if (full.EndsWith(".selderex"))
             {
@@ -73,12 +73,12 @@ namespace StandInServer
         {
             if (UserByToken(r.Header("Authorization")) == null)
             {
-                return Response.Json(new JsonObject { ["result"] = false, ["message"] = "Not signed in" }, 401);
+                return Response.Failure("Not signed in", 401);
             }
             var missing = new[] { "project_publication_uuid", "url", "file_platform" }.Where(k => string.IsNullOrEmpty(r[k])).ToList();
             if (missing.Count > 0)
             {
-                return Response.Json(new JsonObject { ["result"] = false, ["message"] = "Missing " + string.Join(", ", missing) });
+                return Response.Failure("Missing " + string.Join(", ", missing));
             }
             IpfsReports.Add(new[] { r["project_publication_uuid"], r["url"], r["file_platform"] });
             return Response.Json(new JsonObject { ["result"] = true, ["message"] = "Reported " + r["file_platform"] + " of " + r["project_publication_uuid"] });

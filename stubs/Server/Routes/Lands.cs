@@ -31,7 +31,7 @@ namespace StandInServer
             var land = LandByHex(r["hex_id"]);
             if (land == null)
             {
-                return Response.Json(new JsonObject { ["result"] = false, ["message"] = "No land with hex id " + r["hex_id"] }, 404);
+                return Response.Failure("No land with hex id " + r["hex_id"], 404);
             }
             var answer = (JsonObject)WithBase(land);
             string owner = (string)answer["owner_uuid"];
@@ -59,7 +59,7 @@ namespace StandInServer
             var land = LandByHex(r["hexId"]);
             if (land == null)
             {
-                return Response.Json(new JsonObject { ["result"] = false, ["message"] = "No land with hex id " + r["hexId"] });
+                return Response.Failure("No land with hex id " + r["hexId"]);
             }
             return Response.Json(new JsonObject
             {

@@ -18,7 +18,7 @@ namespace StandInServer
             string file = brand.Length == 0 || lang.Length == 0 ? null : PublicFile(relative);
             if (file == null)
             {
-                return Response.Json(new JsonObject { ["result"] = false, ["message"] = "No language file for " + brand + "/" + lang });
+                return Response.Failure("No language file for " + brand + "/" + lang);
             }
             var xml = new XmlDocument();
             xml.Load(file);

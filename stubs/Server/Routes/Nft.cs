@@ -16,7 +16,7 @@ namespace StandInServer
             var nft = Json("env/nfts.json")["nfts"].AsArray().FirstOrDefault(n => (string)n["nft_id"] == r["nft_id"]);
             if (nft == null)
             {
-                return Response.Json(new JsonObject { ["result"] = false, ["message"] = "Unknown NFT " + r["nft_id"] });
+                return Response.Failure("Unknown NFT " + r["nft_id"]);
             }
             return Response.Json(new JsonObject { ["result"] = true, ["nft"] = WithBase(nft), ["message"] = "" });
         }

@@ -289,7 +289,7 @@ namespace StandInServer
             var user = Caller(r);
             if (user == null)
             {
-                return Response.Json(new JsonObject { ["result"] = false, ["message"] = UserMessage("not_logged", r) });
+                return Response.Failure(UserMessage("not_logged", r));
             }
             return Response.Json(new JsonObject { ["result"] = true, ["user"] = ProfileUser(user), ["message"] = "" });
         }
@@ -300,7 +300,7 @@ namespace StandInServer
             var ids = (r["ids"] ?? "").Split(',', StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries);
             if (ids.Length == 0)
             {
-                return Response.Json(new JsonObject { ["result"] = false, ["message"] = "ids missing" });
+                return Response.Failure("ids missing");
             }
             var list = new JsonArray();
             foreach (var id in ids)
@@ -415,11 +415,11 @@ namespace StandInServer
             var user = Caller(r);
             if (user == null)
             {
-                return Response.Json(new JsonObject { ["result"] = false, ["message"] = UserMessage("not_logged", r) });
+                return Response.Failure(UserMessage("not_logged", r));
             }
             if (!int.TryParse(r["terms_type"], out int type) || type < 0 || type > 1)
             {
-                return Response.Json(new JsonObject { ["result"] = false, ["message"] = "Unknown terms_type" });
+                return Response.Failure("Unknown terms_type");
             }
             bool accepted = string.Equals(r["accepted"], "true", StringComparison.OrdinalIgnoreCase);
             double.TryParse(r["terms_version"], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out double version);
