@@ -148,9 +148,7 @@ namespace StandInServer
             o["has_complete_account"] = (bool)u["has_complete_account"] ? "true" : "false";
             o["is_tmp"] = (bool)u["is_tmp"] ? "true" : "false";
             o["device_id"] = (string)u["device_id"];
-            o["balance"] = ((double)u["balance"]).ToString(System.Globalization.CultureInfo.InvariantCulture);
-            o["selderex_balance"] = ((double)u["selderex_balance"]).ToString(System.Globalization.CultureInfo.InvariantCulture);
-            o["treasure_balance"] = ((double)u["treasure_balance"]).ToString(System.Globalization.CultureInfo.InvariantCulture);
+            AddBalances(u, o);
             foreach (var s in Socials)
             {
                 o["has_" + s] = u["socials"]?[s] != null;
@@ -159,6 +157,16 @@ namespace StandInServer
             o["terms_app_login"] = Terms(u, 0).ToString();
             o["terms_mapping"] = Terms(u, 1).ToString();
             return o;
+        }
+
+        /// <summary>Adds the account's three balances, as the text of their numbers.</summary>
+        private static JsonObject AddBalances(JsonObject u, JsonObject into)
+        {
+            foreach (var key in new[] { "balance", "selderex_balance", "treasure_balance" })
+            {
+                into[key] = ((double)u[key]).ToString(System.Globalization.CultureInfo.InvariantCulture);
+            }
+            return into;
         }
 
         /// <summary>The log-in answer: the account with a new token, then its linked profiles with theirs.</summary>
@@ -435,13 +443,7 @@ namespace StandInServer
             {
                 return Error(401, "401", "invalid_token", UserMessage("invalid_token", r));
             }
-            var inv = System.Globalization.CultureInfo.InvariantCulture;
-            return Response.Json(new JsonObject
-            {
-                ["balance"] = ((double)user["balance"]).ToString(inv),
-                ["selderex_balance"] = ((double)user["selderex_balance"]).ToString(inv),
-                ["treasure_balance"] = ((double)user["treasure_balance"]).ToString(inv)
-            });
+            return Response.Json(AddBalances(user, new JsonObject()));
         }
 
         /// <summary>A one-use marketplace token for the caller (kept until api/v1/authentication/login-token takes it).</summary>
