@@ -4,8 +4,7 @@
 // "<provider>:<account>", which the backend stand-in accepts. An empty Account is a cancelled sign-in.
 using System;
 using System.Collections;
-using System.Security.Cryptography;
-using System.Text;
+using StandInServer;
 
 namespace StandInSignIn
 {
@@ -94,8 +93,7 @@ namespace StandInSignIn
                 yield break;
             }
             string nonce = Guid.NewGuid().ToString("N");
-            string signed = Convert.ToHexString(SHA256.HashData(Encoding.UTF8.GetBytes(Account.ToLowerInvariant() + ":" + nonce))).ToLowerInvariant();
-            onSuccessfulLogin(Account, nonce, signed, true);
+            onSuccessfulLogin(Account, nonce, BackendServer.WalletSignature(Account, nonce), true);
         }
     }
 }
