@@ -14,8 +14,6 @@ namespace SimpleJSON
     /// </summary>
     public abstract partial class JSONNode : IEnumerable
     {
-        public abstract JSONNodeType Tag { get; }
-
         public virtual JSONNode this[int aIndex] { get { return null; } set { } }
 
         public virtual JSONNode this[string aKey] { get { return null; } set { } }
@@ -24,12 +22,7 @@ namespace SimpleJSON
 
         public virtual int Count { get { return 0; } }
 
-        public virtual bool IsNumber { get { return false; } }
-        public virtual bool IsString { get { return false; } }
-        public virtual bool IsBoolean { get { return false; } }
         public virtual bool IsNull { get { return false; } }
-        public virtual bool IsArray { get { return false; } }
-        public virtual bool IsObject { get { return false; } }
 
         public virtual void Add(string aKey, JSONNode aItem) { }
 
@@ -87,8 +80,6 @@ namespace SimpleJSON
         }
 
         public virtual JSONArray AsArray { get { return this as JSONArray; } }
-
-        public virtual JSONObject AsObject { get { return this as JSONObject; } }
 
         public override string ToString()
         {

@@ -12,8 +12,6 @@ namespace SimpleJSON
     {
         private readonly List<KeyValuePair<string, JSONNode>> m_Dict = new List<KeyValuePair<string, JSONNode>>();
 
-        public override JSONNodeType Tag { get { return JSONNodeType.Object; } }
-        public override bool IsObject { get { return true; } }
         public override int Count { get { return m_Dict.Count; } }
 
         private int IndexOf(string aKey)
@@ -111,8 +109,6 @@ namespace SimpleJSON
     {
         private readonly List<JSONNode> m_List = new List<JSONNode>();
 
-        public override JSONNodeType Tag { get { return JSONNodeType.Array; } }
-        public override bool IsArray { get { return true; } }
         public override int Count { get { return m_List.Count; } }
 
         public override JSONNode this[int aIndex]
@@ -172,8 +168,6 @@ namespace SimpleJSON
 
         public JSONString(string aData) { m_Data = aData; }
 
-        public override JSONNodeType Tag { get { return JSONNodeType.String; } }
-        public override bool IsString { get { return true; } }
         public override string Value { get { return m_Data; } set { m_Data = value; } }
 
         internal override void WriteToStringBuilder(StringBuilder aSB, int aIndent, int aIndentInc, JSONTextMode aMode)
@@ -188,9 +182,6 @@ namespace SimpleJSON
         private double m_Data;
 
         public JSONNumber(double aData) { m_Data = aData; }
-
-        public override JSONNodeType Tag { get { return JSONNodeType.Number; } }
-        public override bool IsNumber { get { return true; } }
 
         public override string Value
         {
@@ -219,8 +210,6 @@ namespace SimpleJSON
 
         public JSONBool(bool aData) { m_Data = aData; }
 
-        public override JSONNodeType Tag { get { return JSONNodeType.Boolean; } }
-        public override bool IsBoolean { get { return true; } }
         public override string Value { get { return m_Data ? "true" : "false"; } set { bool.TryParse(value, out m_Data); } }
         public override bool AsBool { get { return m_Data; } set { m_Data = value; } }
 
@@ -237,7 +226,6 @@ namespace SimpleJSON
 
         public static JSONNull CreateOrGet() { return instance; }
 
-        public override JSONNodeType Tag { get { return JSONNodeType.NullValue; } }
         public override bool IsNull { get { return true; } }
         public override bool AsBool { get { return false; } set { } }
 
@@ -261,8 +249,6 @@ namespace SimpleJSON
             m_Node = aNode;
             m_Key = aKey;
         }
-
-        public override JSONNodeType Tag { get { return JSONNodeType.None; } }
 
         private T Set<T>(T aVal) where T : JSONNode
         {
@@ -300,7 +286,6 @@ namespace SimpleJSON
         public override double AsDouble { get { return 0.0; } set { Set(new JSONNumber(value)); } }
         public override long AsLong { get { return 0L; } set { Set(new JSONNumber(value)); } }
         public override JSONArray AsArray { get { return new JSONArray(); } }
-        public override JSONObject AsObject { get { return new JSONObject(); } }
 
         internal override void WriteToStringBuilder(StringBuilder aSB, int aIndent, int aIndentInc, JSONTextMode aMode)
         {
