@@ -18,17 +18,13 @@ namespace Example
                 Console.Error.WriteLine("usage: dotnet run --project example -- light <hexId>");
                 return 2;
             }
-            int i = Array.IndexOf(args, "--frames");
-            int frames = i > 0 && i + 1 < args.Length ? int.Parse(args[i + 1]) : 1800;
+            int frames = int.Parse(Program.Option(args, "--frames") ?? "1800");
 
             using (BackendServer server = new BackendServer())
             {
-                string baseUrl = server.Start();
-                Host.Reset();
-                Host.EchoLogs = args.Contains("--logs");
+                string baseUrl = Program.StartServerAndEngine(server, args);
                 Host.FrameSleepMs = 5;
                 LightScenes.Register(baseUrl, args[1]);
-                Console.WriteLine("Backend stand-in at " + baseUrl);
                 Host.LoadScene("Main");
                 bool ended = Host.RunUntil(() => Ended, frames);
                 Print(ended);

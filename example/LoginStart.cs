@@ -14,20 +14,18 @@ namespace Example
     {
         public static int Run(string[] args)
         {
-            string token = Option(args, "--token");
-            string status = Option(args, "--status");
-            int frames = int.Parse(Option(args, "--frames") ?? "900");
+            string token = Program.Option(args, "--token");
+            string status = Program.Option(args, "--status");
+            int frames = int.Parse(Program.Option(args, "--frames") ?? "900");
 
             using (BackendServer server = new BackendServer())
             {
-                string baseUrl = server.Start();
+                string baseUrl = Program.StartServerAndEngine(server, args);
                 if (status != null)
                 {
                     server.Json("status.json")["mode"] = status;
                 }
 
-                Host.Reset();
-                Host.EchoLogs = Option(args, "--logs") != null;
                 Host.FrameSleepMs = 5;
                 SignInProviders.Install();
                 LoginScenes.Register(baseUrl);
@@ -37,7 +35,6 @@ namespace Example
                     PlayerPrefs.Save();
                 }
 
-                Console.WriteLine("Backend stand-in at " + baseUrl);
                 Host.LoadScene("Login");
                 bool reached = Host.RunUntil(() => SceneManager.GetActiveScene().name == "Main", frames);
 
@@ -78,12 +75,6 @@ namespace Example
                     Console.WriteLine("Dialog: \"" + dialog.title + "\" " + dialog.text);
                 }
             }
-        }
-
-        static string Option(string[] args, string name)
-        {
-            int i = Array.IndexOf(args, name);
-            return i < 0 ? null : (i + 1 < args.Length && !args[i + 1].StartsWith("--") ? args[i + 1] : "");
         }
     }
 }

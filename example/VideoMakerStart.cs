@@ -20,11 +20,7 @@ namespace Example
             Console.SetOut(new Tee(console, printed));
             using (BackendServer server = new BackendServer())
             {
-                string baseUrl = server.Start();
-                Host.Reset();
-                Host.EchoLogs = args.Contains("--logs");
-                LightScenes.RegisterVideoMaker(baseUrl);
-                Console.WriteLine("Backend stand-in at " + baseUrl);
+                LightScenes.RegisterVideoMaker(Program.StartServerAndEngine(server, args));
                 Host.LoadScene("Main");
                 // the positions the video camera takes, as the frames are taken along the spline
                 var path = new System.Collections.Generic.List<Vector3>();
@@ -46,8 +42,7 @@ namespace Example
                     Console.WriteLine("Splat map " + Path.GetFileName(splat.m_Asset.sourcePath) + " under " + splat.transform.parent.name + " at " + splat.transform.localPosition + ", scale " + splat.transform.localScale);
                 }
                 Console.WriteLine("Camera path: " + path.Count + " positions" + (path.Count > 0 ? " from " + path[0] + " via " + path[path.Count / 2] + " to " + path[path.Count - 1] : ""));
-                int i = Array.IndexOf(args, "--outputFolderPath");
-                string folder = i > 0 && i + 1 < args.Length ? args[i + 1] : null;
+                string folder = Program.Option(args, "--outputFolderPath");
                 Console.WriteLine(folder != null && Directory.Exists(folder) ? Directory.GetFiles(folder, "*.jpg").Length + " frames in " + Path.GetFullPath(folder) : "No output folder.");
                 if (Host.EchoLogs)
                 {
