@@ -6,7 +6,6 @@ using System.Linq;
 using System.Reflection;
 using Example;
 using LorlaRo;
-using StandInServer;
 using TMPro;
 using UnityEngine;
 using Xunit;
@@ -19,26 +18,9 @@ namespace Tests
     /// the process's command line).
     /// </summary>
     [Collection("Engine")]
-    public class Part001Tests : IDisposable
+    public class Part001Tests : ServerTests
     {
         const string Plaza = "8a1f9a4cc6dffff";
-        readonly BackendServer server = new BackendServer();
-        readonly string baseUrl;
-        readonly string temp = Path.Combine(Path.GetTempPath(), "p001-" + Guid.NewGuid().ToString("N"));
-
-        public Part001Tests()
-        {
-            Host.Reset();
-            Directory.CreateDirectory(temp);
-            Host.PersistentDataPath = temp;
-            baseUrl = server.Start();
-        }
-
-        public void Dispose()
-        {
-            server.Dispose();
-            try { Directory.Delete(temp, true); } catch (IOException) { }
-        }
 
         static void Set(object target, string field, object value) { Part006Tests.Set(target, field, value); }
 
@@ -200,6 +182,7 @@ namespace Tests
         [Fact]
         public void VideoMaker_RendersTheLandsExperienceAlongTheSpline_IntoTheOutputFolder_OrFails()
         {
+            string temp = Host.PersistentDataPath;
             string folder = Path.Combine(temp, "video");
             string map = Path.Combine(temp, "map.zip");
             using (var zip = System.IO.Compression.ZipFile.Open(map, System.IO.Compression.ZipArchiveMode.Create))

@@ -5,7 +5,6 @@ using System.Reflection;
 using Example;
 using LorlaRo.Common;
 using LorlaRo.Core;
-using StandInServer;
 using StandInSignIn;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -19,19 +18,12 @@ namespace Tests
     /// (example/LoginScenes.cs) against the server stand-in.
     /// </summary>
     [Collection("Engine")]
-    public class Part002Tests : IDisposable
+    public class Part002Tests : ServerTests
     {
-        readonly BackendServer server = new BackendServer();
-        readonly string url;
-
         public Part002Tests()
         {
-            Host.Reset();
-            url = server.Start();
-            LoginScenes.Register(url);
+            LoginScenes.Register(baseUrl);
         }
-
-        public void Dispose() => server.Dispose();
 
         static UserManager Users => UserManager.main;
         static SimpleUserInterfaceBridge.Dialog LastDialog => SimpleUserInterfaceBridge.main.dialogs.LastOrDefault();
@@ -111,9 +103,9 @@ namespace Tests
         {
             Assert.True(Boot());
             // a guest has no marketplace token: the page opens without one
-            MarketplaceManager.main.OpenExternalURLWithLogin(url + "shop", false);
+            MarketplaceManager.main.OpenExternalURLWithLogin(baseUrl + "shop", false);
             Until(() => Host.OpenedUrls.Count == 1);
-            Assert.Equal(url + "shop", Host.OpenedUrls[0]);
+            Assert.Equal(baseUrl + "shop", Host.OpenedUrls[0]);
 
             EmailLogin("marco@example.test", "marco-secret");
             var users = Ask<SelderexUsersInfoAsker>(a => a.Download(new[] { "0b5e2a8c-1f3d-4c8e-9a61-3c2f6d7e8a01", "nobody", Users.UserData.Uuid }), a => a.lastDataRecived.result);
@@ -133,7 +125,7 @@ namespace Tests
             MarketplaceManager.main.OpenLoggedAccountOnMarketplace((ok, message) => opened = ok, MarketplaceManager.ProfileTab.MappingsRewards);
             Until(() => opened != null);
             string page = Host.OpenedUrls.Last();
-            Assert.StartsWith(url + "marketplace/login-token?action=profile&token=mkt-", page);
+            Assert.StartsWith(baseUrl + "marketplace/login-token?action=profile&token=mkt-", page);
             Assert.EndsWith("&connect-wallet=false&profile-tab=mappings-rewards", page);
             string token = page.Split("token=")[1].Split('&')[0];
             MarketplaceLoginTokenAskerData login = default;
@@ -147,7 +139,7 @@ namespace Tests
 
             MarketplaceManager.main.OpendLandInSite("8f2a", "77");
             Until(() => Host.OpenedUrls.Count == 3);
-            Assert.Matches("^" + url + "marketplace//lands/77\\?login-token=mkt-[0-9a-f]+&action=map-land&connect-wallet=false$", Host.OpenedUrls[2]);
+            Assert.Matches("^" + baseUrl + "marketplace//lands/77\\?login-token=mkt-[0-9a-f]+&action=map-land&connect-wallet=false$", Host.OpenedUrls[2]);
         }
 
         [Fact]
@@ -300,7 +292,7 @@ namespace Tests
             Host.Step();
             var statuses = new System.Collections.Generic.List<FileStatus>();
             video.FileStatusChanged += statuses.Add;
-            video.Initialize("clip7", "intro.mp4", url + "videos/intro.mp4");
+            video.Initialize("clip7", "intro.mp4", baseUrl + "videos/intro.mp4");
             Assert.Equal(Path.Combine(Application.persistentDataPath, "TempVideo/clip7/intro.mp4"), Path.GetFullPath(video.FilePath));
             video.Download();
             Until(() => video.FileStatus == FileStatus.Exists);
@@ -310,7 +302,7 @@ namespace Tests
             video.DeleteFile();
             Assert.Equal((FileStatus.DoesNotExist, false), (video.FileStatus, File.Exists(video.FilePath)));
             // a missing file on the server leaves nothing on disk
-            video.Initialize("clip8", "gone.mp4", url + "videos/gone.mp4");
+            video.Initialize("clip8", "gone.mp4", baseUrl + "videos/gone.mp4");
             video.Download();
             Until(() => statuses.Count > 4 && video.FileStatus == FileStatus.DoesNotExist);
             Assert.False(File.Exists(video.FilePath));

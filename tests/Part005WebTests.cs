@@ -9,7 +9,6 @@ using System.Reflection;
 using System.Text.Json.Nodes;
 using AssetBundleHelpers;
 using LorlaRo.Common;
-using StandInServer;
 using UnityEngine;
 using Xunit;
 
@@ -21,25 +20,8 @@ namespace Tests
     /// run against the server stand-in.
     /// </summary>
     [Collection("Engine")]
-    public class Part005WebTests : IDisposable
+    public class Part005WebTests : ServerTests
     {
-        readonly BackendServer server = new BackendServer();
-        readonly string baseUrl;
-        readonly string temp = Path.Combine(Path.GetTempPath(), "p005web-" + Guid.NewGuid().ToString("N"));
-
-        public Part005WebTests()
-        {
-            Host.Reset();
-            Directory.CreateDirectory(temp);
-            baseUrl = server.Start();
-        }
-
-        public void Dispose()
-        {
-            server.Dispose();
-            try { Directory.Delete(temp, true); } catch (IOException) { }
-        }
-
         static void Set(object target, string field, object value) { Part006Tests.Set(target, field, value); }
 
         int Hits(string path) => server.Received.Count(r => r.Path == path);
@@ -69,13 +51,13 @@ namespace Tests
             var post = Asker(ended, "post", UWRType.POST, "echo/post", new FormField("user", "ann"), new FormField("avatar", null, true, new byte[] { 1, 2, 3 }, "a.bin", "application/octet-stream"));
             var json = Asker(ended, "json", UWRType.POSTCONBODYJSON, "echo/json", new FormField("user", "ann"), new FormField("age", null, node: new SimpleJSON.JSONNumber(7)));
 
-            string upload = Path.Combine(temp, "up.txt");
+            string upload = Path.Combine(Host.PersistentDataPath, "up.txt");
             File.WriteAllText(upload, "uploaded file body");
             var put = Asker(ended, "put", UWRType.PUT, "echo/put");
             put.webCommunicationHandlerType = WebCommunicationHandlerType.FileUpload;
             put.filePathToUpload = upload;
 
-            string saved = Path.Combine(temp, "down", "notes.txt");
+            string saved = Path.Combine(Host.PersistentDataPath, "down", "notes.txt");
             var download = Asker(ended, "download", UWRType.GET, "assets/notes.txt");
             download.webCommunicationHandlerType = WebCommunicationHandlerType.File;
             download.filePathWhereSave = saved;
@@ -370,12 +352,12 @@ namespace Tests
         [Fact]
         public void FilesOnDownloadManagerDeletesPartialFilesOnTheNextStart()
         {
-            string partial = Path.Combine(temp, "partial.bin");
-            string finished = Path.Combine(temp, "finished.bin");
+            string persistent = Host.PersistentDataPath;
+            string partial = Path.Combine(persistent, "partial.bin");
+            string finished = Path.Combine(persistent, "finished.bin");
             File.WriteAllText(partial, "half");
             File.WriteAllText(finished, "all");
 
-            string persistent = Host.PersistentDataPath;
             new GameObject("files").AddComponent<FilesOnDownloadManager>();
             FilesOnDownloadManager.Main.Add(partial);
             FilesOnDownloadManager.Main.Add(finished);

@@ -8,7 +8,6 @@ using Example;
 using LorlaRo;
 using LorlaRo.Common;
 using SimpleJSON;
-using StandInServer;
 using UnityEngine;
 using Xunit;
 
@@ -19,21 +18,11 @@ namespace Tests
     /// built through Host.
     /// </summary>
     [Collection("Engine")]
-    public class Part013Tests : IDisposable
+    public class Part013Tests : ServerTests
     {
-        readonly BackendServer server = new BackendServer();
-        readonly string baseUrl;
-
         public Part013Tests()
         {
-            Host.Reset();
-            baseUrl = server.Start();
             LoginScenes.Register(baseUrl);
-        }
-
-        public void Dispose()
-        {
-            server.Dispose();
         }
 
         static T Set<T>(T target, string field, object value)
