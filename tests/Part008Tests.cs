@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using LorlaRo.Common;
 using UnityEngine;
 using Xunit;
+using static Tests.Part006Tests;
 
 namespace Tests
 {
@@ -12,8 +13,6 @@ namespace Tests
     [Collection("Engine")]
     public class Part008Tests
     {
-        static void Set(object target, string field, object value) { Part006Tests.Set(target, field, value); }
-
         OverInputAndControllerManager oim;
         PlayerCharacterController avatar;
         Transform pivot, cam;
@@ -210,23 +209,6 @@ namespace Tests
         }
 
         static readonly Vector2 Middle = new Vector2(540, 960);
-
-        /// <summary>Fingers down at the given positions, moved by step each frame, then lifted.</summary>
-        static void Drag(int frames, Vector2 step, params Vector2[] fingers)
-        {
-            for (int i = 0; i < frames; i++)
-            {
-                Vector2[] at = new Vector2[fingers.Length];
-                for (int f = 0; f < fingers.Length; f++)
-                {
-                    at[f] = fingers[f] + step * i;
-                }
-                Input.SetTouchPositions(at);
-                Host.Step();
-            }
-            Input.ClearTouches();
-            Host.Step();
-        }
 
         [Fact]
         public void ControlCenterSwitchesTouchPanAndTwistAgainstDragRotationWithItsLock()
