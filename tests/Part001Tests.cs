@@ -9,6 +9,7 @@ using LorlaRo;
 using TMPro;
 using UnityEngine;
 using Xunit;
+using static Tests.Part006Tests;
 
 namespace Tests
 {
@@ -21,8 +22,6 @@ namespace Tests
     public class Part001Tests : ServerTests
     {
         const string Plaza = "8a1f9a4cc6dffff";
-
-        static void Set(object target, string field, object value) { Part006Tests.Set(target, field, value); }
 
         static string[] Dialogs() => SimpleUserInterfaceBridge.main.dialogs.Select(d => d.text).ToArray();
 

@@ -4,6 +4,7 @@ using System.Globalization;
 using LorlaRo.Common;
 using UnityEngine;
 using Xunit;
+using static Tests.Part006Tests;
 
 namespace Tests
 {
@@ -145,8 +146,6 @@ namespace Tests
     [Collection("Engine")]
     public class Part005ActivationTests
     {
-        internal static void Set(object target, string field, object value) { Part006Tests.Set(target, field, value); }
-
         /// <summary>Frames until done, checking each frame on the way.</summary>
         internal static int RunFrames(Func<bool> done, Action eachFrame = null, int maxFrames = 1000)
         {
@@ -634,7 +633,7 @@ namespace Tests
             Camera camera = cameraObject.AddComponent<Camera>();
             camera.cullingMask = (1 << 0) | (1 << 1);
             CameraCullingMaskManager manager = cameraObject.AddComponent<CameraCullingMaskManager>();
-            Part005ActivationTests.Set(manager, "camera", camera);
+            Set(manager, "camera", camera);
             manager.everCullingMask = 1 << 5;
             List<CameraCullingMaskStatus> statuses = new List<CameraCullingMaskStatus>();
             manager.CameraCullingMaskStatusChanged += statuses.Add;
@@ -757,7 +756,7 @@ namespace Tests
             Addressables_GameObject_Instance streamer = holder.AddComponent<Addressables_GameObject_Instance>();
             streamer.address = new AssetReferenceGameObject("0f3a-cube");
             streamer.parentTrans = holder.transform;
-            Part005ActivationTests.Set(streamer, "loadAndUnloadOnEnableAndDisable", true);
+            Set(streamer, "loadAndUnloadOnEnableAndDisable", true);
             holder.SetActive(true);
             Assert.Null(streamer.instance);
             Host.Step();

@@ -11,6 +11,7 @@ using AssetBundleHelpers;
 using LorlaRo.Common;
 using UnityEngine;
 using Xunit;
+using static Tests.Part006Tests;
 
 namespace Tests
 {
@@ -22,8 +23,6 @@ namespace Tests
     [Collection("Engine")]
     public class Part005WebTests : ServerTests
     {
-        static void Set(object target, string field, object value) { Part006Tests.Set(target, field, value); }
-
         int Hits(string path) => server.Received.Count(r => r.Path == path);
 
         SimpleWebCommunicationAsker Asker(Dictionary<string, bool> ended, string id, UWRType type, string path, params FormField[] fields)

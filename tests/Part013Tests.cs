@@ -10,6 +10,7 @@ using LorlaRo.Common;
 using SimpleJSON;
 using UnityEngine;
 using Xunit;
+using static Tests.Part006Tests;
 
 namespace Tests
 {
@@ -23,12 +24,6 @@ namespace Tests
         public Part013Tests()
         {
             LoginScenes.Register(baseUrl);
-        }
-
-        static T Set<T>(T target, string field, object value)
-        {
-            Part006Tests.Set(target, field, value);
-            return target;
         }
 
         /// <summary>A nestable coroutine that runs until the test ends, as a caller's task would.</summary>
