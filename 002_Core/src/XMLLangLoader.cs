@@ -272,7 +272,7 @@ public class XMLLangLoader : MonoBehaviour
             };
             langAssetDownloader.FileStatusChanged += fileStatusChangeCallback;
             bool canDownload = realFileStatus == FileStatus.OnDownload;
-            // The argument is true when the status was Deleted and false when a download was
+            // The argument is true when the status was DoesNotExist and false when a download was
             // already under way.
             langAssetDownloader.Download(!canDownload);
 
@@ -282,7 +282,7 @@ public class XMLLangLoader : MonoBehaviour
             }
         }
 
-        // A download that ends in Deleted means it failed; the bundled copy is used instead.
+        // A download that ends in DoesNotExist means it failed; the bundled copy is used instead.
         if (realFileStatus == FileStatus.DoesNotExist)
         {
             langAssetDownloader.DeleteIdDir();

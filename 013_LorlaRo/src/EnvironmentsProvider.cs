@@ -185,7 +185,7 @@ public class EnvironmentsProvider : MonoBehaviour
 
                         Action<FileStatus> fileStatusChangeCallback = null;
                         // The handler unsubscribes itself once a final status arrives.
-                        // ExistsHasUpdate is treated as still in progress.
+                        // OnDownload is treated as still in progress.
                         fileStatusChangeCallback = delegate (FileStatus result)
                         {
                             if (result != FileStatus.OnDownload)
@@ -223,7 +223,7 @@ public class EnvironmentsProvider : MonoBehaviour
 
                         progressCallback?.Invoke(1);
                     }
-                    // Still NoExistsAndReachable after the download means it did not produce the
+                    // Still DoesNotExist after the download means it did not produce the
                     // file, so the load aborts with null.
                     if (fileStatusEnv == FileStatus.DoesNotExist)
                     {
@@ -386,7 +386,7 @@ public class EnvironmentsProvider : MonoBehaviour
                 }
 
                 // The status before downloading decides below whether the layout file must be
-                // fetched again. When the cache is off, the default NoExistsAndReachable forces
+                // fetched again. When the cache is off, the default DoesNotExist forces
                 // the fetch.
                 FileStatus oldfileStatusGlb = FileStatus.DoesNotExist;
 

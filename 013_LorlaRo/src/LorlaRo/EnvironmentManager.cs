@@ -172,7 +172,7 @@ namespace LorlaRo
             {
                 yield return null;
             }
-            // An EmptyBuild platform always shows the loader, even when the asker disables it.
+            // A PlatformBuild.None build always shows the loader, even when the asker disables it.
             bool useLoader = (!environmentAskers[0].disableLoader) || (SingletonOver<AppSettingManager>.Main.PlatformBuild == PlatformBuild.None);
             if (useLoader)
             {
