@@ -142,13 +142,11 @@ namespace UnityEngine
                 {
                     continue;
                 }
-                float distance;
-                Vector3 normal;
-                if (collider.IntersectRay(ray, maxDistance, out distance, out normal) && (!found || distance < hitInfo.distance))
+                RaycastHit hit;
+                if (collider.Raycast(ray, out hit, maxDistance) && (!found || hit.distance < hitInfo.distance))
                 {
                     found = true;
-                    hitInfo = new RaycastHit { point = ray.GetPoint(distance), normal = normal, distance = distance };
-                    hitInfo.m_Collider = collider;
+                    hitInfo = hit;
                 }
             }
             return found;
