@@ -87,40 +87,13 @@ namespace UnityEngine
             if (kind == typeof(Texture2D))
             {
                 int w, h;
-                ImageSize(File.ReadAllBytes(file), out w, out h);
+                Texture2D.ReadImageSize(File.ReadAllBytes(file), out w, out h);
                 asset = new Texture2D(w, h);
             }
             else if (kind == typeof(Material)) asset = new Material(Shader.Find("Standard"));
             else asset = (Object)Activator.CreateInstance(kind, true);
             asset.name = name;
             return asset;
-        }
-
-        /// <summary>Width and height from a PNG or JPEG header (0 × 0 for other formats).</summary>
-        internal static void ImageSize(byte[] b, out int width, out int height)
-        {
-            width = height = 0;
-            if (b.Length >= 24 && b[0] == 0x89 && b[1] == 'P' && b[2] == 'N' && b[3] == 'G')
-            {
-                width = (b[16] << 24) | (b[17] << 16) | (b[18] << 8) | b[19];
-                height = (b[20] << 24) | (b[21] << 16) | (b[22] << 8) | b[23];
-                return;
-            }
-            if (b.Length < 4 || b[0] != 0xFF || b[1] != 0xD8) return;
-            int i = 2;
-            while (i + 9 < b.Length)
-            {
-                if (b[i] != 0xFF) { i++; continue; }
-                byte marker = b[i + 1];
-                int len = (b[i + 2] << 8) | b[i + 3];
-                if (marker >= 0xC0 && marker <= 0xCF && marker != 0xC4 && marker != 0xC8 && marker != 0xCC)
-                {
-                    height = (b[i + 5] << 8) | b[i + 6];
-                    width = (b[i + 7] << 8) | b[i + 8];
-                    return;
-                }
-                i += 2 + len;
-            }
         }
 
         /// <summary>The file under Resources/ whose path without extension is `path`.</summary>
