@@ -329,12 +329,9 @@ namespace UnityEngine
                 go.m_Destroyed = true;
             }
             foreach (Object o in s_Assets) o.m_Destroyed = true;
-            foreach (Object o in s_Resources.Values) { GameObject g = o as GameObject; if (g != null) DestroySilently(g); }
             s_GameObjects.Clear();
             s_Behaviours.Clear();
             s_Assets.Clear();
-            s_PendingAwake.Clear();
-            s_DeferDepth = 0;
             s_CreatingAsset = false;
             s_DestroyQueue.Clear();
             Action dropped;
@@ -355,13 +352,6 @@ namespace UnityEngine
             Random.InitState(0);
             ResetSettings();
             if (AfterReset != null) AfterReset();
-        }
-
-        static void DestroySilently(GameObject go)
-        {
-            foreach (Component c in go.m_Components) c.m_Destroyed = true;
-            go.m_Destroyed = true;
-            foreach (Transform ch in go.transform.m_Children) DestroySilently(ch.m_GameObject);
         }
 
         static void ResetSettings()
