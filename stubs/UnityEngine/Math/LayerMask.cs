@@ -12,7 +12,6 @@ namespace UnityEngine
         public static implicit operator int(LayerMask mask) { return mask.m_Mask; }
         public static implicit operator LayerMask(int intVal) { LayerMask mask; mask.m_Mask = intVal; return mask; }
 
-        public static string LayerToName(int layer) { return layer >= 0 && layer < 32 ? (Host.LayerNames[layer] ?? "") : ""; }
         public static int NameToLayer(string layerName)
         {
             for (int i = 0; i < 32; i++) if (Host.LayerNames[i] == layerName && !string.IsNullOrEmpty(layerName)) return i;
