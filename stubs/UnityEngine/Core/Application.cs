@@ -1,5 +1,5 @@
 // Stand-in for the engine's UnityEngine.Application (paths set by the host, platform, version, OpenURL
-// recorded in Host.OpenedUrls, Quit through Host.Quit, log and quit events), RuntimePlatform,
+// recorded in Host.OpenedUrls, Quit through Host.Quit), RuntimePlatform,
 // SystemLanguage and NetworkReachability.
 using System;
 
@@ -26,65 +26,31 @@ namespace UnityEngine
 
     public partial class Application
     {
-        internal static string s_PersistentDataPath, s_StreamingAssetsPath, s_DataPath, s_TemporaryCachePath;
+        internal static string s_PersistentDataPath, s_StreamingAssetsPath;
         internal static RuntimePlatform s_Platform;
         internal static SystemLanguage s_Language;
         internal static NetworkReachability s_Reachability;
-        internal static string s_Version, s_ProductName, s_CompanyName, s_Identifier;
-
-        public delegate void LogCallback(string condition, string stackTrace, LogType type);
-        public static event LogCallback logMessageReceived;
-        public static event LogCallback logMessageReceivedThreaded;
-        public static event Action quitting;
-        public static event Func<bool> wantsToQuit;
-        public static event Action<bool> focusChanged;
-        public static event Action<string> deepLinkActivated;
-        public static event Action lowMemory;
+        internal static string s_Version, s_ProductName, s_CompanyName;
 
         internal static void ResetSettings()
         {
             s_Platform = RuntimePlatform.LinuxPlayer;
             s_Language = SystemLanguage.English;
             s_Reachability = NetworkReachability.ReachableViaLocalAreaNetwork;
-            s_Version = "1.0"; s_ProductName = "App"; s_CompanyName = "Company"; s_Identifier = "com.company.app";
+            s_Version = "1.0"; s_ProductName = "App"; s_CompanyName = "Company";
             targetFrameRate = -1;
-            runInBackground = false;
-            absoluteURL = "";
         }
-        internal static void ResetEvents()
-        {
-            logMessageReceived = null; logMessageReceivedThreaded = null; quitting = null; wantsToQuit = null;
-            focusChanged = null; deepLinkActivated = null; lowMemory = null;
-        }
-        internal static void RaiseLog(string condition, string stackTrace, LogType type)
-        {
-            LogCallback a = logMessageReceived, b = logMessageReceivedThreaded;
-            if (a != null) a(condition, stackTrace, type);
-            if (b != null) b(condition, stackTrace, type);
-        }
-        internal static void RaiseQuitting() { if (quitting != null) quitting(); }
-        internal static void RaiseFocus(bool focus) { if (focusChanged != null) focusChanged(focus); }
-        internal static void RaiseDeepLink(string url) { absoluteURL = url; if (deepLinkActivated != null) deepLinkActivated(url); }
 
         public static string persistentDataPath { get { return s_PersistentDataPath; } }
         public static string streamingAssetsPath { get { return s_StreamingAssetsPath; } }
-        public static string dataPath { get { return s_DataPath; } }
-        public static string temporaryCachePath { get { return s_TemporaryCachePath; } }
         public static RuntimePlatform platform { get { return s_Platform; } }
         public static bool isEditor { get { return false; } }
         public static bool isPlaying { get { return true; } }
-        public static bool isFocused { get { return true; } }
-        public static bool isMobilePlatform { get { return s_Platform == RuntimePlatform.Android || s_Platform == RuntimePlatform.IPhonePlayer; } }
-        public static bool isConsolePlatform { get { return false; } }
         public static string version { get { return s_Version; } }
         public static string productName { get { return s_ProductName; } }
         public static string companyName { get { return s_CompanyName; } }
-        public static string identifier { get { return s_Identifier; } }
         public static string buildGUID { get { return "00000000000000000000000000000000"; } }
-        public static string unityVersion { get { return "2021.3.0f1"; } }
-        public static string absoluteURL { get; private set; }
         public static int targetFrameRate { get; set; }
-        public static bool runInBackground { get; set; }
         public static NetworkReachability internetReachability { get { return s_Reachability; } }
         public static SystemLanguage systemLanguage { get { return s_Language; } }
 
@@ -96,25 +62,12 @@ namespace UnityEngine
 
     public static partial class Host
     {
-        public static string Version { get { return Application.s_Version; } set { Application.s_Version = value; } }
-        public static string ProductName { get { return Application.s_ProductName; } set { Application.s_ProductName = value; } }
-        public static string CompanyName { get { return Application.s_CompanyName; } set { Application.s_CompanyName = value; } }
-        public static string Identifier { get { return Application.s_Identifier; } set { Application.s_Identifier = value; } }
-        /// <summary>Raises Application.focusChanged (and OnApplicationFocus on the scripts).</summary>
-        public static void SetFocus(bool focus)
-        {
-            foreach (MonoBehaviour mb in s_Behaviours.ToArray())
-                if (!mb.m_Destroyed && mb.isActiveAndEnabled) { System.Reflection.MethodInfo m = FindWithBool(mb, "OnApplicationFocus"); if (m != null) Messages.Invoke(m, mb, new object[] { focus }); }
-            Application.RaiseFocus(focus);
-        }
         /// <summary>Calls OnApplicationPause(paused) on the scripts.</summary>
         public static void SetPause(bool paused)
         {
             foreach (MonoBehaviour mb in s_Behaviours.ToArray())
                 if (!mb.m_Destroyed && mb.isActiveAndEnabled) { System.Reflection.MethodInfo m = FindWithBool(mb, "OnApplicationPause"); if (m != null) Messages.Invoke(m, mb, new object[] { paused }); }
         }
-        /// <summary>Opens the app through a deep link (Application.deepLinkActivated).</summary>
-        public static void OpenDeepLink(string url) { Application.RaiseDeepLink(url); }
 
         static System.Reflection.MethodInfo FindWithBool(MonoBehaviour mb, string name)
         {

@@ -1,4 +1,4 @@
-// Stand-in for the engine's coroutine machinery: Coroutine, YieldInstruction, WaitForSeconds(Realtime),
+// Stand-in for the engine's coroutine machinery: Coroutine, YieldInstruction, WaitForSeconds,
 // WaitForEndOfFrame, WaitForFixedUpdate, WaitUntil/WaitWhile, CustomYieldInstruction, AsyncOperation,
 // and the scheduler the host runs each frame (nested enumerators wait for each other).
 using System;
@@ -24,24 +24,6 @@ namespace UnityEngine
         public object Current { get { return null; } }
         public bool MoveNext() { return keepWaiting; }
         public virtual void Reset() { }
-    }
-
-    public partial class WaitForSecondsRealtime : CustomYieldInstruction
-    {
-        float m_WaitUntilTime = -1;
-        public float waitTime { get; set; }
-        public WaitForSecondsRealtime(float time) { waitTime = time; }
-        public override bool keepWaiting
-        {
-            get
-            {
-                if (m_WaitUntilTime < 0) m_WaitUntilTime = Time.realtimeSinceStartup + waitTime;
-                bool wait = Time.realtimeSinceStartup < m_WaitUntilTime;
-                if (!wait) m_WaitUntilTime = -1;
-                return wait;
-            }
-        }
-        public override void Reset() { m_WaitUntilTime = -1; }
     }
 
     public sealed partial class WaitUntil : CustomYieldInstruction

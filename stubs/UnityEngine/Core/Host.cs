@@ -52,14 +52,6 @@ namespace UnityEngine
         public static readonly string[] LayerNames = new string[32];
 
         public static string PersistentDataPath { get { return Application.s_PersistentDataPath; } set { Application.s_PersistentDataPath = value; PlayerPrefs.Unload(); } }
-        public static string StreamingAssetsPath { get { return Application.s_StreamingAssetsPath; } set { Application.s_StreamingAssetsPath = value; } }
-        public static string TemporaryCachePath { get { return Application.s_TemporaryCachePath; } set { Application.s_TemporaryCachePath = value; } }
-        public static string DataPath { get { return Application.s_DataPath; } set { Application.s_DataPath = value; } }
-        public static int ScreenWidth { get { return Screen.s_Width; } set { Screen.s_Width = value; } }
-        public static int ScreenHeight { get { return Screen.s_Height; } set { Screen.s_Height = value; } }
-        public static RuntimePlatform Platform { get { return Application.s_Platform; } set { Application.s_Platform = value; } }
-        public static SystemLanguage Language { get { return Application.s_Language; } set { Application.s_Language = value; } }
-        public static NetworkReachability Reachability { get { return Application.s_Reachability; } set { Application.s_Reachability = value; } }
 
         static Host() { ResetSettings(); }
 
@@ -69,12 +61,6 @@ namespace UnityEngine
         public static void Step()
         {
             if (BeforeFrame != null) BeforeFrame();
-            Action posted;
-            while (s_Posted.TryDequeue(out posted))
-            {
-                try { posted(); }
-                catch (Exception e) { ReportException(e); }
-            }
             Time.BeginFrame(DeltaTime);
             SceneManager.ProcessPending();
             RunStarts();
@@ -103,11 +89,6 @@ namespace UnityEngine
             if (AfterFrame != null) AfterFrame();
             if (FrameSleepMs > 0) Thread.Sleep(FrameSleepMs);
         }
-
-        static readonly System.Collections.Concurrent.ConcurrentQueue<Action> s_Posted = new System.Collections.Concurrent.ConcurrentQueue<Action>();
-
-        /// <summary>Runs `action` on the frame thread at the start of the next frame (safe to call from any thread).</summary>
-        public static void RunOnNextFrame(Action action) { s_Posted.Enqueue(action); }
 
         /// <summary>Runs `frames` frames.</summary>
         public static void Step(int frames) { for (int i = 0; i < frames; i++) Step(); }
@@ -294,17 +275,13 @@ namespace UnityEngine
             return s_Resources.TryGetValue(path, out o) ? o : null;
         }
 
-        /// <summary>Extra loaders for Resources.Load(path, type), tried after the registered resources and before the files.</summary>
-        public static readonly List<Func<string, Type, Object>> ResourceLoaders = new List<Func<string, Type, Object>>();
-
-        /// <summary>Quits like the player: OnApplicationQuit on every script, Application.quitting, PlayerPrefs saved.</summary>
+        /// <summary>Quits like the player: OnApplicationQuit on every script, PlayerPrefs saved.</summary>
         public static void Quit()
         {
             if (QuitRequested) return;
             QuitRequested = true;
             foreach (MonoBehaviour mb in s_Behaviours.ToArray())
                 if (!mb.m_Destroyed && mb.m_Awoken) Messages.Call(mb, "OnApplicationQuit");
-            Application.RaiseQuitting();
             PlayerPrefs.Save();
         }
 
@@ -334,15 +311,12 @@ namespace UnityEngine
             s_Assets.Clear();
             s_CreatingAsset = false;
             s_DestroyQueue.Clear();
-            Action dropped;
-            while (s_Posted.TryDequeue(out dropped)) { }
             s_Resources.Clear();
             Coroutines.Clear();
             Resources.ClearCache();
             Invokes.Clear();
             Time.Reset();
             SceneManager.Reset();
-            Application.ResetEvents();
             OpenedUrls.Clear();
             Exceptions.Clear();
             Logs.Clear();
@@ -367,11 +341,8 @@ namespace UnityEngine
                 AppDomain.CurrentDomain.ProcessExit += (s, e) => { try { Directory.Delete(processFolder, true); } catch (Exception) { } };
             s_AutoRunFolder = Path.Combine(processFolder, "run" + (++s_RunCounter));
             Application.s_PersistentDataPath = Path.Combine(s_AutoRunFolder, "persistent");
-            Application.s_TemporaryCachePath = Path.Combine(s_AutoRunFolder, "cache");
             Directory.CreateDirectory(Application.s_PersistentDataPath);
-            Directory.CreateDirectory(Application.s_TemporaryCachePath);
             string baseDir = AppContext.BaseDirectory.TrimEnd(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar);
-            Application.s_DataPath = baseDir;
             Application.s_StreamingAssetsPath = FindFolder("StreamingAssets") ?? Path.Combine(baseDir, "StreamingAssets");
             Application.ResetSettings();
             Screen.ResetSettings();

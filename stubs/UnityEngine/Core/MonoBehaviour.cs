@@ -12,9 +12,6 @@ namespace UnityEngine
         internal bool m_EnableCalled;
         internal long m_Sequence;
 
-        public bool useGUILayout { get; set; }
-        public bool runInEditMode { get; set; }
-
         public Coroutine StartCoroutine(IEnumerator routine)
         {
             if (routine == null) throw new NullReferenceException("routine is null");
@@ -39,7 +36,5 @@ namespace UnityEngine
         public void CancelInvoke(string methodName) { Invokes.Cancel(this, methodName); }
         public bool IsInvoking() { return Invokes.IsInvoking(this, null); }
         public bool IsInvoking(string methodName) { return Invokes.IsInvoking(this, methodName); }
-
-        public static void print(object message) { Debug.Log(message); }
     }
 }

@@ -1,7 +1,7 @@
 // Stand-in for the engine's UnityEngine.Resources over the root Resources/ folder (copied beside the
 // program, or found up from the current folder): text files load as TextAsset, images as a Texture2D of
 // their size, .mat as a Material, sound and video files as a named AudioClip / VideoClip; plus assets
-// registered with Host.RegisterResource and the loaders in Host.ResourceLoaders. TextAsset, ResourceRequest.
+// registered with Host.RegisterResource. TextAsset, ResourceRequest.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -24,7 +24,6 @@ namespace UnityEngine
             }
         }
         public byte[] bytes { get { return m_Bytes; } }
-        public long dataSize { get { return m_Bytes.LongLength; } }
         public override string ToString() { return text; }
     }
 
@@ -49,11 +48,6 @@ namespace UnityEngine
             path = path.Replace('\\', '/').Trim('/');
             Object o = Host.RegisteredResource(path);
             if (o != null && systemTypeInstance.IsInstanceOfType(o)) return o;
-            foreach (Func<string, Type, Object> loader in Host.ResourceLoaders)
-            {
-                o = loader(path, systemTypeInstance);
-                if (o != null) return o;
-            }
             string file = FindFile(path);
             if (file == null) return null;
             Type kind = AssetTypeOf(Path.GetExtension(file));
@@ -151,6 +145,5 @@ namespace UnityEngine
             op.MarkDone();
             return op;
         }
-        public static void UnloadAsset(Object assetToUnload) { }
     }
 }

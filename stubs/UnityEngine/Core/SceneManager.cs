@@ -21,8 +21,6 @@ namespace UnityEngine.SceneManagement
         public string path { get { SceneManager.SceneData d = Data; return d != null ? "Assets/Scenes/" + d.name + ".unity" : null; } }
         public int buildIndex { get { SceneManager.SceneData d = Data; return d != null ? d.buildIndex : -1; } }
         public bool isLoaded { get { SceneManager.SceneData d = Data; return d != null && d.isLoaded; } }
-        public bool isDirty { get { return false; } }
-        public int rootCount { get { return GetRootGameObjects().Length; } }
         public bool IsValid() { return Data != null; }
 
         public GameObject[] GetRootGameObjects()
@@ -96,7 +94,6 @@ namespace UnityEngine.SceneManagement
         }
 
         public static int sceneCount { get { return s_Loaded.Count; } }
-        public static int sceneCountInBuildSettings { get { return s_BuildScenes.Count; } }
         public static Scene GetActiveScene() { return new Scene(s_Active); }
         public static bool SetActiveScene(Scene scene)
         {
@@ -200,7 +197,6 @@ namespace UnityEngine.SceneManagement
             try { if (build != null) build(); }
             finally { s_Building = outer; Host.EndDefer(); }
             d.isLoaded = true;
-            if (mode == LoadSceneMode.Single) Time.s_LevelLoadTime = Time.s_Time;
             if (sceneLoaded != null) sceneLoaded(scene, mode);
             if (mode == LoadSceneMode.Single && activeSceneChanged != null) activeSceneChanged(new Scene(oldActive), scene);
             return scene;

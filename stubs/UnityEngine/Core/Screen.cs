@@ -16,31 +16,24 @@ namespace UnityEngine
         internal static void ResetSettings()
         {
             s_Width = 1080; s_Height = 1920;
-            dpi = 326f;
             orientation = ScreenOrientation.Portrait;
             autorotateToPortrait = autorotateToPortraitUpsideDown = autorotateToLandscapeLeft = autorotateToLandscapeRight = true;
             sleepTimeout = SleepTimeout.SystemSetting;
-            fullScreen = true;
         }
 
         public static int width { get { return s_Width; } }
         public static int height { get { return s_Height; } }
-        public static float dpi { get; internal set; }
         public static ScreenOrientation orientation { get; set; }
         public static bool autorotateToPortrait { get; set; }
         public static bool autorotateToPortraitUpsideDown { get; set; }
         public static bool autorotateToLandscapeLeft { get; set; }
         public static bool autorotateToLandscapeRight { get; set; }
         public static int sleepTimeout { get; set; }
-        public static bool fullScreen { get; set; }
-        public static Rect safeArea { get { return new Rect(0, 0, s_Width, s_Height); } }
-        public static void SetResolution(int width, int height, bool fullscreen) { s_Width = width; s_Height = height; fullScreen = fullscreen; }
     }
 
     public sealed partial class SystemInfo
     {
         public static string deviceUniqueIdentifier { get { return Host.DeviceId; } }
-        public static string deviceModel { get { return "Host"; } }
         public static string deviceName { get { return "host"; } }
         public static string operatingSystem { get { return System.Runtime.InteropServices.RuntimeInformation.OSDescription; } }
     }
@@ -49,6 +42,5 @@ namespace UnityEngine
     {
         /// <summary>What SystemInfo.deviceUniqueIdentifier answers.</summary>
         public static string DeviceId = "0123456789abcdef0123456789abcdef";
-        public static float ScreenDpi { get { return Screen.dpi; } set { Screen.dpi = value; } }
     }
 }

@@ -3,29 +3,26 @@ namespace UnityEngine
 {
     public partial class Time
     {
-        internal static double s_Time, s_UnscaledTime, s_FixedTime, s_LevelLoadTime;
+        internal static double s_Time, s_UnscaledTime, s_FixedTime;
         internal static int s_FrameCount;
-        internal static float s_DeltaTime, s_UnscaledDeltaTime;
+        internal static float s_DeltaTime;
         internal static bool s_InFixed;
         static float s_TimeScale = 1f;
         static float s_FixedDeltaTime = 0.02f;
 
         internal static void Reset()
         {
-            s_Time = s_UnscaledTime = s_FixedTime = s_LevelLoadTime = 0;
+            s_Time = s_UnscaledTime = s_FixedTime = 0;
             s_FrameCount = 0;
-            s_DeltaTime = s_UnscaledDeltaTime = 0;
+            s_DeltaTime = 0;
             s_InFixed = false;
             s_TimeScale = 1f;
             s_FixedDeltaTime = 0.02f;
-            maximumDeltaTime = 0.3333333f;
-            captureFramerate = 0;
         }
 
         internal static void BeginFrame(float dt)
         {
             // the first frame starts at time 0 but, like the engine, already has a non-zero deltaTime
-            s_UnscaledDeltaTime = dt;
             s_DeltaTime = dt * s_TimeScale;
             if (s_FrameCount > 0)
             {
@@ -36,23 +33,11 @@ namespace UnityEngine
         }
 
         public static float time { get { return s_InFixed ? (float)s_FixedTime : (float)s_Time; } }
-        public static double timeAsDouble { get { return s_InFixed ? s_FixedTime : s_Time; } }
         public static float deltaTime { get { return s_InFixed ? s_FixedDeltaTime * s_TimeScale : s_DeltaTime; } }
-        public static float unscaledTime { get { return (float)s_UnscaledTime; } }
-        public static double unscaledTimeAsDouble { get { return s_UnscaledTime; } }
-        public static float unscaledDeltaTime { get { return s_UnscaledDeltaTime; } }
-        public static float smoothDeltaTime { get { return s_DeltaTime; } }
-        public static float fixedTime { get { return (float)s_FixedTime; } }
         public static float fixedDeltaTime { get { return s_FixedDeltaTime; } set { s_FixedDeltaTime = value; } }
-        public static float fixedUnscaledDeltaTime { get { return s_FixedDeltaTime; } }
         public static float timeScale { get { return s_TimeScale; } set { s_TimeScale = value < 0 ? 0 : value; } }
         public static int frameCount { get { return s_FrameCount; } }
         /// <summary>Simulated: the unscaled time of the host's clock.</summary>
-        public static float realtimeSinceStartup { get { return (float)s_UnscaledTime; } }
         public static double realtimeSinceStartupAsDouble { get { return s_UnscaledTime; } }
-        public static float timeSinceLevelLoad { get { return (float)(s_Time - s_LevelLoadTime); } }
-        public static float maximumDeltaTime { get; set; } = 0.3333333f;
-        public static int captureFramerate { get; set; }
-        public static bool inFixedTimeStep { get { return s_InFixed; } }
     }
 }
