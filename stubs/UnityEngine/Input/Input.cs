@@ -1,7 +1,7 @@
 // Stand-in for the engine's UnityEngine.Input (touches, mouse, acceleration) with Touch and
 // TouchPhase. Nothing reads a device: the host or a test feeds the state through the setters below
-// (SetTouches, SetTouchPositions, ClearTouches, SetMousePosition, SetMouseButton, acceleration); the
-// state holds until it is set again, and Host.Reset clears it.
+// (SetTouchPositions, ClearTouches, acceleration); the state holds until it is set again, and Host.Reset
+// clears it. No mouse is fed: it stays at the origin with no button down.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -22,14 +22,11 @@ namespace UnityEngine
         public Vector2 position { get; set; }
         public Vector2 deltaPosition { get; set; }
         public TouchPhase phase { get; set; }
-        public int tapCount { get; set; }
     }
 
     public static partial class Input
     {
         private static readonly List<Touch> touchList = new List<Touch>();
-        private static Vector3 mouse;
-        private static readonly bool[] mouseButtons = new bool[3];
 
         [System.Runtime.CompilerServices.ModuleInitializer]
         internal static void ResetInputStateOnHostReset()
@@ -43,19 +40,12 @@ namespace UnityEngine
 
         public static Touch GetTouch(int index) { return touchList[index]; }
 
-        public static Vector3 mousePosition { get { return mouse; } }
+        public static Vector3 mousePosition { get { return Vector3.zero; } }
 
-        public static bool GetMouseButton(int button) { return button >= 0 && button < mouseButtons.Length && mouseButtons[button]; }
+        public static bool GetMouseButton(int button) { return false; }
 
         /// <summary>The device's acceleration in g; a phone lying flat face up reads (0, 0, -1).</summary>
         public static Vector3 acceleration { get; set; }
-
-        /// <summary>Host side: the touches of the coming frames, as given.</summary>
-        public static void SetTouches(params Touch[] newTouches)
-        {
-            touchList.Clear();
-            touchList.AddRange(newTouches);
-        }
 
         /// <summary>
         /// Host side: finger i is at positions[i]. Phase and delta come from the last positions: a
@@ -66,7 +56,7 @@ namespace UnityEngine
             Touch[] newTouches = new Touch[positions.Length];
             for (int i = 0; i < positions.Length; i++)
             {
-                Touch touch = new Touch { fingerId = i, position = positions[i], tapCount = 1, phase = TouchPhase.Began };
+                Touch touch = new Touch { fingerId = i, position = positions[i], phase = TouchPhase.Began };
                 if (i < touchList.Count && touchList[i].phase != TouchPhase.Ended && touchList[i].phase != TouchPhase.Canceled)
                 {
                     touch.deltaPosition = positions[i] - touchList[i].position;
@@ -74,7 +64,8 @@ namespace UnityEngine
                 }
                 newTouches[i] = touch;
             }
-            SetTouches(newTouches);
+            touchList.Clear();
+            touchList.AddRange(newTouches);
         }
 
         /// <summary>Host side: every finger lifted.</summary>
@@ -83,25 +74,10 @@ namespace UnityEngine
             touchList.Clear();
         }
 
-        public static void SetMousePosition(Vector3 position)
-        {
-            mouse = position;
-        }
-
-        public static void SetMouseButton(int button, bool pressed)
-        {
-            mouseButtons[button] = pressed;
-        }
-
-        /// <summary>Back to no touch, no button, the mouse at the origin, no acceleration.</summary>
+        /// <summary>Back to no touch and no acceleration.</summary>
         private static void ResetInputState()
         {
             touchList.Clear();
-            mouse = Vector3.zero;
-            for (int i = 0; i < mouseButtons.Length; i++)
-            {
-                mouseButtons[i] = false;
-            }
             acceleration = Vector3.zero;
         }
     }
