@@ -22,10 +22,6 @@ namespace UnityEngine.AddressableAssets
             m_AssetGUID = guid;
         }
 
-        public virtual object RuntimeKey { get { return m_AssetGUID; } }
-
-        public string AssetGUID { get { return m_AssetGUID; } }
-
         /// <summary>Loads the asset; one load per reference until ReleaseAsset.</summary>
         public virtual AsyncOperationHandle<TObject> LoadAssetAsync<TObject>()
         {

@@ -26,8 +26,6 @@ namespace UnityEngine.ResourceManagement.AsyncOperations
 
         public TObject Result { get { return operation != null ? operation.result : default(TObject); } }
 
-        public bool IsDone { get { return operation != null; } }
-
         public bool IsValid() { return operation != null && !operation.released; }
 
         public AsyncOperationStatus Status

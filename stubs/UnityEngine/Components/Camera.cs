@@ -46,7 +46,6 @@ namespace UnityEngine
                 return r.ToArray();
             }
         }
-        public static int allCamerasCount { get { return allCameras.Length; } }
 
         Vector2 HalfExtentsAtUnitDepth
         {
@@ -77,7 +76,6 @@ namespace UnityEngine
             Vector3 v = WorldToViewportPoint(position);
             return new Vector3(v.x * pixelWidth, v.y * pixelHeight, v.z);
         }
-        public Vector3 ScreenToWorldPoint(Vector3 position) { return ViewportToWorldPoint(ScreenToViewportPoint(position)); }
         public Vector3 ScreenToViewportPoint(Vector3 position) { return new Vector3(position.x / pixelWidth, position.y / pixelHeight, position.z); }
         public Vector3 ViewportToScreenPoint(Vector3 position) { return new Vector3(position.x * pixelWidth, position.y * pixelHeight, position.z); }
         public Ray ViewportPointToRay(Vector3 pos)

@@ -47,8 +47,6 @@ namespace UnityEngine
 
     public partial class Rigidbody : Component
     {
-        public bool isKinematic { get; set; }
-        public bool useGravity { get; set; } = true;
         public Vector3 velocity { get; set; }
     }
 

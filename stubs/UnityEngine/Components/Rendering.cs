@@ -30,20 +30,7 @@ namespace UnityEngine
 
     public partial class Shader : Object
     {
-        static readonly Dictionary<string, int> s_Ids = new Dictionary<string, int>();
-        static readonly List<string> s_Names = new List<string>();
-
         public static Shader Find(string name) { return new Shader { name = name }; }
-        public static int PropertyToID(string name)
-        {
-            lock (s_Ids)
-            {
-                int id;
-                if (!s_Ids.TryGetValue(name, out id)) { id = s_Names.Count; s_Ids[name] = id; s_Names.Add(name); }
-                return id;
-            }
-        }
-        internal static string NameOfID(int id) { lock (s_Ids) return id >= 0 && id < s_Names.Count ? s_Names[id] : "#" + id; }
     }
 
     /// <summary>Keeps its properties in plain dictionaries.</summary>
@@ -67,20 +54,12 @@ namespace UnityEngine
         public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
         public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
 
-        public bool HasProperty(string name) { return m_Colors.ContainsKey(name) || m_Floats.ContainsKey(name) || m_Textures.ContainsKey(name); }
-        public bool HasProperty(int nameID) { return HasProperty(Shader.NameOfID(nameID)); }
         public void SetColor(string name, Color value) { m_Colors[name] = value; }
-        public void SetColor(int nameID, Color value) { SetColor(Shader.NameOfID(nameID), value); }
         public Color GetColor(string name) { Color c; return m_Colors.TryGetValue(name, out c) ? c : (name == "_Color" ? Color.white : Color.clear); }
-        public Color GetColor(int nameID) { return GetColor(Shader.NameOfID(nameID)); }
         public void SetFloat(string name, float value) { m_Floats[name] = value; }
-        public void SetFloat(int nameID, float value) { SetFloat(Shader.NameOfID(nameID), value); }
         public float GetFloat(string name) { float f; return m_Floats.TryGetValue(name, out f) ? f : 0f; }
-        public float GetFloat(int nameID) { return GetFloat(Shader.NameOfID(nameID)); }
         public void SetTexture(string name, Texture value) { m_Textures[name] = value; }
-        public void SetTexture(int nameID, Texture value) { SetTexture(Shader.NameOfID(nameID), value); }
         public Texture GetTexture(string name) { Texture t; return m_Textures.TryGetValue(name, out t) ? t : null; }
-        public Texture GetTexture(int nameID) { return GetTexture(Shader.NameOfID(nameID)); }
     }
 
     public partial class Texture : Object
