@@ -15,26 +15,9 @@ namespace UnityEngine
             if (maxExclusive <= minInclusive) return minInclusive;
             return s_Rng.Next(minInclusive, maxExclusive);
         }
-        public static Vector3 insideUnitSphere
-        {
-            get { while (true) { Vector3 v = new Vector3(Range(-1f, 1f), Range(-1f, 1f), Range(-1f, 1f)); if (v.sqrMagnitude <= 1f) return v; } }
-        }
-        public static Vector3 onUnitSphere
-        {
-            get { while (true) { Vector3 v = insideUnitSphere; if (v.sqrMagnitude > 1e-6f) return v.normalized; } }
-        }
         public static Vector2 insideUnitCircle
         {
             get { while (true) { Vector2 v = new Vector2(Range(-1f, 1f), Range(-1f, 1f)); if (v.sqrMagnitude <= 1f) return v; } }
-        }
-        public static Quaternion rotation
-        {
-            get
-            {
-                Vector4 v;
-                do { v = new Vector4(Range(-1f, 1f), Range(-1f, 1f), Range(-1f, 1f), Range(-1f, 1f)); } while (v.sqrMagnitude > 1f || v.sqrMagnitude < 1e-6f);
-                return Quaternion.Normalize(new Quaternion(v.x, v.y, v.z, v.w));
-            }
         }
     }
 }
