@@ -36,7 +36,6 @@ namespace UnityEngine
                 return null;
             }
         }
-        public static Camera current { get { return main; } }
         public static Camera[] allCameras
         {
             get

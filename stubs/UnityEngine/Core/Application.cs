@@ -30,14 +30,14 @@ namespace UnityEngine
         internal static RuntimePlatform s_Platform;
         internal static SystemLanguage s_Language;
         internal static NetworkReachability s_Reachability;
-        internal static string s_Version, s_ProductName, s_CompanyName;
+        internal static string s_Version;
 
         internal static void ResetSettings()
         {
             s_Platform = RuntimePlatform.LinuxPlayer;
             s_Language = SystemLanguage.English;
             s_Reachability = NetworkReachability.ReachableViaLocalAreaNetwork;
-            s_Version = "1.0"; s_ProductName = "App"; s_CompanyName = "Company";
+            s_Version = "1.0";
             targetFrameRate = -1;
         }
 
@@ -47,8 +47,6 @@ namespace UnityEngine
         public static bool isEditor { get { return false; } }
         public static bool isPlaying { get { return true; } }
         public static string version { get { return s_Version; } }
-        public static string productName { get { return s_ProductName; } }
-        public static string companyName { get { return s_CompanyName; } }
         public static string buildGUID { get { return "00000000000000000000000000000000"; } }
         public static int targetFrameRate { get; set; }
         public static NetworkReachability internetReachability { get { return s_Reachability; } }

@@ -197,11 +197,6 @@ namespace UnityEngine
             foreach (Entry e in s_Entries) if (e.owner == (object)owner && (name == null || e.name == name)) e.cancelled = true;
             s_Entries.RemoveAll(e => e.cancelled);
         }
-        internal static bool IsInvoking(MonoBehaviour owner, string name)
-        {
-            foreach (Entry e in s_Entries) if (!e.cancelled && e.owner == (object)owner && (name == null || e.name == name)) return true;
-            return false;
-        }
         internal static void Run()
         {
             foreach (Entry e in s_Entries.ToArray())

@@ -39,7 +39,6 @@ namespace UnityEngine
         public int layer { get; set; }
         public string tag { get { return m_Tag; } set { m_Tag = value; } }
         public bool CompareTag(string tag) { return m_Tag == tag; }
-        public bool isStatic { get; set; }
         public Scene scene { get { return new Scene(m_SceneHandle); } }
 
         public bool activeSelf { get { return m_ActiveSelf; } }

@@ -229,7 +229,6 @@ namespace UnityEngine
             go.m_ActiveSelf = src.m_ActiveSelf;
             go.layer = src.layer;
             go.tag = src.tag;
-            go.isStatic = src.isStatic;
             map[src] = go;
             map[src.transform] = go.transform;
             go.transform.CopyFrom(src.transform);

@@ -33,7 +33,6 @@ namespace UnityEngine
                 switch (parts[0])
                 {
                     case "i": s_Values[key] = int.Parse(value, CultureInfo.InvariantCulture); break;
-                    case "f": s_Values[key] = float.Parse(value, CultureInfo.InvariantCulture); break;
                     default: s_Values[key] = value; break;
                 }
             }
@@ -53,15 +52,11 @@ namespace UnityEngine
         public static void SetInt(string key, int value) { Set(key, value); }
         public static int GetInt(string key, int defaultValue) { return Get(key, defaultValue); }
         public static int GetInt(string key) { return Get(key, 0); }
-        public static void SetFloat(string key, float value) { Set(key, value); }
-        public static float GetFloat(string key, float defaultValue) { return Get(key, defaultValue); }
-        public static float GetFloat(string key) { return Get(key, 0f); }
         public static void SetString(string key, string value) { Set(key, value ?? ""); }
         public static string GetString(string key, string defaultValue) { return Get(key, defaultValue); }
         public static string GetString(string key) { return Get(key, ""); }
         public static bool HasKey(string key) { lock (s_Values) { Ensure(); return s_Values.ContainsKey(key); } }
         public static void DeleteKey(string key) { lock (s_Values) { Ensure(); s_Values.Remove(key); } }
-        public static void DeleteAll() { lock (s_Values) { Ensure(); s_Values.Clear(); } }
 
         public static void Save()
         {
@@ -71,8 +66,8 @@ namespace UnityEngine
                 StringBuilder sb = new StringBuilder();
                 foreach (KeyValuePair<string, object> kv in s_Values)
                 {
-                    string type = kv.Value is int ? "i" : kv.Value is float ? "f" : "s";
-                    string value = kv.Value is float ? ((float)kv.Value).ToString("R", CultureInfo.InvariantCulture) : Convert.ToString(kv.Value, CultureInfo.InvariantCulture);
+                    string type = kv.Value is int ? "i" : "s";
+                    string value = Convert.ToString(kv.Value, CultureInfo.InvariantCulture);
                     sb.Append(type).Append('\t').Append(Uri.EscapeDataString(kv.Key)).Append('\t').Append(Uri.EscapeDataString(value)).Append('\n');
                 }
                 Directory.CreateDirectory(Application.persistentDataPath);

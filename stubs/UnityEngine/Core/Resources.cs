@@ -103,30 +103,6 @@ namespace UnityEngine
             return null;
         }
 
-        public static Object[] LoadAll(string path) { return LoadAll(path, typeof(Object)); }
-        public static T[] LoadAll<T>(string path) where T : Object
-        {
-            List<T> r = new List<T>();
-            foreach (Object o in LoadAll(path, typeof(T))) r.Add((T)o);
-            return r.ToArray();
-        }
-        public static Object[] LoadAll(string path, Type systemTypeInstance)
-        {
-            List<Object> r = new List<Object>();
-            string root = Host.FindFolder("Resources");
-            string dir = root == null ? null : Path.Combine(root, (path ?? "").Trim('/'));
-            if (dir != null && Directory.Exists(dir))
-                foreach (string f in Directory.GetFiles(dir, "*", SearchOption.AllDirectories))
-                {
-                    if (f.EndsWith(".meta")) continue;
-                    string rel = Path.GetRelativePath(root, f).Replace('\\', '/');
-                    rel = rel.Substring(0, rel.Length - Path.GetExtension(rel).Length);
-                    Object o = Load(rel, systemTypeInstance);
-                    if (o != null) r.Add(o);
-                }
-            return r.ToArray();
-        }
-
         public static ResourceRequest LoadAsync(string path) { return LoadAsync(path, typeof(Object)); }
         public static ResourceRequest LoadAsync<T>(string path) where T : Object { return LoadAsync(path, typeof(T)); }
         /// <summary>Done at the start of the next frame.</summary>

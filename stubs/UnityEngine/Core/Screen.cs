@@ -34,7 +34,6 @@ namespace UnityEngine
     public sealed partial class SystemInfo
     {
         public static string deviceUniqueIdentifier { get { return Host.DeviceId; } }
-        public static string deviceName { get { return "host"; } }
         public static string operatingSystem { get { return System.Runtime.InteropServices.RuntimeInformation.OSDescription; } }
     }
 
