@@ -222,7 +222,7 @@ namespace UnityEngine
 
         // ================= building the world =================
 
-        /// <summary>Registers the build action of a scene (its objects); the registration order is the build index.</summary>
+        /// <summary>Registers the build action of a scene (its objects).</summary>
         public static void RegisterScene(string name, Action build) { SceneManager.Register(name, build); }
 
         /// <summary>Loads a registered scene now (Single mode), like the first scene of the player.</summary>

@@ -2,7 +2,6 @@
 // host's scene registry: a scene is the build action registered with Host.RegisterScene.
 using System;
 using System.Collections.Generic;
-using UnityEngine.Events;
 
 namespace UnityEngine.SceneManagement
 {
@@ -19,7 +18,6 @@ namespace UnityEngine.SceneManagement
         public int handle { get { return m_Handle; } }
         public string name { get { SceneManager.SceneData d = Data; return d != null ? d.name : null; } }
         public string path { get { SceneManager.SceneData d = Data; return d != null ? "Assets/Scenes/" + d.name + ".unity" : null; } }
-        public int buildIndex { get { SceneManager.SceneData d = Data; return d != null ? d.buildIndex : -1; } }
         public bool isLoaded { get { SceneManager.SceneData d = Data; return d != null && d.isLoaded; } }
         public bool IsValid() { return Data != null; }
 
@@ -49,14 +47,12 @@ namespace UnityEngine.SceneManagement
         {
             public int handle;
             public string name;
-            public int buildIndex = -1;
             public bool isLoaded;
         }
 
         sealed class Pending { public string name; public LoadSceneMode mode; public AsyncOperation op; public int unloadHandle; }
 
         internal const int DontDestroyOnLoadHandle = 1;
-        static readonly List<string> s_BuildScenes = new List<string>();
         static readonly Dictionary<string, Action> s_Builds = new Dictionary<string, Action>();
         static readonly Dictionary<int, SceneData> s_Scenes = new Dictionary<int, SceneData>();
         static readonly List<int> s_Loaded = new List<int>();
@@ -65,16 +61,11 @@ namespace UnityEngine.SceneManagement
         static int s_Active;
         static int s_Building;
 
-        public static event UnityAction<Scene, LoadSceneMode> sceneLoaded;
-        public static event UnityAction<Scene> sceneUnloaded;
-        public static event UnityAction<Scene, Scene> activeSceneChanged;
-
         static SceneManager() { Reset(); }
 
         internal static void Reset()
         {
-            s_BuildScenes.Clear(); s_Builds.Clear(); s_Scenes.Clear(); s_Loaded.Clear(); s_Pending.Clear();
-            sceneLoaded = null; sceneUnloaded = null; activeSceneChanged = null;
+            s_Builds.Clear(); s_Scenes.Clear(); s_Loaded.Clear(); s_Pending.Clear();
             s_NextHandle = 2;
             s_Scenes[DontDestroyOnLoadHandle] = new SceneData { handle = DontDestroyOnLoadHandle, name = "DontDestroyOnLoad", isLoaded = true };
             SceneData first = new SceneData { handle = s_NextHandle++, name = "Untitled", isLoaded = true };
@@ -89,7 +80,6 @@ namespace UnityEngine.SceneManagement
 
         internal static void Register(string name, Action build)
         {
-            if (!s_Builds.ContainsKey(name)) s_BuildScenes.Add(name);
             s_Builds[name] = build;
         }
 
@@ -99,9 +89,7 @@ namespace UnityEngine.SceneManagement
         {
             if (!scene.isLoaded || scene.handle == DontDestroyOnLoadHandle) return false;
             if (scene.handle == s_Active) return true;
-            Scene old = new Scene(s_Active);
             s_Active = scene.handle;
-            if (activeSceneChanged != null) activeSceneChanged(old, scene);
             return true;
         }
         public static Scene GetSceneAt(int index) { return new Scene(s_Loaded[index]); }
@@ -110,43 +98,27 @@ namespace UnityEngine.SceneManagement
             foreach (int h in s_Loaded) if (s_Scenes[h].name == name) return new Scene(h);
             return new Scene(0);
         }
-        public static Scene GetSceneByBuildIndex(int buildIndex)
-        {
-            foreach (int h in s_Loaded) if (s_Scenes[h].buildIndex == buildIndex) return new Scene(h);
-            return new Scene(0);
-        }
 
-        static string NameOf(int buildIndex) { return buildIndex >= 0 && buildIndex < s_BuildScenes.Count ? s_BuildScenes[buildIndex] : null; }
-        static bool Known(string name, string what)
+        static bool Known(string name)
         {
             if (name != null && s_Builds.ContainsKey(name)) return true;
-            Debug.LogError("Scene '" + what + "' couldn't be loaded because it has not been added to the build settings or the AssetBundle has not been loaded.");
+            Debug.LogError("Scene '" + name + "' couldn't be loaded because it has not been added to the build settings or the AssetBundle has not been loaded.");
             return false;
         }
 
         /// <summary>Loads at the start of the next frame, like the engine.</summary>
         public static void LoadScene(string sceneName) { LoadScene(sceneName, LoadSceneMode.Single); }
-        public static void LoadScene(string sceneName, LoadSceneMode mode) { if (Known(sceneName, sceneName)) s_Pending.Add(new Pending { name = sceneName, mode = mode }); }
-        public static void LoadScene(int sceneBuildIndex) { LoadScene(sceneBuildIndex, LoadSceneMode.Single); }
-        public static void LoadScene(int sceneBuildIndex, LoadSceneMode mode) { string n = NameOf(sceneBuildIndex); if (Known(n, "#" + sceneBuildIndex)) s_Pending.Add(new Pending { name = n, mode = mode }); }
+        public static void LoadScene(string sceneName, LoadSceneMode mode) { if (Known(sceneName)) s_Pending.Add(new Pending { name = sceneName, mode = mode }); }
 
         public static AsyncOperation LoadSceneAsync(string sceneName) { return LoadSceneAsync(sceneName, LoadSceneMode.Single); }
         public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode)
         {
-            if (!Known(sceneName, sceneName)) return null;
+            if (!Known(sceneName)) return null;
             AsyncOperation op = new AsyncOperation();
             s_Pending.Add(new Pending { name = sceneName, mode = mode, op = op });
             return op;
         }
-        public static AsyncOperation LoadSceneAsync(int sceneBuildIndex) { return LoadSceneAsync(sceneBuildIndex, LoadSceneMode.Single); }
-        public static AsyncOperation LoadSceneAsync(int sceneBuildIndex, LoadSceneMode mode)
-        {
-            string n = NameOf(sceneBuildIndex);
-            return Known(n, "#" + sceneBuildIndex) ? LoadSceneAsync(n, mode) : null;
-        }
 
-        public static AsyncOperation UnloadSceneAsync(string sceneName) { return UnloadSceneAsync(GetSceneByName(sceneName)); }
-        public static AsyncOperation UnloadSceneAsync(int sceneBuildIndex) { return UnloadSceneAsync(GetSceneByBuildIndex(sceneBuildIndex)); }
         public static AsyncOperation UnloadSceneAsync(Scene scene)
         {
             if (!scene.isLoaded || s_Loaded.Count <= 1) { Debug.LogError("Unloading the last loaded scene or an invalid scene is not supported."); return null; }
@@ -154,7 +126,6 @@ namespace UnityEngine.SceneManagement
             s_Pending.Add(new Pending { op = op, unloadHandle = scene.handle });
             return op;
         }
-        public static AsyncOperation UnloadSceneAsync(Scene scene, UnloadSceneOptions options) { return UnloadSceneAsync(scene); }
         public static AsyncOperation UnloadSceneAsync(string sceneName, UnloadSceneOptions options) { return UnloadSceneAsync(GetSceneByName(sceneName)); }
 
         /// <summary>Runs the loads and unloads asked since the last frame (a held async load waits for allowSceneActivation).</summary>
@@ -185,11 +156,9 @@ namespace UnityEngine.SceneManagement
             if (!s_Builds.TryGetValue(name, out build)) throw new ArgumentException("Scene '" + name + "' is not registered with Host.RegisterScene.");
             if (mode == LoadSceneMode.Single)
                 foreach (int h in s_Loaded.ToArray()) Unload(h);
-            SceneData d = new SceneData { handle = s_NextHandle++, name = name, buildIndex = s_BuildScenes.IndexOf(name) };
+            SceneData d = new SceneData { handle = s_NextHandle++, name = name };
             s_Scenes[d.handle] = d;
             s_Loaded.Add(d.handle);
-            Scene scene = new Scene(d.handle);
-            int oldActive = s_Active;
             if (mode == LoadSceneMode.Single) s_Active = d.handle;
             int outer = s_Building;
             s_Building = d.handle;
@@ -197,9 +166,7 @@ namespace UnityEngine.SceneManagement
             try { if (build != null) build(); }
             finally { s_Building = outer; Host.EndDefer(); }
             d.isLoaded = true;
-            if (sceneLoaded != null) sceneLoaded(scene, mode);
-            if (mode == LoadSceneMode.Single && activeSceneChanged != null) activeSceneChanged(new Scene(oldActive), scene);
-            return scene;
+            return new Scene(d.handle);
         }
 
         static void Unload(int handle)
@@ -209,7 +176,6 @@ namespace UnityEngine.SceneManagement
                 if (go.m_SceneHandle == handle && go.transform.parent == null) Host.DestroyNow(go);
             s_Loaded.Remove(handle);
             s_Scenes[handle].isLoaded = false;
-            if (sceneUnloaded != null) sceneUnloaded(new Scene(handle));
             if (s_Active == handle && s_Loaded.Count > 0) s_Active = s_Loaded[0];
         }
     }
