@@ -1,17 +1,9 @@
-// Stand-in for the engine's UnityEngine.Application (paths set by the host, platform, version, OpenURL
-// recorded in Host.OpenedUrls, Quit through Host.Quit), RuntimePlatform,
-// SystemLanguage and NetworkReachability.
+// Stand-in for the engine's UnityEngine.Application (paths set by the host, version, OpenURL recorded in
+// Host.OpenedUrls, Quit through Host.Quit), SystemLanguage and NetworkReachability.
 using System;
 
 namespace UnityEngine
 {
-    public enum RuntimePlatform
-    {
-        OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11,
-        LinuxPlayer = 13, LinuxEditor = 16, WebGLPlayer = 17, WSAPlayerX86 = 18, WSAPlayerX64 = 19, WSAPlayerARM = 20,
-        PS4 = 25, XboxOne = 27, tvOS = 31, Switch = 32, Lumin = 33, Stadia = 34, CloudRendering = 35, PS5 = 44, VisionOS = 47
-    }
-
     public enum SystemLanguage
     {
         Afrikaans = 0, Arabic = 1, Basque = 2, Belarusian = 3, Bulgarian = 4, Catalan = 5, Chinese = 6, Czech = 7, Danish = 8,
@@ -27,14 +19,12 @@ namespace UnityEngine
     public partial class Application
     {
         internal static string s_PersistentDataPath, s_StreamingAssetsPath;
-        internal static RuntimePlatform s_Platform;
         internal static SystemLanguage s_Language;
         internal static NetworkReachability s_Reachability;
         internal static string s_Version;
 
         internal static void ResetSettings()
         {
-            s_Platform = RuntimePlatform.LinuxPlayer;
             s_Language = SystemLanguage.English;
             s_Reachability = NetworkReachability.ReachableViaLocalAreaNetwork;
             s_Version = "1.0";
@@ -43,7 +33,6 @@ namespace UnityEngine
 
         public static string persistentDataPath { get { return s_PersistentDataPath; } }
         public static string streamingAssetsPath { get { return s_StreamingAssetsPath; } }
-        public static RuntimePlatform platform { get { return s_Platform; } }
         public static bool isEditor { get { return false; } }
         public static bool isPlaying { get { return true; } }
         public static string version { get { return s_Version; } }
@@ -55,7 +44,6 @@ namespace UnityEngine
         /// <summary>Opens nothing; the URL is recorded in Host.OpenedUrls.</summary>
         public static void OpenURL(string url) { Host.OpenedUrls.Add(url); }
         public static void Quit() { Host.Quit(); }
-        public static void Quit(int exitCode) { Host.Quit(); }
     }
 
     public static partial class Host

@@ -1,5 +1,5 @@
 // Stand-in for the engine's coroutine machinery: Coroutine, YieldInstruction, WaitForSeconds,
-// WaitForEndOfFrame, WaitForFixedUpdate, WaitUntil/WaitWhile, CustomYieldInstruction, AsyncOperation,
+// WaitForEndOfFrame, WaitForFixedUpdate, AsyncOperation,
 // and the scheduler the host runs each frame (nested enumerators wait for each other).
 using System;
 using System.Collections;
@@ -18,69 +18,26 @@ namespace UnityEngine
     public sealed partial class WaitForEndOfFrame : YieldInstruction { }
     public sealed partial class WaitForFixedUpdate : YieldInstruction { }
 
-    public abstract partial class CustomYieldInstruction : IEnumerator
-    {
-        public abstract bool keepWaiting { get; }
-        public object Current { get { return null; } }
-        public bool MoveNext() { return keepWaiting; }
-        public virtual void Reset() { }
-    }
-
-    public sealed partial class WaitUntil : CustomYieldInstruction
-    {
-        readonly Func<bool> m_Predicate;
-        public WaitUntil(Func<bool> predicate) { m_Predicate = predicate; }
-        public override bool keepWaiting { get { return !m_Predicate(); } }
-    }
-
-    public sealed partial class WaitWhile : CustomYieldInstruction
-    {
-        readonly Func<bool> m_Predicate;
-        public WaitWhile(Func<bool> predicate) { m_Predicate = predicate; }
-        public override bool keepWaiting { get { return m_Predicate(); } }
-    }
-
     /// <summary>An operation that finishes later; the stand-ins call MarkDone when it has.</summary>
     public partial class AsyncOperation : YieldInstruction
     {
         bool m_IsDone;
         float m_Progress;
-        Action<AsyncOperation> m_Completed;
 
         public virtual bool isDone { get { return m_IsDone; } }
         public virtual float progress { get { return m_IsDone ? 1f : m_Progress; } }
         public int priority { get; set; }
         public bool allowSceneActivation { get; set; } = true;
 
-        public event Action<AsyncOperation> completed
-        {
-            add { if (m_IsDone) value(this); else m_Completed += value; }
-            remove { m_Completed -= value; }
-        }
-
         /// <summary>Sets the progress shown while running (not an engine member).</summary>
         public void SetProgress(float value) { m_Progress = value; }
-        /// <summary>Finishes the operation and raises `completed` (not an engine member).</summary>
-        public void MarkDone()
-        {
-            if (m_IsDone) return;
-            m_IsDone = true;
-            m_Progress = 1f;
-            Action<AsyncOperation> c = m_Completed;
-            m_Completed = null;
-            if (c != null)
-            {
-                try { c(this); }
-                catch (Exception e) { Debug.LogException(e); }
-            }
-        }
+        /// <summary>Finishes the operation (not an engine member).</summary>
+        public void MarkDone() { m_IsDone = true; }
     }
 
     public sealed partial class Coroutine : YieldInstruction
     {
         internal MonoBehaviour m_Owner;
-        internal IEnumerator m_Root;
-        internal string m_MethodName;
         internal readonly Stack<IEnumerator> m_Stack = new Stack<IEnumerator>();
         internal bool m_Done;
         internal object m_Waiting;
@@ -96,7 +53,7 @@ namespace UnityEngine
 
         internal static void Clear() { foreach (Coroutine c in s_Active) c.m_Done = true; s_Active.Clear(); }
 
-        internal static Coroutine Start(MonoBehaviour owner, IEnumerator routine, string methodName)
+        internal static Coroutine Start(MonoBehaviour owner, IEnumerator routine)
         {
             if (Object.IsDead(owner)) return null;
             if (!owner.gameObject.activeInHierarchy)
@@ -104,7 +61,7 @@ namespace UnityEngine
                 Debug.LogError("Coroutine couldn't be started because the the game object '" + owner.name + "' is inactive!");
                 return null;
             }
-            Coroutine co = new Coroutine { m_Owner = owner, m_Root = routine, m_MethodName = methodName };
+            Coroutine co = new Coroutine { m_Owner = owner };
             co.m_Stack.Push(routine);
             s_Active.Add(co);
             Advance(co);
@@ -113,17 +70,9 @@ namespace UnityEngine
 
         internal static void Finish(Coroutine co) { co.m_Done = true; co.m_Stack.Clear(); co.m_Waiting = null; }
 
-        internal static void Stop(MonoBehaviour owner, IEnumerator routine)
-        {
-            foreach (Coroutine c in s_Active) if (c.m_Owner == (object)owner && c.m_Root == routine) Finish(c);
-        }
         internal static void Stop(MonoBehaviour owner, Coroutine routine)
         {
             if (routine != null && routine.m_Owner == (object)owner) Finish(routine);
-        }
-        internal static void Stop(MonoBehaviour owner, string methodName)
-        {
-            foreach (Coroutine c in s_Active) if (c.m_Owner == (object)owner && c.m_MethodName == methodName) Finish(c);
         }
         internal static void StopAll(MonoBehaviour owner)
         {

@@ -21,14 +21,10 @@ namespace UnityEngine
         static string Str(object message) { return message == null ? "Null" : message.ToString(); }
 
         public static void Log(object message) { Write(LogType.Log, Str(message)); }
-        public static void Log(object message, Object context) { Write(LogType.Log, Str(message)); }
         public static void LogFormat(string format, params object[] args) { Write(LogType.Log, string.Format(format, args)); }
-        public static void LogFormat(Object context, string format, params object[] args) { Write(LogType.Log, string.Format(format, args)); }
         public static void LogWarning(object message) { Write(LogType.Warning, Str(message)); }
-        public static void LogWarning(object message, Object context) { Write(LogType.Warning, Str(message)); }
         public static void LogError(object message) { Write(LogType.Error, Str(message)); }
         public static void LogError(object message, Object context) { Write(LogType.Error, Str(message)); }
         public static void LogException(Exception exception) { Write(LogType.Exception, exception.GetType().Name + ": " + exception.Message); }
-        public static void LogException(Exception exception, Object context) { LogException(exception); }
     }
 }

@@ -120,7 +120,7 @@ namespace UnityEngine
                 mb.m_Started = true;
                 object r = Messages.Call(mb, "Start");
                 System.Collections.IEnumerator routine = r as System.Collections.IEnumerator;
-                if (routine != null && !mb.m_Destroyed && mb.gameObject.activeInHierarchy) Coroutines.Start(mb, routine, "Start");
+                if (routine != null && !mb.m_Destroyed && mb.gameObject.activeInHierarchy) Coroutines.Start(mb, routine);
             }
         }
 
@@ -227,8 +227,6 @@ namespace UnityEngine
 
         /// <summary>Loads a registered scene now (Single mode), like the first scene of the player.</summary>
         public static Scene LoadScene(string name) { return SceneManager.LoadNow(name, LoadSceneMode.Single); }
-        /// <summary>Loads a registered scene now in the given mode.</summary>
-        public static Scene LoadScene(string name, LoadSceneMode mode) { return SceneManager.LoadNow(name, mode); }
 
         /// <summary>Runs `build` like a scene load: objects it makes get Awake/OnEnable only after it returns
         /// (in execution order), so fields set by `build` are seen by Awake.</summary>

@@ -50,7 +50,7 @@ namespace UnityEngine
             return null;
         }
 
-        /// <summary>Calls a method by name with zero or one argument (SendMessage, Invoke, StartCoroutine(string)).</summary>
+        /// <summary>Calls a method by name with zero or one argument (Invoke).</summary>
         internal static object InvokeByName(MonoBehaviour mb, string name, object value)
         {
             MethodInfo m = FindWithArg(mb.GetType(), name, value);
