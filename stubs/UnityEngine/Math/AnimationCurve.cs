@@ -30,10 +30,7 @@ namespace UnityEngine
             get { return m_Keys.ToArray(); }
             set { m_Keys = new List<Keyframe>(value ?? new Keyframe[0]); m_Keys.Sort((a, b) => a.time.CompareTo(b.time)); }
         }
-        public int length { get { return m_Keys.Count; } }
-        public Keyframe this[int index] { get { return m_Keys[index]; } }
 
-        public int AddKey(float time, float value) { return AddKey(new Keyframe(time, value)); }
         public int AddKey(Keyframe key)
         {
             for (int i = 0; i < m_Keys.Count; i++) if (m_Keys[i].time == key.time) return -1;
