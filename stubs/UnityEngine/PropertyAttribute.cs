@@ -7,6 +7,5 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Field | AttributeTargets.Property, Inherited = true, AllowMultiple = false)]
     public abstract partial class PropertyAttribute : Attribute
     {
-        public int order { get; set; }
     }
 }

@@ -15,8 +15,6 @@ namespace UnityEngine.AddressableAssets
 
         private object operationHandle;
 
-        private Action releaseHandle;
-
         public AssetReference(string guid)
         {
             m_AssetGUID = guid;
@@ -37,7 +35,6 @@ namespace UnityEngine.AddressableAssets
             }
             AsyncOperationHandle<TObject> handle = new AsyncOperationHandle<TObject>(asset);
             operationHandle = handle;
-            releaseHandle = handle.Release;
             return handle;
         }
 
@@ -49,9 +46,7 @@ namespace UnityEngine.AddressableAssets
                 Debug.LogWarning("Cannot release a null or unloaded asset.");
                 return;
             }
-            releaseHandle();
             operationHandle = null;
-            releaseHandle = null;
         }
     }
 
@@ -61,11 +56,6 @@ namespace UnityEngine.AddressableAssets
     {
         public AssetReferenceT(string guid) : base(guid)
         {
-        }
-
-        public virtual AsyncOperationHandle<TObject> LoadAssetAsync()
-        {
-            return LoadAssetAsync<TObject>();
         }
     }
 }

@@ -1,16 +1,9 @@
 // Stand-in for the Addressables package's UnityEngine.ResourceManagement.AsyncOperations:
-// AsyncOperationHandle<T> with its Completed event, Result and Status.
+// AsyncOperationHandle<T> with its Completed event and Result.
 using System;
 
 namespace UnityEngine.ResourceManagement.AsyncOperations
 {
-    public enum AsyncOperationStatus
-    {
-        None,
-        Succeeded,
-        Failed
-    }
-
     /// <summary>
     /// A handle on one load. The stand-in loads at once, so a Completed handler added to a done
     /// operation is called right away, as the package does for finished operations.
@@ -26,20 +19,6 @@ namespace UnityEngine.ResourceManagement.AsyncOperations
 
         public TObject Result { get { return operation != null ? operation.result : default(TObject); } }
 
-        public bool IsValid() { return operation != null && !operation.released; }
-
-        public AsyncOperationStatus Status
-        {
-            get
-            {
-                if (operation == null)
-                {
-                    return AsyncOperationStatus.None;
-                }
-                return operation.result != null ? AsyncOperationStatus.Succeeded : AsyncOperationStatus.Failed;
-            }
-        }
-
         public event Action<AsyncOperationHandle<TObject>> Completed
         {
             add
@@ -54,18 +33,9 @@ namespace UnityEngine.ResourceManagement.AsyncOperations
             }
         }
 
-        internal void Release()
-        {
-            if (operation != null)
-            {
-                operation.released = true;
-            }
-        }
-
         private sealed class Operation
         {
             public TObject result;
-            public bool released;
         }
     }
 }

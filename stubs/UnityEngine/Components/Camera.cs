@@ -16,7 +16,6 @@ namespace UnityEngine
         public int cullingMask { get; set; } = -1;
         public CameraClearFlags clearFlags { get; set; } = CameraClearFlags.Skybox;
         public Color backgroundColor { get; set; } = new Color(0.19f, 0.3f, 0.47f, 0f);
-        public float depth { get; set; }
         public RenderTexture targetTexture { get; set; }
 
         public int pixelWidth { get { return targetTexture != null ? targetTexture.width : Screen.width; } }

@@ -19,7 +19,6 @@ namespace UnityEngine
     }
 
     public sealed partial class AudioClip : Object { }
-    public sealed partial class AudioListener : Behaviour { }
     public partial class Animator : Behaviour { }
     public sealed partial class Animation : Behaviour { }
     public sealed partial class AnimationClip : Object { }

@@ -36,19 +36,14 @@ namespace UnityEngine
 
     public partial class Collider2D : Behaviour
     {
-        public bool isTrigger { get; set; }
     }
 
     public partial class BoxCollider2D : Collider2D
     {
         public Vector2 size { get; set; } = Vector2.one;
-        public Vector2 offset { get; set; }
     }
 
     public partial class Rigidbody : Component
     {
-        public Vector3 velocity { get; set; }
     }
-
-    public partial class Rigidbody2D : Component { }
 }

@@ -15,10 +15,8 @@ namespace UnityEngine
     }
 
     public partial class MeshRenderer : Renderer { }
-    public partial class SkinnedMeshRenderer : Renderer { }
     public partial class SpriteRenderer : Renderer { }
     public partial class LineRenderer : Renderer { }
-    public partial class TrailRenderer : Renderer { }
 
     public sealed partial class MeshFilter : Component
     {

@@ -73,11 +73,6 @@ namespace UnityEngine.Networking
         {
         }
 
-        public UnityWebRequest(string url)
-        {
-            this.url = url;
-        }
-
         public UnityWebRequest(string url, string method)
         {
             this.url = url;

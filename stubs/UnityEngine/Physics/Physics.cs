@@ -166,7 +166,6 @@ namespace UnityEngine
     public partial struct RaycastHit2D
     {
         public Collider2D collider { get; set; }
-        public Vector2 point { get; set; }
 
         public static implicit operator bool(RaycastHit2D hit)
         {
