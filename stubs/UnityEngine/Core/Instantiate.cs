@@ -26,31 +26,22 @@ namespace UnityEngine
         }
 
         /// <summary>Fields the engine would serialize for a script type (walking up to the engine bases).</summary>
-        internal static FieldInfo[] SerializedFields(Type type)
-        {
-            lock (s_Serialized)
-            {
-                FieldInfo[] r;
-                if (s_Serialized.TryGetValue(type, out r)) return r;
-                List<FieldInfo> list = new List<FieldInfo>();
-                for (Type t = type; t != null && !IsCoreBase(t); t = t.BaseType)
-                    foreach (FieldInfo f in t.GetFields(Flags))
-                        if (IsSerializedField(f)) list.Add(f);
-                return s_Serialized[type] = list.ToArray();
-            }
-        }
+        internal static FieldInfo[] SerializedFields(Type type) { return Fields(s_Serialized, type, IsSerializedField); }
 
-        static FieldInfo[] AllFields(Type type)
+        static FieldInfo[] AllFields(Type type) { return Fields(s_All, type, f => !typeof(Delegate).IsAssignableFrom(f.FieldType)); }
+
+        /// <summary>The fields of the type and its bases up to the engine's that `keep` accepts, cached per type.</summary>
+        static FieldInfo[] Fields(Dictionary<Type, FieldInfo[]> cache, Type type, Func<FieldInfo, bool> keep)
         {
-            lock (s_All)
+            lock (cache)
             {
                 FieldInfo[] r;
-                if (s_All.TryGetValue(type, out r)) return r;
+                if (cache.TryGetValue(type, out r)) return r;
                 List<FieldInfo> list = new List<FieldInfo>();
                 for (Type t = type; t != null && !IsCoreBase(t); t = t.BaseType)
                     foreach (FieldInfo f in t.GetFields(Flags))
-                        if (!typeof(Delegate).IsAssignableFrom(f.FieldType)) list.Add(f);
-                return s_All[type] = list.ToArray();
+                        if (keep(f)) list.Add(f);
+                return cache[type] = list.ToArray();
             }
         }
 
