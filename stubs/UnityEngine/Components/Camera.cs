@@ -1,5 +1,5 @@
 // Stand-in for the engine's UnityEngine.Camera: its settings kept as state, and the screen/viewport/world
-// conversions computed with a pinhole (or orthographic) model over Screen.width/height or the target texture.
+// conversions computed with a pinhole model over Screen.width/height or the target texture.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -11,8 +11,6 @@ namespace UnityEngine
         public float fieldOfView { get; set; } = 60f;
         public float nearClipPlane { get; set; } = 0.3f;
         public float farClipPlane { get; set; } = 1000f;
-        public bool orthographic { get; set; }
-        public float orthographicSize { get; set; } = 5f;
         public int cullingMask { get; set; } = -1;
         public CameraClearFlags clearFlags { get; set; } = CameraClearFlags.Skybox;
         public Color backgroundColor { get; set; } = new Color(0.19f, 0.3f, 0.47f, 0f);
@@ -49,7 +47,7 @@ namespace UnityEngine
         {
             get
             {
-                float h = orthographic ? orthographicSize : Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
+                float h = Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
                 return new Vector2(h * aspect, h);
             }
         }
@@ -58,14 +56,14 @@ namespace UnityEngine
         {
             Vector3 local = Quaternion.Inverse(transform.rotation) * (position - transform.position);
             Vector2 half = HalfExtentsAtUnitDepth;
-            float d = orthographic ? 1f : local.z;
+            float d = local.z;
             if (d == 0) d = 1e-6f;
             return new Vector3((local.x / (d * half.x) + 1f) * 0.5f, (local.y / (d * half.y) + 1f) * 0.5f, local.z);
         }
         public Vector3 ViewportToWorldPoint(Vector3 position)
         {
             Vector2 half = HalfExtentsAtUnitDepth;
-            float d = orthographic ? 1f : position.z;
+            float d = position.z;
             Vector3 local = new Vector3((position.x * 2f - 1f) * half.x * d, (position.y * 2f - 1f) * half.y * d, position.z);
             return transform.position + transform.rotation * local;
         }
@@ -79,7 +77,7 @@ namespace UnityEngine
         public Ray ViewportPointToRay(Vector3 pos)
         {
             Vector3 near = ViewportToWorldPoint(new Vector3(pos.x, pos.y, nearClipPlane));
-            Vector3 dir = orthographic ? transform.forward : near - transform.position;
+            Vector3 dir = near - transform.position;
             return new Ray(near, dir);
         }
         public Ray ScreenPointToRay(Vector3 pos) { return ViewportPointToRay(ScreenToViewportPoint(pos)); }
