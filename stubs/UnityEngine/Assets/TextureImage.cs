@@ -1,15 +1,12 @@
 // Stand-in for the engine's image decoding of UnityEngine.Texture2D (LoadImage) and UnityEngine.Sprite.Create:
-// the texture keeps the encoded bytes and takes its size from the PNG or JPEG header.
+// the texture takes its size from the PNG or JPEG header.
 using System;
 
 namespace UnityEngine
 {
     public partial class Texture2D
     {
-        /// <summary>The encoded image last loaded (PNG or JPEG bytes), or null.</summary>
-        internal byte[] imageBytes;
-
-        /// <summary>Takes the size from a PNG or JPEG header and keeps the bytes; false (texture unchanged) for other data.</summary>
+        /// <summary>Takes the size from a PNG or JPEG header; false (texture unchanged) for other data.</summary>
         public bool LoadImage(byte[] data)
         {
             int w, h;
@@ -17,7 +14,6 @@ namespace UnityEngine
             {
                 return false;
             }
-            imageBytes = data;
             width = w;
             height = h;
             return true;
@@ -65,15 +61,11 @@ namespace UnityEngine
     public partial class Sprite
     {
         public Texture2D texture { get; private set; }
-        public Rect rect { get; private set; }
-        public Vector2 pivot { get; private set; }
 
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
         {
             var sprite = new Sprite();
             sprite.texture = texture;
-            sprite.rect = rect;
-            sprite.pivot = pivot;
             return sprite;
         }
     }

@@ -16,7 +16,6 @@ namespace UnityEngine
         internal int m_SceneHandle;
         /// <summary>Set for prefab-like objects made by Host.NewPrefab: never active in the world, found by nobody.</summary>
         internal bool m_IsAsset;
-        internal long m_Sequence;
         Transform m_Transform;
         string m_Tag = "Untagged";
 

@@ -134,7 +134,6 @@ namespace UnityEngine
 
         internal static void Register(GameObject go)
         {
-            go.m_Sequence = ++s_Sequence;
             go.m_SceneHandle = SceneManager.HandleForNewObject();
             if (s_CreatingAsset) go.m_IsAsset = true;
             s_GameObjects.Add(go);

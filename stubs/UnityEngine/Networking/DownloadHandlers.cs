@@ -171,13 +171,11 @@ namespace UnityEngine.Networking
     public partial class DownloadHandlerAudioClip : DownloadHandler
     {
         private readonly string url;
-        private readonly AudioType audioType;
         private AudioClip made;
 
         public DownloadHandlerAudioClip(string url, AudioType audioType)
         {
             this.url = url;
-            this.audioType = audioType;
         }
 
         public AudioClip audioClip
