@@ -236,8 +236,8 @@ namespace UnityEngine
             }
             foreach (Transform ch in src.transform.m_Children)
                 if (!ch.m_Destroyed) CloneTree(ch.m_GameObject, go.transform, map, pairs);
-            foreach (KeyValuePair<Component, Component> p in pairs)
-                if (p.Value.gameObject == go && p.Value is MonoBehaviour) Lifecycle.ComponentAdded(p.Value);
+            foreach (Component c in go.m_Components)
+                if (c is MonoBehaviour) Lifecycle.ComponentAdded(c);
             return go;
         }
 
