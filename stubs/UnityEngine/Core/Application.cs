@@ -19,27 +19,18 @@ namespace UnityEngine
     public partial class Application
     {
         internal static string s_PersistentDataPath, s_StreamingAssetsPath;
-        internal static SystemLanguage s_Language;
-        internal static NetworkReachability s_Reachability;
-        internal static string s_Version;
 
-        internal static void ResetSettings()
-        {
-            s_Language = SystemLanguage.English;
-            s_Reachability = NetworkReachability.ReachableViaLocalAreaNetwork;
-            s_Version = "1.0";
-            targetFrameRate = -1;
-        }
+        internal static void ResetSettings() { targetFrameRate = -1; }
 
         public static string persistentDataPath { get { return s_PersistentDataPath; } }
         public static string streamingAssetsPath { get { return s_StreamingAssetsPath; } }
         public static bool isEditor { get { return false; } }
         public static bool isPlaying { get { return true; } }
-        public static string version { get { return s_Version; } }
+        public static string version { get { return "1.0"; } }
         public static string buildGUID { get { return "00000000000000000000000000000000"; } }
         public static int targetFrameRate { get; set; }
-        public static NetworkReachability internetReachability { get { return s_Reachability; } }
-        public static SystemLanguage systemLanguage { get { return s_Language; } }
+        public static NetworkReachability internetReachability { get { return NetworkReachability.ReachableViaLocalAreaNetwork; } }
+        public static SystemLanguage systemLanguage { get { return SystemLanguage.English; } }
 
         /// <summary>Opens nothing; the URL is recorded in Host.OpenedUrls.</summary>
         public static void OpenURL(string url) { Host.OpenedUrls.Add(url); }

@@ -1,4 +1,4 @@
-// Stand-in for the engine's UnityEngine.Screen (size set by the host), ScreenOrientation, SleepTimeout and SystemInfo.
+// Stand-in for the engine's UnityEngine.Screen (a 1080 × 1920 portrait screen), ScreenOrientation, SleepTimeout and SystemInfo.
 namespace UnityEngine
 {
     public enum ScreenOrientation { Unknown = 0, Portrait = 1, PortraitUpsideDown = 2, LandscapeLeft = 3, LandscapeRight = 4, AutoRotation = 5, Landscape = 3 }
@@ -11,18 +11,15 @@ namespace UnityEngine
 
     public sealed partial class Screen
     {
-        internal static int s_Width = 1080, s_Height = 1920;
-
         internal static void ResetSettings()
         {
-            s_Width = 1080; s_Height = 1920;
             orientation = ScreenOrientation.Portrait;
             autorotateToPortrait = autorotateToPortraitUpsideDown = autorotateToLandscapeLeft = autorotateToLandscapeRight = true;
             sleepTimeout = SleepTimeout.SystemSetting;
         }
 
-        public static int width { get { return s_Width; } }
-        public static int height { get { return s_Height; } }
+        public static int width { get { return 1080; } }
+        public static int height { get { return 1920; } }
         public static ScreenOrientation orientation { get; set; }
         public static bool autorotateToPortrait { get; set; }
         public static bool autorotateToPortraitUpsideDown { get; set; }
