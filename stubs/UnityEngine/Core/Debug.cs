@@ -9,7 +9,7 @@ namespace UnityEngine
     {
         internal static void Write(LogType type, string message)
         {
-            string prefix = type == LogType.Log ? "Log: " : type == LogType.Warning ? "Warning: " : type == LogType.Error ? "Error: " : type == LogType.Assert ? "Assert: " : "Exception: ";
+            string prefix = type == LogType.Log ? "Log: " : type == LogType.Warning ? "Warning: " : type == LogType.Error ? "Error: " : "Exception: ";
             lock (Host.Logs) Host.Logs.Add(prefix + message);
             if (Host.EchoLogs)
             {

@@ -43,7 +43,7 @@ namespace UnityEngine
         public static readonly List<string> OpenedUrls = new List<string>();
         /// <summary>Every exception a script message, coroutine or callback threw (the engine logs and goes on).</summary>
         public static readonly List<Exception> Exceptions = new List<Exception>();
-        /// <summary>Every Debug.Log* line, prefixed "Log: ", "Warning: ", "Error: ", "Exception: " or "Assert: ".</summary>
+        /// <summary>Every Debug.Log* line, prefixed "Log: ", "Warning: ", "Error: " or "Exception: ".</summary>
         public static readonly List<string> Logs = new List<string>();
         /// <summary>True once Application.Quit (or Host.Quit) ran; RunUntil stops then.</summary>
         public static bool QuitRequested { get; private set; }
