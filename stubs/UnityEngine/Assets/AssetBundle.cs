@@ -88,23 +88,8 @@ namespace UnityEngine
         /// <summary>The asset named by its path or its file name (case ignored) whose object is of the type; else null.</summary>
         public Object LoadAsset(string name, Type type)
         {
-            foreach (var entry in entries)
-            {
-                if (entry.Type == "Scene")
-                {
-                    continue;
-                }
-                if (string.Equals(entry.Name, name, StringComparison.OrdinalIgnoreCase)
-                    || string.Equals(Path.GetFileNameWithoutExtension(entry.Name), name, StringComparison.OrdinalIgnoreCase))
-                {
-                    Object asset = Make(entry);
-                    if (asset != null && type.IsInstanceOfType(asset))
-                    {
-                        return asset;
-                    }
-                }
-            }
-            return null;
+            return Assets(type, entry => string.Equals(entry.Name, name, StringComparison.OrdinalIgnoreCase)
+                || string.Equals(Path.GetFileNameWithoutExtension(entry.Name), name, StringComparison.OrdinalIgnoreCase)).FirstOrDefault();
         }
 
         public AssetBundleRequest LoadAssetAsync<T>(string name) where T : Object
@@ -113,22 +98,26 @@ namespace UnityEngine
             return new AssetBundleRequest(asset, asset == null ? new Object[0] : new[] { asset });
         }
 
-        private Object[] LoadAllAssets(Type type)
+        /// <summary>The objects of the type made from the entries `keep` accepts (scenes left out), in bundle order.</summary>
+        private IEnumerable<Object> Assets(Type type, Func<Entry, bool> keep)
         {
-            var all = new List<Object>();
             foreach (var entry in entries)
             {
-                if (entry.Type == "Scene")
+                if (entry.Type == "Scene" || !keep(entry))
                 {
                     continue;
                 }
                 Object asset = Make(entry);
                 if (asset != null && type.IsInstanceOfType(asset))
                 {
-                    all.Add(asset);
+                    yield return asset;
                 }
             }
-            return all.ToArray();
+        }
+
+        private Object[] LoadAllAssets(Type type)
+        {
+            return Assets(type, entry => true).ToArray();
         }
 
         public AssetBundleRequest LoadAllAssetsAsync()
