@@ -20,8 +20,6 @@ namespace UnityEngine
     {
         internal static string s_PersistentDataPath, s_StreamingAssetsPath;
 
-        internal static void ResetSettings() { targetFrameRate = -1; }
-
         public static string persistentDataPath { get { return s_PersistentDataPath; } }
         public static string streamingAssetsPath { get { return s_StreamingAssetsPath; } }
         public static bool isEditor { get { return false; } }

@@ -341,7 +341,6 @@ namespace UnityEngine
             Directory.CreateDirectory(Application.s_PersistentDataPath);
             string baseDir = AppContext.BaseDirectory.TrimEnd(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar);
             Application.s_StreamingAssetsPath = FindFolder("StreamingAssets") ?? Path.Combine(baseDir, "StreamingAssets");
-            Application.ResetSettings();
             Screen.ResetSettings();
             PlayerPrefs.Unload();
         }
