@@ -41,17 +41,7 @@ namespace UnityEngine
         public static void SetPause(bool paused)
         {
             foreach (MonoBehaviour mb in s_Behaviours.ToArray())
-                if (!mb.m_Destroyed && mb.isActiveAndEnabled) { System.Reflection.MethodInfo m = FindWithBool(mb, "OnApplicationPause"); if (m != null) Messages.Invoke(m, mb, new object[] { paused }); }
-        }
-
-        static System.Reflection.MethodInfo FindWithBool(MonoBehaviour mb, string name)
-        {
-            for (Type t = mb.GetType(); t != null && t != typeof(MonoBehaviour); t = t.BaseType)
-            {
-                System.Reflection.MethodInfo m = t.GetMethod(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly, null, new[] { typeof(bool) }, null);
-                if (m != null) return m;
-            }
-            return null;
+                if (!mb.m_Destroyed && mb.isActiveAndEnabled) Messages.InvokeByName(mb, "OnApplicationPause", paused);
         }
     }
 }
