@@ -111,7 +111,7 @@ namespace UnityEngine
             foreach (Component c in m_Components) if (!c.m_Destroyed && type.IsInstanceOfType(c)) return c;
             return null;
         }
-        public bool TryGetComponent<T>(out T component) { component = GetComponent<T>(); return component != null && !(component is Object && !(Object)(object)component); }
+        public bool TryGetComponent<T>(out T component) { component = GetComponent<T>(); return component != null; }
         public T[] GetComponents<T>() { List<T> r = new List<T>(); CollectComponents(typeof(T), r); return r.ToArray(); }
         void CollectComponents<T>(Type type, List<T> into)
         {

@@ -98,7 +98,6 @@ namespace UnityEngine
         {
             if (parent == m_Parent) return;
             if (!ReferenceEquals(parent, null) && (parent.m_Destroyed || parent.IsChildOf(this))) return;
-            if (ReferenceEquals(parent, null) || parent.m_Destroyed) parent = null;
             bool wasActive = m_GameObject.activeInHierarchy;
             Vector3 wp = position; Quaternion wr = rotation; Vector3 ws = lossyScale;
             if (m_Parent != null) m_Parent.m_Children.Remove(this);
