@@ -167,7 +167,7 @@ namespace UnityEngine
 
     internal static class Cloner
     {
-        internal static Object Clone(Object original, Transform parent, bool worldStays, Vector3? position, Quaternion? rotation)
+        internal static Object Clone(Object original, Transform parent, Vector3? position, Quaternion? rotation)
         {
             if (Object.IsDead(original)) throw new ArgumentException("The Object you want to instantiate is null.");
             GameObject srcRoot = original as GameObject;
@@ -195,14 +195,12 @@ namespace UnityEngine
                 Transform ct = clone.transform, st = srcRoot.transform;
                 if (position.HasValue)
                 {
-                    if (parent != null) ct.SetParent(parent, false);
                     ct.position = position.Value;
                     ct.rotation = rotation.Value;
                 }
                 else if (parent != null)
                 {
-                    if (worldStays) { ct.position = st.position; ct.rotation = st.rotation; ct.localScale = st.lossyScale; }
-                    ct.SetParent(parent, worldStays);
+                    ct.SetParent(parent, false);
                 }
                 else
                 {
