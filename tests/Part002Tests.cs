@@ -88,6 +88,20 @@ namespace Tests
             Assert.Equal((12.5f, 3.25f), (Users.UserData.selderexTokenBalance.balanceSum, Users.UserData.selderexTokenBalance.selderexManagedBalance));
         }
 
+        [Fact]
+        public void PairingAFacebookAccountNoProfileHoldsBindsIt()
+        {
+            Assert.True(Boot());
+            EmailLogin("anna@example.test", "anna-secret");
+            SignInProviders.Install("anna.fb");
+            bool? paired = null;
+            Users.CompleteUserProfile(LoginType.Facebook, user_pair_uuid: Users.UserData.Uuid, callback: ok => paired = ok);
+            Until(() => paired != null);
+            Assert.True(paired);
+            Assert.Contains(LoginType.Facebook, Users.UserData.boundSocials);
+            Assert.Equal("anna.fb", server.Json("users.json")["users"][0]["socials"]["facebook"].ToString());
+        }
+
         /// <summary>An asker of the project added like a scene holds it, asked once its Start has set its URL.</summary>
         static T Ask<T>(Action<T> download, Func<T, bool> answered) where T : Component
         {

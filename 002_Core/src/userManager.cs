@@ -1095,14 +1095,12 @@ public class UserManager : MonoBehaviour
                 switch (loginType)
                 {
                     case LoginType.Facebook:
-                        // Facebook and WeChat are nested under loginCoroutine here, unlike Apple
-                        // and Google.
                         yield return this.StartNestedCoroutine(LoginBridge.ExecuteFacebookLogin(
                         result =>
                         {
                             oauthToken = result;
                         }
-                        ), loginCoroutine, false);
+                        ), completeUserProfileCoroutine, false);
 
                         if (string.IsNullOrEmpty(oauthToken))
                         {
@@ -1124,7 +1122,7 @@ public class UserManager : MonoBehaviour
                                 errorMessage = LocalizedStringsManager.main.GetString(stringKey);
                             }
                         }
-                        ), loginCoroutine, false);
+                        ), completeUserProfileCoroutine, false);
 
                         if (string.IsNullOrEmpty(oauthToken))
                         {
