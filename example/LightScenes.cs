@@ -1,7 +1,8 @@
 // The light app's scene as its scene file would hold it ("Main": the light app's only scene, a SceneName
 // the ChangeSceneManager knows): the core managers, the Fake AR system (camera 1.5 m above its moved pivot,
-// a default plane), the light main plane, the input and controller managers, the environment manager with
-// its space, provider and builder loader, the light, sound, NFT and SDK-settings handlers of environments,
+// a default plane), the light main plane, the input and controller managers, the bundles manager (streaming,
+// as the app keeps no cache), the environment manager with its space, provider and builder loader, the
+// light, sound, NFT and SDK-settings handlers of environments,
 // and LightApp_MainBehaviour with the land's hex id and a character prefab. The video maker's scene ("Main"
 // too) holds the same world and VideoMaker_MainBehaviour with its camera, its spline (a loop round the
 // land's centre) and the splat renderer and backdrop prefabs.
@@ -118,9 +119,10 @@ namespace Example
             new GameObject("MainPlane").AddComponent<LightApp_MainPlane>().defaultHeight = 1.5f;
         }
 
-        /// <summary>EnvironmentManager with its space, and the provider (generic environment prefab, builder loader).</summary>
+        /// <summary>The bundles manager, EnvironmentManager with its space, and the provider (generic environment prefab, builder loader).</summary>
         static void BuildEnvironmentManager()
         {
+            new GameObject("AssetBundlesManager").AddComponent<AssetBundlesManager>().Mode = AssetBundlesLoadMode.Stream;
             GameObject managerObject = new GameObject("EnvironmentManager");
             EnvironmentManager manager = managerObject.AddComponent<EnvironmentManager>();
             manager.environmentSpace = Child(managerObject, "EnvironmentSpace", typeof(EnvironmentSpace)).GetComponent<EnvironmentSpace>();

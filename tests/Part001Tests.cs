@@ -56,6 +56,17 @@ namespace Tests
         }
 
         [Fact]
+        public void LightApp_LoadsALandsBundleEnvironment()
+        {
+            StartLightApp("8a1f9a4cc6c7fff");
+            RunToEnd();
+            EnvironmentManager env = EnvironmentManager.main;
+            Assert.Equal(("env-sdk-prefab", EventEnvironmentManagerStatus.Loaded), (env.LastEnvironmentData.id, env.Status));
+            Assert.Contains(env.OverEnvironment.all.GetComponentsInChildren<Transform>(true), t => t.name == "Cube(Clone)");
+            Assert.NotNull(PlayerCharacterController.theOneWithMainProvider);
+        }
+
+        [Fact]
         public void LightApp_UnknownHex_ShowsTheServersMessage_AndWithoutAnswer_TheLocalizedNoInternetText()
         {
             StartLightApp("8a1f000000fffff");
