@@ -5,6 +5,7 @@ using System.Linq;
 using System.Reflection;
 using BlueGraph;
 using BriviNix.VisualScripting;
+using Example;
 using SimpleJSON;
 using UnityEngine;
 using Xunit;
@@ -22,9 +23,15 @@ namespace Tests
         static OverScriptManager NewScene(out OverScript script)
         {
             Host.Reset();
-            var manager = new GameObject("OverScriptManager").AddComponent<OverScriptManager>();
-            script = new GameObject("Script").AddComponent<OverScript>();
-            manager.overScriptsReferences[ScriptGuid] = new OverScriptReference { overScript = script };
+            OverScript built = null;
+            OverScriptManager manager = null;
+            // a scene holding the script before the manager: the script registers itself when it wakes
+            Host.Build(() =>
+            {
+                built = new GameObject("Script").AddComponent<OverScript>().Set("scriptGUID", ScriptGuid);
+                manager = new GameObject("OverScriptManager").AddComponent<OverScriptManager>();
+            });
+            script = built;
             return manager;
         }
 
@@ -73,6 +80,27 @@ namespace Tests
             Assert.Null(next.Execute(RunOf(ScriptGuid)));
             Assert.Equal(new Vector3(1, 2, 3), local.vector3Value);
             Assert.Equal(new Vector3(1, 2, 3), Answer(second));
+        }
+
+        [Fact]
+        public void ScriptRunsItsChainUnderItsGuidUntilItLeaves()
+        {
+            var manager = NewScene(out var script);
+            var global = AddVariable(manager.Data, "color");
+            var local = AddVariable(script.Data, "color");
+            var first = new OverSetVariableColor { isGlobal = false, guid = "color", newVariable = Color.red };
+            var second = new OverSetVariableColor { isGlobal = true, guid = "color", newVariable = Color.blue };
+            Flow(first, second);
+
+            script.Execute(first, new OverExecutionFlowData());
+
+            Assert.Equal(Color.red, local.color);
+            Assert.Equal(Color.blue, global.color);
+
+            // a destroyed script is no longer in the manager: its per-script node throws
+            UnityEngine.Object.Destroy(script.gameObject);
+            Host.Step();
+            Assert.Throws<KeyNotFoundException>(() => script.Execute(first, new OverExecutionFlowData()));
         }
 
         [Fact]
