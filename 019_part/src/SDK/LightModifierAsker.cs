@@ -4,7 +4,8 @@ using UnityEngine;
 namespace LorlaRo.LightManager
 {
     /// <summary>
-    /// Keeps the light settings read from an environment's SDK or builder data.
+    /// Keeps the light settings read from an environment's SDK or builder data, applies them while it
+    /// exists and puts back what they replaced when it is destroyed.
     /// </summary>
     public class LightModifierAsker : MonoBehaviour
     {
@@ -18,6 +19,59 @@ namespace LorlaRo.LightManager
         public ShadowProjection shadowProjection;
         public bool setResolution;
         public ShadowResolution shadowResolution;
+
+        private bool useArLightBefore;
+        private bool arLightEnabledBefore;
+        private float shadowDistanceBefore;
+        private ShadowProjection shadowProjectionBefore;
+        private ShadowResolution shadowResolutionBefore;
+
+        /// <summary>
+        /// Keeps what the settings will replace, so an asker destroyed before its Start puts back the same.
+        /// </summary>
+        private void Awake()
+        {
+            useArLightBefore = ArLightManager.UseArLight;
+            arLightEnabledBefore = ArLightManager.main != null && ArLightManager.main.enabled;
+            shadowDistanceBefore = QualitySettings.shadowDistance;
+            shadowProjectionBefore = QualitySettings.shadowProjection;
+            shadowResolutionBefore = QualitySettings.shadowResolution;
+        }
+
+        /// <summary>
+        /// The handler parses the settings right after AddComponent, so they are applied here, not in Awake.
+        /// </summary>
+        private void Start()
+        {
+            bool on = arLightSystem == LightPreferenceSetting.On;
+            Apply(on, on, shadowDistance, shadowProjection, shadowResolution);
+        }
+
+        private void OnDestroy()
+        {
+            Apply(useArLightBefore, arLightEnabledBefore, shadowDistanceBefore, shadowProjectionBefore, shadowResolutionBefore);
+        }
+
+        /// <summary>
+        /// Sets what the stored settings name; Ignore, and shadow values not asked for, leave the engine as it is.
+        /// The default light is only kept: no light of the app is named as its default one.
+        /// </summary>
+        private void Apply(bool useArLight, bool arLightEnabled, float distance, ShadowProjection projection, ShadowResolution resolution)
+        {
+            if (arLightSystem != LightPreferenceSetting.Ignore)
+            {
+                // Set before the manager is enabled, so its OnEnable keeps it enabled.
+                ArLightManager.UseArLight = useArLight;
+                if (ArLightManager.main != null)
+                    ArLightManager.main.enabled = arLightEnabled;
+            }
+            if (customShadowSettings == LightPreferenceSetting.On)
+            {
+                if (setDistance) QualitySettings.shadowDistance = distance;
+                if (setProjection) QualitySettings.shadowProjection = projection;
+                if (setResolution) QualitySettings.shadowResolution = resolution;
+            }
+        }
 
         /// <summary>
         /// Settings of the older SDK: every value as it stands.
