@@ -20,6 +20,7 @@ namespace LorlaRo.LightManager
         public bool setResolution;
         public ShadowResolution shadowResolution;
 
+        private bool defaultLightBefore;
         private bool useArLightBefore;
         private bool arLightEnabledBefore;
         private float shadowDistanceBefore;
@@ -31,6 +32,7 @@ namespace LorlaRo.LightManager
         /// </summary>
         private void Awake()
         {
+            defaultLightBefore = AdditiveSceneSwitcher.main != null && AdditiveSceneSwitcher.main.actualLightingScenesName == AdditiveSceneSwitcher.main.defaultLightScene;
             useArLightBefore = ArLightManager.UseArLight;
             arLightEnabledBefore = ArLightManager.main != null && ArLightManager.main.enabled;
             shadowDistanceBefore = QualitySettings.shadowDistance;
@@ -44,20 +46,29 @@ namespace LorlaRo.LightManager
         private void Start()
         {
             bool on = arLightSystem == LightPreferenceSetting.On;
-            Apply(on, on, shadowDistance, shadowProjection, shadowResolution);
+            Apply(defaultLight == LightPreferenceSetting.On, on, on, shadowDistance, shadowProjection, shadowResolution);
         }
 
         private void OnDestroy()
         {
-            Apply(useArLightBefore, arLightEnabledBefore, shadowDistanceBefore, shadowProjectionBefore, shadowResolutionBefore);
+            Apply(defaultLightBefore, useArLightBefore, arLightEnabledBefore, shadowDistanceBefore, shadowProjectionBefore, shadowResolutionBefore);
         }
 
         /// <summary>
         /// Sets what the stored settings name; Ignore, and shadow values not asked for, leave the engine as it is.
-        /// The default light is only kept: no light of the app is named as its default one.
+        /// The default light is the switcher's default lighting scene: it is unloaded only while it is the
+        /// one loaded, and loaded back only when no other lighting scene (a scene environment's) is.
         /// </summary>
-        private void Apply(bool useArLight, bool arLightEnabled, float distance, ShadowProjection projection, ShadowResolution resolution)
+        private void Apply(bool defaultLightOn, bool useArLight, bool arLightEnabled, float distance, ShadowProjection projection, ShadowResolution resolution)
         {
+            AdditiveSceneSwitcher switcher = AdditiveSceneSwitcher.main;
+            if (defaultLight != LightPreferenceSetting.Ignore && switcher != null)
+            {
+                if (defaultLightOn && switcher.actualLightingScenesName == "")
+                    switcher.BackToDefaultScene();
+                else if (!defaultLightOn && switcher.actualLightingScenesName == switcher.defaultLightScene)
+                    switcher.ChangeLightData("");
+            }
             if (arLightSystem != LightPreferenceSetting.Ignore)
             {
                 // Set before the manager is enabled, so its OnEnable keeps it enabled.
