@@ -1,15 +1,36 @@
-// Stand-in for the engine's rendering members 005 adds: Renderer.bounds, SpriteRenderer.color,
-// TextMesh and Gizmos. They keep the values the scripts set; nothing is drawn.
+// Stand-in for the engine's rendering members 005 adds: Renderer.bounds (a mesh renderer's from its
+// mesh), SpriteRenderer.color, TextMesh and Gizmos. They keep the values the scripts set; nothing is drawn.
 namespace UnityEngine
 {
     public partial class Renderer
     {
         private Bounds? setBounds;
 
-        /// <summary>As set, otherwise an empty box at the object's position.</summary>
+        /// <summary>As set, otherwise for a mesh renderer the box enclosing its mesh's bounds carried
+        /// through the transform (its eight corners turned into world space); with no mesh, an empty box
+        /// at the object's position.</summary>
         public Bounds bounds
         {
-            get { return setBounds ?? new Bounds(transform.position, Vector3.zero); }
+            get
+            {
+                if (setBounds.HasValue)
+                {
+                    return setBounds.Value;
+                }
+                MeshFilter filter = this is MeshRenderer ? GetComponent<MeshFilter>() : null;
+                if (filter == null || filter.sharedMesh == null)
+                {
+                    return new Bounds(transform.position, Vector3.zero);
+                }
+                Bounds local = filter.sharedMesh.bounds;
+                Matrix4x4 toWorld = transform.localToWorldMatrix;
+                Bounds box = new Bounds(toWorld.MultiplyPoint3x4(local.center), Vector3.zero);
+                for (int i = 0; i < 8; i++)
+                {
+                    box.Encapsulate(toWorld.MultiplyPoint3x4(local.center + Vector3.Scale(local.extents, new Vector3((i & 1) == 0 ? -1 : 1, (i & 2) == 0 ? -1 : 1, (i & 4) == 0 ? -1 : 1))));
+                }
+                return box;
+            }
             set { setBounds = value; }
         }
     }

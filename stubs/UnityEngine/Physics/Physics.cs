@@ -130,14 +130,15 @@ namespace UnityEngine
         public const int IgnoreRaycastLayer = 1 << 2;
         public const int DefaultRaycastLayers = ~IgnoreRaycastLayer;
 
-        /// <summary>The nearest enabled, non-trigger collider of an active object on the mask.</summary>
+        /// <summary>The nearest enabled collider of an active object on the mask, triggers included
+        /// (the engine's default: queries hit triggers).</summary>
         public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
         {
             hitInfo = default(RaycastHit);
             bool found = false;
             foreach (Collider collider in Object.FindObjectsOfType<Collider>())
             {
-                if (!collider.enabled || collider.isTrigger || (layerMask & (1 << collider.gameObject.layer)) == 0)
+                if (!collider.enabled || (layerMask & (1 << collider.gameObject.layer)) == 0)
                 {
                     continue;
                 }
