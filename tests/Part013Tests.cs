@@ -552,7 +552,7 @@ namespace Tests
         }
 
         [Fact]
-        public void GltfLoaderBuildsTheModelUnderItsParentAndReportsABrokenFile()
+        public void GltfLoaderBuildsTheModelUnderItsParentPlacedByItsMeshesAndReportsABrokenFile()
         {
             var parent = new GameObject("Parent");
             var loader = new GameObject("Loader").AddComponent<SelderexGLTFLoader>();
@@ -568,6 +568,8 @@ namespace Tests
             Assert.NotNull(completed);
             Assert.Same(parent.transform, completed.transform.parent);
             Assert.Equal(new[] { "EnvironmentRoot", "Floor", "Pavilion", "Lamp" }, completed.GetComponentsInChildren<Transform>().Skip(2).Select(t => t.name));
+            // placed by its meshes' bounds: the 10 m floor and the 2 m pavilion beside it make a box centred 1 m up, extents (5, 1, 5): moved by -(2 / 5) × (0, 1, 0)
+            Assert.Equal(new Vector3(0, -0.4f, 0), completed.transform.position);
             Assert.Equal(1f, progress.Last());
             Assert.True(loader == null, "the loader removes itself once the model is handed over");
 
