@@ -23,13 +23,7 @@ namespace UnityEngine
                     return new Bounds(transform.position, Vector3.zero);
                 }
                 Bounds local = filter.sharedMesh.bounds;
-                Matrix4x4 toWorld = transform.localToWorldMatrix;
-                Bounds box = new Bounds(toWorld.MultiplyPoint3x4(local.center), Vector3.zero);
-                for (int i = 0; i < 8; i++)
-                {
-                    box.Encapsulate(toWorld.MultiplyPoint3x4(local.center + Vector3.Scale(local.extents, new Vector3((i & 1) == 0 ? -1 : 1, (i & 2) == 0 ? -1 : 1, (i & 4) == 0 ? -1 : 1))));
-                }
-                return box;
+                return WorldBounds.Box(transform, local.center, local.size);
             }
             set { setBounds = value; }
         }

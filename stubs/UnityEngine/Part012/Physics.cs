@@ -56,7 +56,7 @@ namespace UnityEngine
         /// <summary>The box enclosing the capsule (axis Y) through the transform.</summary>
         public override Bounds bounds
         {
-            get { return ColliderShapes.Capsule(transform, center, radius, height); }
+            get { return WorldBounds.Capsule(transform, center, radius, height); }
         }
     }
 
@@ -65,16 +65,16 @@ namespace UnityEngine
         /// <summary>The box enclosing the capsule (axis Y) through the transform.</summary>
         public override Bounds bounds
         {
-            get { return ColliderShapes.Capsule(transform, center, radius, height); }
+            get { return WorldBounds.Capsule(transform, center, radius, height); }
         }
     }
 
-    internal static class ColliderShapes
+    /// <summary>Not an engine name: world boxes of local shapes carried through a transform.</summary>
+    internal static class WorldBounds
     {
-        /// <summary>World bounds of the box enclosing a local capsule (axis Y) through the transform.</summary>
-        internal static Bounds Capsule(Transform t, Vector3 center, float radius, float height)
+        /// <summary>The world box enclosing a local box (its eight corners through the transform).</summary>
+        internal static Bounds Box(Transform t, Vector3 center, Vector3 size)
         {
-            Vector3 size = new Vector3(radius * 2f, Mathf.Max(height, radius * 2f), radius * 2f);
             Bounds b = new Bounds(t.TransformPoint(center), Vector3.zero);
             for (int i = 0; i < 8; i++)
             {
@@ -82,6 +82,12 @@ namespace UnityEngine
                 b.Encapsulate(t.TransformPoint(corner));
             }
             return b;
+        }
+
+        /// <summary>World bounds of the box enclosing a local capsule (axis Y) through the transform.</summary>
+        internal static Bounds Capsule(Transform t, Vector3 center, float radius, float height)
+        {
+            return Box(t, center, new Vector3(radius * 2f, Mathf.Max(height, radius * 2f), radius * 2f));
         }
     }
 }

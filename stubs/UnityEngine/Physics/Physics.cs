@@ -68,18 +68,7 @@ namespace UnityEngine
     {
         public override Bounds bounds
         {
-            get
-            {
-                Matrix4x4 toWorld = transform.localToWorldMatrix;
-                Vector3 half = size * 0.5f;
-                Bounds box = new Bounds(toWorld.MultiplyPoint3x4(center), Vector3.zero);
-                for (int i = 0; i < 8; i++)
-                {
-                    Vector3 corner = center + new Vector3((i & 1) == 0 ? -half.x : half.x, (i & 2) == 0 ? -half.y : half.y, (i & 4) == 0 ? -half.z : half.z);
-                    box.Encapsulate(toWorld.MultiplyPoint3x4(corner));
-                }
-                return box;
-            }
+            get { return WorldBounds.Box(transform, center, size); }
         }
     }
 
