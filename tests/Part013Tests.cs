@@ -537,6 +537,8 @@ namespace Tests
             Assert.Equal(2, faces.Length);
             Assert.All(faces, f => Assert.Equal(new Vector3(1, 0.75f, 1), f.transform.localScale));
             Assert.Equal(4, faces[0].material.mainTexture.width);
+            // its tag 10 % of the quad's height above its top
+            Assert.Equal(0.825f, placed[0].GetComponentInChildren<SelderexObjectControlIndicator>().transform.localPosition.y, 4);
             // the sound: looping, 3D, playing
             var source = placed[1].GetComponentInChildren<AudioSource>();
             Assert.Equal((true, 1f, true), (source.loop, source.spatialBlend, source.isPlaying));

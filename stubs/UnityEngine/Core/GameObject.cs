@@ -192,12 +192,15 @@ namespace UnityEngine
             return null;
         }
 
-        /// <summary>A plain object with a MeshFilter, a MeshRenderer and (except Quad/Plane 2D) a collider of the shape.</summary>
+        /// <summary>A plain object with a MeshFilter, a MeshRenderer and (except Quad/Plane 2D) a collider of the shape.
+        /// Only the quad carries its mesh: 1 x 1 in x and y, centred on its origin, flat in z.</summary>
         public static GameObject CreatePrimitive(PrimitiveType type)
         {
             GameObject go = new GameObject(type.ToString());
-            go.AddComponent<MeshFilter>();
+            MeshFilter filter = go.AddComponent<MeshFilter>();
             go.AddComponent<MeshRenderer>();
+            if (type == PrimitiveType.Quad)
+                filter.sharedMesh = new Mesh { vertices = new[] { new Vector3(-0.5f, -0.5f, 0), new Vector3(0.5f, -0.5f, 0), new Vector3(-0.5f, 0.5f, 0), new Vector3(0.5f, 0.5f, 0) } };
             switch (type)
             {
                 case PrimitiveType.Sphere: go.AddComponent<SphereCollider>(); break;
