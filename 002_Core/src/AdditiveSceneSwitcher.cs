@@ -164,7 +164,6 @@ public class AdditiveSceneSwitcher : MonoBehaviour
                         yield return null;
                     }
                 }
-                actualLightingScenesName = "";
                 // Waits for the shared unused-assets pass to go Idle, so the old scene's assets
                 // are released before the next load.
                 UnloadAssetsManager.main.UnloadUnusedAssets();

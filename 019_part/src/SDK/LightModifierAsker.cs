@@ -1,5 +1,7 @@
+using System.Linq;
 using BriviNix;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 
 namespace LorlaRo.LightManager
 {
@@ -20,7 +22,8 @@ namespace LorlaRo.LightManager
         public bool setResolution;
         public ShadowResolution shadowResolution;
 
-        private bool defaultLightBefore;
+        private Light[] defaultLights = new Light[0];
+        private bool[] defaultLightsBefore = new bool[0];
         private bool useArLightBefore;
         private bool arLightEnabledBefore;
         private float shadowDistanceBefore;
@@ -32,7 +35,12 @@ namespace LorlaRo.LightManager
         /// </summary>
         private void Awake()
         {
-            defaultLightBefore = AdditiveSceneSwitcher.main != null && AdditiveSceneSwitcher.main.actualLightingScenesName == AdditiveSceneSwitcher.main.defaultLightScene;
+            AdditiveSceneSwitcher switcher = AdditiveSceneSwitcher.main;
+            if (switcher != null && switcher.actualLightingScenesName == switcher.defaultLightScene)
+            {
+                defaultLights = SceneManager.GetSceneByName(switcher.defaultLightScene).GetRootGameObjects().SelectMany(root => root.GetComponentsInChildren<Light>(true)).ToArray();
+                defaultLightsBefore = defaultLights.Select(light => light.enabled).ToArray();
+            }
             useArLightBefore = ArLightManager.UseArLight;
             arLightEnabledBefore = ArLightManager.main != null && ArLightManager.main.enabled;
             shadowDistanceBefore = QualitySettings.shadowDistance;
@@ -51,23 +59,20 @@ namespace LorlaRo.LightManager
 
         private void OnDestroy()
         {
-            Apply(defaultLightBefore, useArLightBefore, arLightEnabledBefore, shadowDistanceBefore, shadowProjectionBefore, shadowResolutionBefore);
+            Apply(true, useArLightBefore, arLightEnabledBefore, shadowDistanceBefore, shadowProjectionBefore, shadowResolutionBefore);
         }
 
         /// <summary>
         /// Sets what the stored settings name; Ignore, and shadow values not asked for, leave the engine as it is.
-        /// The default light is the switcher's default lighting scene: it is unloaded only while it is the
-        /// one loaded, and loaded back only when no other lighting scene (a scene environment's) is.
+        /// The default light is the lights of the switcher's default lighting scene, if it was the one loaded
+        /// at Awake: off, or as they were then; the scene stays loaded.
         /// </summary>
         private void Apply(bool defaultLightOn, bool useArLight, bool arLightEnabled, float distance, ShadowProjection projection, ShadowResolution resolution)
         {
-            AdditiveSceneSwitcher switcher = AdditiveSceneSwitcher.main;
-            if (defaultLight != LightPreferenceSetting.Ignore && switcher != null)
+            if (defaultLight != LightPreferenceSetting.Ignore)
             {
-                if (defaultLightOn && switcher.actualLightingScenesName == "")
-                    switcher.BackToDefaultScene();
-                else if (!defaultLightOn && switcher.actualLightingScenesName == switcher.defaultLightScene)
-                    switcher.ChangeLightData("");
+                for (int i = 0; i < defaultLights.Length; i++)
+                    if (defaultLights[i] != null) defaultLights[i].enabled = defaultLightOn && defaultLightsBefore[i];
             }
             if (arLightSystem != LightPreferenceSetting.Ignore)
             {
