@@ -112,9 +112,8 @@ namespace Tests
             // the bar follows the load's progress from empty to full
             Assert.Equal(0f, scales.First());
             Assert.Equal(1f, scales.Last());
-            EnvironmentManager.main.Progress = 0.25f;
-            Host.Step();
-            Assert.Equal(0.25f, bar.localScale.x);
+            // loaded: the loader hides
+            Assert.False(loader.gameObject.activeSelf);
 
             // the plaza holds no controllable NFT: no joystick; an NFT builder item in it brings one, not on other types
             var controllables = SelderexControllableObjectControllerManager.main;
@@ -130,6 +129,10 @@ namespace Tests
             Assert.Single(UnityEngine.Object.FindObjectsOfType<UIJoystickControllerInput>());
             EnvironmentManager.main.OverEnvironment = null;
             Assert.Equal("loading...", loader.loaderText.text);
+            Assert.True(loader.gameObject.activeSelf);
+            EnvironmentManager.main.Progress = 0.25f;
+            Host.Step();
+            Assert.Equal(0.25f, bar.localScale.x);
         }
         [Fact]
         public void PulseHexagon_AnimatesItsRange_AndRecentresOnTheArCamera_VersionTextShowsVersionAndBuild()

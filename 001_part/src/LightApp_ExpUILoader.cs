@@ -37,7 +37,7 @@ public class LightApp_ExpUILoader : MonoBehaviour
     {
         if (overEnvironment != null)
         {
-            gameObject.SetActive(true);
+            gameObject.SetActive(false);
         }
         else
         {
