@@ -220,5 +220,14 @@ namespace Tests
             Assert.DoesNotContain("Success", lines);
             Assert.False(Directory.Exists(missing));
         }
+
+        [Fact]
+        public void LightApp_UnknownHex_StopsAtTheDialog_WithoutStartingArOrAnEnvironment()
+        {
+            StartLightApp("8a1f000000fffff");
+            RunToEnd();
+            Host.Step(300);
+            Assert.Equal((ARSessionStatus.Paused, MainPlaneStatus.Unsetted), (ArManager.main.ArSessionStatus, MainPlaneManager.main.Status));
+        }
     }
 }

@@ -54,6 +54,7 @@ public class LightApp_MainBehaviour : MonoBehaviour
             if (!allOk || !selderexAssetInLandInfoAsker.lastDataRecived.result)
             {
                 Debug.LogError("Get Environment Info Error");
+                allOk = false;
                 string errorMessage = selderexAssetInLandInfoAsker.lastDataRecived.message;
                 // When the server gives no message, a localized error about internet access to the
                 // AR experience is shown instead.
@@ -67,12 +68,15 @@ public class LightApp_MainBehaviour : MonoBehaviour
                     UserInterfaceBridge.OpenSimpleDialogPopUp(errorMessage);
                 }
             }
-            // This runs even after an error, since allOk is never set to false.
-            environmentData = selderexAssetInLandInfoAsker.lastDataRecived.experienceData.geolocalizedExperience.environmentData;
+            // This runs only when no error was reported.
+            if (allOk)
+            {
+                environmentData = selderexAssetInLandInfoAsker.lastDataRecived.experienceData.geolocalizedExperience.environmentData;
+            }
         }
         
 
-        // allOk is always true here, so setup always continues.
+        // allOk is false here after an environment info error, so setup stops.
         if (allOk)
         {
             //Control center PLANE
