@@ -229,5 +229,13 @@ namespace Tests
             Host.Step(300);
             Assert.Equal((ARSessionStatus.Paused, MainPlaneStatus.Unsetted), (ArManager.main.ArSessionStatus, MainPlaneManager.main.Status));
         }
+
+        [Fact]
+        public void VideoMaker_RenderSpeedZero_RendersAtNormalSpeed()
+        {
+            string folder = Path.Combine(Host.PersistentDataPath, "video0");
+            string output = RunVideoMaker("--hexId", Plaza, "--outputFolderPath", folder, "--width", "8", "--height", "8", "--renderSpeed", "0");
+            Assert.Contains("Success", output.Split('\n').Select(l => l.Trim()));
+        }
     }
 }

@@ -513,6 +513,10 @@ public class VideoMaker_MainBehaviour : MonoBehaviour
 
 			// Only a speed strictly between 0 and 1 caps the frame rate. For example, 0.5 gives 15
 			// fps and half-speed game time. Any other value leaves the rate uncapped.
+			if (renderSpeed <= 0)
+			{
+				renderSpeed = 1.0f;
+			}
 			if (renderSpeed <= 0 || renderSpeed >= 1)
 			{
 				Application.targetFrameRate = -1;
