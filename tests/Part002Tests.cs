@@ -513,5 +513,22 @@ namespace Tests
             Assert.Equal(server.Json("users.json")["messages"]["wrong_password"]["en"].ToString(), LastDialog.text);
             Assert.True(Users.UserData.isGuest);
         }
+
+        [Fact]
+        public void LightingSwitchBackDuringUnload_AndUnloadOfTheDefault_KeepOneDefaultScene()
+        {
+            Host.RegisterScene("CityLight", () => new GameObject("City Light", typeof(Light)));
+            Assert.True(Boot());
+            var switcher = AdditiveSceneSwitcher.main;
+            Until(() => switcher.actualLightingScenesName != "" && !switcher.IsSwitchingAdditiveScene);
+            var done = new System.Collections.Generic.List<string>();
+            switcher.ChangeLightData("CityLight");
+            switcher.ChangeLightData("SimpleLightScene", () => done.Add("default"));
+            Until(() => !switcher.IsSwitchingAdditiveScene);
+            Assert.Equal(("default", "Main,SimpleLightScene"), (string.Join(",", done), Loaded));
+            switcher.UnloadSceneData("SimpleLightScene", () => done.Add("unloaded"));
+            Until(() => done.Count == 2);
+            Assert.Equal("Main,SimpleLightScene", Loaded);
+        }
     }
 }

@@ -98,8 +98,9 @@ public class AdditiveSceneSwitcher : MonoBehaviour
 
     public void ChangeLightData(string sceneName, Action callback = null)
     {
-        // A request for the scene already recorded as current is ignored, and so is its callback.
-        if (sceneName != actualLightingScenesName)
+        // When no switch runs, a request for the scene already recorded as current is ignored,
+        // and so is its callback.
+        if (IsSwitchingAdditiveScene || sceneName != actualLightingScenesName)
         {
             ChangeLightDataRequest newChangeLightDataRequest = new ChangeLightDataRequest();
             newChangeLightDataRequest.sceneName = sceneName;
@@ -173,11 +174,11 @@ public class AdditiveSceneSwitcher : MonoBehaviour
                 }
             }
             yield return null;
-            // Only load and set a scene active if scene is not empty.
-            if (!String.IsNullOrEmpty(sceneToLoad))
+            // Only load and set a scene active if scene is not empty and not already loaded.
+            if (!String.IsNullOrEmpty(sceneToLoad) && sceneToLoad != sceneToUnload)
             {
                 // The name is recorded before loading, so a request for the same scene made
-                // mid-load is ignored.
+                // mid-load is dropped when the switch ends.
                 actualLightingScenesName = sceneToLoad;
                 AsyncOperation loadop = SceneManager.LoadSceneAsync(sceneToLoad, LoadSceneMode.Additive);
                 if (!(loadop is null))
