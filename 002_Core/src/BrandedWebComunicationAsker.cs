@@ -61,7 +61,7 @@ public class BrandedWebComunicationAsker : SimpleWebCommunicationAsker, IBrandDe
     /// </summary>
     public virtual void SetSelderexDefautUrls(ServerService serverService)
     {
-        this.serverService = allowedServices.Contains(serverService) ? serverService : fallbackServerService;
+        this.serverService = (allowedServices.Count == 0 || allowedServices.Contains(serverService)) ? serverService : fallbackServerService;
         this.lockServerService = true;
         SetSelderexDefautUrls();
     }
@@ -201,6 +201,7 @@ public class BrandedWebComunicationAsker : SimpleWebCommunicationAsker, IBrandDe
     public void SetSelderexDefautUrlsMWS()
     {
         setDefautPWSApi = false;
+        setDefautPWSApiAndNWSAuth = false;
         setDefautNWSApi = false;
         setDefautMWSApi = true;
         setDefautMWSUploadApi = false;
@@ -212,6 +213,7 @@ public class BrandedWebComunicationAsker : SimpleWebCommunicationAsker, IBrandDe
     public void SetSelderexDefautUrlsNWS()
     {
         setDefautPWSApi = false;
+        setDefautPWSApiAndNWSAuth = false;
         setDefautNWSApi = true;
         setDefautMWSApi = false;
         setDefautMWSUploadApi = false;
@@ -221,8 +223,8 @@ public class BrandedWebComunicationAsker : SimpleWebCommunicationAsker, IBrandDe
     }
 
     /// <summary>
-    /// This setter does not clear setDefautPWSApiAndNWSAuth; the other mode setters leave it set
-    /// too, and since it is checked first it still selects PWS.
+    /// This setter does not clear setDefautPWSApiAndNWSAuth, so a set flag keeps the NWS auth
+    /// header; the other mode setters clear it.
     /// </summary>
     public void SetSelderexDefautUrlsPWS()
     {
@@ -238,6 +240,7 @@ public class BrandedWebComunicationAsker : SimpleWebCommunicationAsker, IBrandDe
     public void SetSelderexDefautUrlsMWSUpload()
     {
         setDefautPWSApi = false;
+        setDefautPWSApiAndNWSAuth = false;
         setDefautNWSApi = false;
         setDefautMWSApi = false;
         setDefautMWSUploadApi = true;
@@ -249,6 +252,7 @@ public class BrandedWebComunicationAsker : SimpleWebCommunicationAsker, IBrandDe
     public void SetSelderexDefautUrlParlAI()
     {
         setDefautPWSApi = false;
+        setDefautPWSApiAndNWSAuth = false;
         setDefautNWSApi = false;
         setDefautMWSApi = false;
         setDefautMWSUploadApi = false;
@@ -260,6 +264,7 @@ public class BrandedWebComunicationAsker : SimpleWebCommunicationAsker, IBrandDe
     public void SetSelderexDefautUrlCluster()
     {
         setDefautPWSApi = false;
+        setDefautPWSApiAndNWSAuth = false;
         setDefautNWSApi = false;
         setDefautMWSApi = false;
         setDefautMWSUploadApi = false;
