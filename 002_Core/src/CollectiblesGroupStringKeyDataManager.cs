@@ -57,7 +57,9 @@ public class CollectiblesGroupStringKeyDataManager : GroupStringKeyData
 
     protected string GetStringUni(CollectiblesStringKey stringText, Language language)
     {
-        // The language argument is not used; the XML always holds only the loaded language.
+        // The XML always holds only the loaded language, so any other language gives nothing here.
+        if (language != LanguagesManager.main.ActualLanguage)
+            return "";
         return XMLLangLoader.main.GetString(stringText.ToString());
     }
 

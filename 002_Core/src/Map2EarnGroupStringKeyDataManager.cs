@@ -63,10 +63,12 @@ public class Map2EarnGroupStringKeyDataManager : GroupStringKeyData
 	}
 
     /// <summary>
-    /// The language argument is ignored; the loader is asked by key name alone.
+    /// The XML always holds only the loaded language, so any other language gives nothing here.
     /// </summary>
     protected string GetStringUni(Map2EarnStringKey stringText, Language language)
 	{
+		if( language != LanguagesManager.main.ActualLanguage )
+			return "";
 		return XMLLangLoader.main.GetString( stringText.ToString() );
 	}
 	   

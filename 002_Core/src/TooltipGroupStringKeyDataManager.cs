@@ -60,8 +60,6 @@ public class TooltipGroupStringKeyDataManager : GroupStringKeyData
             language = LanguagesManager.main.ActualLanguage;
         }
 
-        // GetStringUni ignores the language and uses only the key name, so the language matters
-        // only in the text-area fallback.
         string textR = GetStringUni(sd.tooltipStringKey, language);
         if (string.IsNullOrEmpty(textR))
         {
@@ -72,6 +70,9 @@ public class TooltipGroupStringKeyDataManager : GroupStringKeyData
 
     protected string GetStringUni(TooltipStringKey stringText, Language language)
     {
+        // The XML always holds only the loaded language, so any other language gives nothing here.
+        if (language != LanguagesManager.main.ActualLanguage)
+            return "";
         string textR = XMLLangLoader.main.GetString(stringText.ToString());
 
         return textR;
