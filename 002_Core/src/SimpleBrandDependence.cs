@@ -11,7 +11,10 @@ public class SimpleBrandDependence : MonoBehaviour, IBrandDependence {
 
     //Runtime Only
     public bool destroyOnSceneLoad = false;
-    [RuntimeInitializeOnLoadMethod(RuntimeInitializeLoadType.AfterSceneLoad)]
+    private void Start() {
+        OnAfterSceneLoadRuntimeMethod();
+    }
+
     public void OnAfterSceneLoadRuntimeMethod() {
         if (destroyOnSceneLoad) {
             Destroy(gameObject);
