@@ -515,6 +515,16 @@ namespace Tests
         }
 
         [Fact]
+        public void ALocalLanguageFileWithoutItsLanguage_IsReplaced()
+        {
+            string file = Path.Combine(Application.persistentDataPath, "Languages/SELDEREX/En/en.xml");
+            Directory.CreateDirectory(Path.GetDirectoryName(file));
+            File.WriteAllText(file, "<languages><It><string name=\"Languages\">Lingue</string></It></languages>");
+            Assert.True(Boot());
+            Assert.Equal("Languages (updated)", XMLLangLoader.main.GetString("Languages"));
+        }
+
+        [Fact]
         public void LightingSwitchBackDuringUnload_AndUnloadOfTheDefault_KeepOneDefaultScene()
         {
             Host.RegisterScene("CityLight", () => new GameObject("City Light", typeof(Light)));

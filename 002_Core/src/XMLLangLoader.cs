@@ -88,8 +88,7 @@ public class XMLLangLoader : MonoBehaviour
             StartCoroutine(SaveFromStreaming(path, "Langs/" + actualLanguage.ToString().ToLower() + ".xml", forceLanguageRefresh));
         else
         {
-            LoadXML(forceLanguageRefresh);
-            if (xml != null)
+            if (LoadXML(forceLanguageRefresh) && xml != null)
                 PerformSetLanguage(actualLanguage, forceLanguageRefresh);
         }
     }
@@ -331,6 +330,7 @@ public class XMLLangLoader : MonoBehaviour
             Debug.LogError("The specified language does not exist: " + language.ToString());
             // A file without an element for this language is treated like a bad file and replaced
             // from the bundled copy.
+            System.IO.File.Delete(path);
             FallbackLanguage(forceLanguageRefresh);
         }
 
@@ -394,8 +394,7 @@ public class XMLLangLoader : MonoBehaviour
 
         // One frame passes between writing the file and parsing it.
         yield return null;
-        LoadXML(forceLanguageRefresh);
-        if (xml != null)
+        if (LoadXML(forceLanguageRefresh) && xml != null)
             PerformSetLanguage(actualLanguage, forceLanguageRefresh);
 
     }
