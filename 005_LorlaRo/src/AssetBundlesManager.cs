@@ -544,6 +544,10 @@ public class AssetBundlesManager : MonoBehaviour
         {
             AddNewAssetBundleLoadedAndSetToAskers(assetBundleOnLoading, assetBundle);
         }
+        else if (assetBundle != null)
+        {
+            assetBundle.Unload(false);
+        }
 
         if (Mode == AssetBundlesLoadMode.File)
         {
