@@ -13,7 +13,7 @@ public static class AudioManagerConstants2
     public const int MODE_RINGTONE = 1;
     public const int MODE_IN_CALL = 2;
     public const int MODE_IN_COMMUNICATION = 3;
-    public const int MODE_INVALID = -1;
+    public const int MODE_INVALID = -2;
     public const int STREAM_VOICE_CALL = 0;
     public const int STREAM_SYSTEM = 1;
     public const int STREAM_RING = 2;
