@@ -60,6 +60,7 @@ public class ChangeRenderQueue : MonoBehaviour
                 if(isUI){
                     Graphic[] childrens = GetComponentsInChildren<Graphic>();
                     foreach(Graphic g in childrens){
+                        g.material = new Material(g.material);
                         g.material.renderQueue = (int)renderQueue;
                     }
                 }else{
@@ -93,6 +94,7 @@ public class ChangeRenderQueue : MonoBehaviour
                 if(isUI){
                     Graphic[] childrens = GetComponents<Graphic>();
                     foreach(Graphic g in childrens){
+                        g.material = new Material(g.material);
                         g.material.renderQueue = (int)renderQueue;
                     }
                 }else{
