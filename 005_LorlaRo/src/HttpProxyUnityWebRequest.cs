@@ -130,9 +130,9 @@ public class HttpProxyUnityWebRequest
                 break;
 
             case UWRType.POST:
-                byte[] postData = null;
-                // Multipart sections take priority over form fields; when both lists are empty, a
-                // POST with a null body is sent.
+                byte[] postData = uploadRawData;
+                // Multipart sections take priority over form fields; when both lists are empty, the
+                // raw upload data (possibly null) is sent as the body.
                 if (multipartFormSections.Count > 0)
                 {
                     yield return uwrH.WaitForRequestPost(url, multipartFormSections, WebCommunicationHandlerType.None, headers, false);
