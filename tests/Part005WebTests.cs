@@ -404,5 +404,18 @@ namespace Tests
                 InternetConnectionManager.ConnectionTypeChanged -= changed;
             }
         }
+
+        [Fact]
+        public void InternetConnectionManagerRetriesAFailedDnsLookup()
+        {
+            var manager = new GameObject("net").AddComponent<InternetConnectionManager>();
+            Set(manager, "strHostName", new string('a', 300)); // too long: the lookup throws at once
+            manager.dnsTestInterval = 0.1f;
+            Host.Step(2);
+            Assert.False(manager.dnsDone);
+
+            Set(manager, "strHostName", "localhost");
+            Assert.True(Host.RunUntil(() => manager.dnsDone, 200));
+        }
     }
 }

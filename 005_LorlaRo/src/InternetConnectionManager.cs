@@ -231,9 +231,9 @@ public class InternetConnectionManager : MonoBehaviour
                 }
                 catch (Exception exception)
                 {
-                    // Invoke calls the method with no arguments, and this overload takes two
-                    // parameters.
-                    Invoke("TryGetIPFormDns", dnsTestInterval);
+                    // Invoke calls the method with no arguments, so the retry goes through a
+                    // parameterless wrapper.
+                    Invoke(nameof(RetryDns), dnsTestInterval);
                     Debug.LogError("DNS not Done "+ exception.Message);
                 }
             }
@@ -243,6 +243,14 @@ public class InternetConnectionManager : MonoBehaviour
                 dnsDone = true;
             }
         }
+    }
+
+    private void RetryDns()
+    {
+        if (usefallbackPing)
+            TryGetIPFormDns(fallbackStrHostName, fallbackPingAddress);
+        else
+            TryGetIPFormDns(strHostName, mainPingAddress);
     }
 
     /// <summary>
