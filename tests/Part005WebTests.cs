@@ -417,5 +417,25 @@ namespace Tests
             Set(manager, "strHostName", "localhost");
             Assert.True(Host.RunUntil(() => manager.dnsDone, 200));
         }
+
+        [Fact]
+        public void AnAskerThatAsksForAnotherIdReleasesTheObjectItHeld()
+        {
+            Host.RegisterResource("TestTextures/blue2x2", new Texture2D(2, 2));
+            Host.RegisterResource("TestTextures/green2x2", new Texture2D(2, 2));
+            var manager = new GameObject("loadables").AddComponent<LoadableObjectsManager>();
+            var asker = new GameObject("asker").AddComponent<LoadableObjectAsker>();
+            asker.loadableObjectsManager = manager;
+            LoadableObject Res(string id) => new LoadableObject { Id = id, Url = "TestTextures/" + id, LoadType = LoadType.Resources, ResourcesObjectType = ResourcesObjectType.Texture };
+            asker.AskForALoadableObject(Res("blue2x2"));
+            Assert.DoesNotContain(Host.Logs, l => l.Contains("OnRemoveAsker")); // a new asker has nothing to release
+            LoadableObject held = asker.LoadableObject;
+            Assert.True(Host.RunUntil(() => held.Status == LoadableObjectStatus.Loaded, 200));
+
+            asker.AskForALoadableObject(Res("green2x2"));
+            Host.Step(3);
+            Assert.Equal(LoadableObjectStatus.Unloaded, held.Status);
+            Assert.DoesNotContain(held, manager.ActiveLoadableObjectCopy);
+        }
     }
 }

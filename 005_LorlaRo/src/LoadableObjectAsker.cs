@@ -47,6 +47,7 @@ public class LoadableObjectAsker : MonoBehaviour
     }
     public void AskForALoadableObject(LoadableObject loadableObject)
     {
+        if (LoadableObject != null && LoadableObject.ContainsAsker(this) && LoadableObject.Id != loadableObject.Id) LoadableObjectNoLongerNeeded();
         LoadableObject = loadableObject;
         AskForALoadableObject();
     }
