@@ -437,5 +437,26 @@ namespace Tests
             Assert.Equal(LoadableObjectStatus.Unloaded, held.Status);
             Assert.DoesNotContain(held, manager.ActiveLoadableObjectCopy);
         }
+
+        [Fact]
+        public void ALoadableObjectsManagerWhoseQueueListCameBackAsAPlainListStillQueues()
+        {
+            new GameObject("web").AddComponent<WebCommunicationManager>();
+            var manager = new GameObject("loadables").AddComponent<LoadableObjectsManager>();
+            manager.useQueue = true;
+            manager.maxSimultaneousLoad = 1;
+            Set(manager, "_queueLoadableObjects", new List<LoadableObject>()); // as the engine deserializes the List<T> field
+            LoadableObjectAsker Ask(string id)
+            {
+                var asker = new GameObject(id).AddComponent<LoadableObjectAsker>();
+                asker.loadableObjectsManager = manager;
+                asker.AskForALoadableObject(new LoadableObject { Id = id, Url = baseUrl + "assets/red4x3.png", LoadType = LoadType.WebComunication, WebObjectType = WebCommunicationHandlerType.Texture });
+                return asker;
+            }
+            Ask("one");
+            var second = Ask("two");
+            Assert.Equal(LoadableObjectStatus.Waiting, second.LoadableObject.Status);
+            Assert.True(Host.RunUntil(() => second.LoadableObject.Status == LoadableObjectStatus.Loaded, 2000));
+        }
     }
 }

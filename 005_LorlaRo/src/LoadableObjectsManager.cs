@@ -51,7 +51,15 @@ public class LoadableObjectsManager : MonoBehaviour
     [Header("Queue")]
     [SerializeField]
     protected List<LoadableObject> _queueLoadableObjects = new QueueList<LoadableObject>();
-    protected QueueList<LoadableObject> QueueLoadableObjects { get { return _queueLoadableObjects as QueueList<LoadableObject>; } }
+    protected QueueList<LoadableObject> QueueLoadableObjects
+    {
+        get
+        {
+            if (!(_queueLoadableObjects is QueueList<LoadableObject>))
+                _queueLoadableObjects = _queueLoadableObjects == null ? new QueueList<LoadableObject>() : new QueueList<LoadableObject>(_queueLoadableObjects);
+            return (QueueList<LoadableObject>)_queueLoadableObjects;
+        }
+    }
 
     /// <summary>
     /// check if exists a loadable object
@@ -161,6 +169,8 @@ public class LoadableObjectsManager : MonoBehaviour
             Debug.LogWarning("Gestito, Why null?");
             return;
         }
+        // Another instance with the same Id is the one in use, and is left loaded.
+        if (!ReferenceEquals(storedObject, loadableObject)) return;
         // Unload calls back into this method; the status check stops that nested call from running
         // Unload a second time.
         if (storedObject.Status != LoadableObjectStatus.Unloaded) storedObject.Unload();
