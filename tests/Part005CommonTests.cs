@@ -410,6 +410,29 @@ namespace Tests
             Assert.Equal(Vector3.one, target.transform.localScale);
             Assert.Empty(Host.Exceptions);
         }
+
+        [Fact]
+        public void GroupWaitingOnADisabledEntryStillCompletes()
+        {
+            Host.Reset();
+            AnimationCurve linear = AnimationCurve.Linear(0f, 0f, 1f, 1f);
+            SimpleScalableBehaviour first = NewBehaviour<SimpleScalableBehaviour>("first", linear, 0.2f);
+            SimpleScalableBehaviour skipped = NewBehaviour<SimpleScalableBehaviour>("skipped", linear, 0.2f);
+            SimpleScalableBehaviour third = NewBehaviour<SimpleScalableBehaviour>("third", linear, 0.2f);
+            AnimatedActivableGroup group = new GameObject("group").AddComponent<AnimatedActivableGroup>();
+            AnimatedActivablesGroupList entries = new AnimatedActivablesGroupList();
+            entries.Add(new AnimatedActivableGroupListData { activableBehaviour = first });
+            entries.Add(new AnimatedActivableGroupListData { activableBehaviour = skipped, enable = false });
+            entries.Add(new AnimatedActivableGroupListData { activableBehaviour = third, timeSinceLast = -1f });
+            Set(group, "animatedActivablesGroupList", entries);
+            Set(group, "activableObjects", new List<ActivableBehaviour> { first, skipped, third });
+            Host.Step();
+
+            group.Activate();
+            RunFrames(() => group.Status == ActivationStatus.Active, null, 200);
+            Assert.Equal(ActivationStatus.Active, third.Status);
+            Assert.Equal(ActivationStatus.Deactive, skipped.Status);
+        }
     }
 }
 

@@ -103,10 +103,10 @@ namespace LorlaRo.Common
                     }
                     else if (animatedActivablesGroupList[i].timeSinceLast == -1 && i != 0)
                     {
-                        // The previous entry is checked even when it is disabled, so a disabled
-                        // Active-less predecessor can stall the chain.
+                        // The previous entry is only waited on when it is enabled, since a disabled
+                        // entry is never activated here.
                         var lastBehaviour = animatedActivablesGroupList[i - 1].activableBehaviour;
-                        if (lastBehaviour != null)
+                        if (lastBehaviour != null && animatedActivablesGroupList[i - 1].enable)
                         {
                             while (lastBehaviour.Status != ActivationStatus.Active)
                             {
@@ -155,7 +155,7 @@ namespace LorlaRo.Common
                     else if (activablesGroupList[i].timeSinceLastOnDeactivate == -1 && i != activablesGroupList.Count - 1)
                     {
                         var lastBehaviour = activablesGroupList[i + 1].activableBehaviour;
-                        if (lastBehaviour != null)
+                        if (lastBehaviour != null && activablesGroupList[i + 1].enable)
                         {
                             while (lastBehaviour.Status != ActivationStatus.Deactive)
                             {
