@@ -118,7 +118,7 @@ namespace LorlaRo.Common
             else if (num == 0)
                 return "0";
 
-            return num.ToString("#");
+            return num.ToString("0.##");
         }
 
         /// <summary>
