@@ -95,7 +95,7 @@ namespace LorlaRo.Common
 
             if (texture2D.LoadImage(bytes))
             {
-                // Uses the width ratio when the width is too large, otherwise the height ratio.
+                // Uses the smaller of the two ratios when the width is too large, otherwise the height ratio.
                 // For example, 4000x3000 with a max of 1000 gives a scale of 0.25 and a size of
                 // 1000x750.
                 if (texture2D.width > maxImageSize || texture2D.height > maxImageSize)
@@ -104,13 +104,14 @@ namespace LorlaRo.Common
 
                     if (texture2D.width > maxImageSize)
                     {
-                        newScale = maxImageSize / texture2D.width;
+                        newScale = Mathf.Min(maxImageSize / texture2D.width, maxImageSize / texture2D.height);
                     }
                     else
                     {
                         newScale = maxImageSize / texture2D.height;
                     }
                     texture2D.ScaleTexture((int)(texture2D.width * newScale), (int)(texture2D.height * newScale), ref texture2DS, TextureFormat.RGBA32, true);
+                    Destroy(texture2D);
 
                     texture2D = texture2DS;
                 }
@@ -143,7 +144,7 @@ namespace LorlaRo.Common
 
                 if (texture2D.width > maxImageSize)
                 {
-                    newScale = maxImageSize / texture2D.width;
+                    newScale = Mathf.Min(maxImageSize / texture2D.width, maxImageSize / texture2D.height);
                 }
                 else
                 {
