@@ -458,5 +458,22 @@ namespace Tests
             Assert.Equal(LoadableObjectStatus.Waiting, second.LoadableObject.Status);
             Assert.True(Host.RunUntil(() => second.LoadableObject.Status == LoadableObjectStatus.Loaded, 2000));
         }
+
+        class Holder : SimpleWebCommunicationAsker { public void Hold() => SetWebCommunicationObject(); }
+
+        [Fact]
+        public void AnAskerThatNeverAskedLeavesTheSharedRequestRunning()
+        {
+            new GameObject("web").AddComponent<WebCommunicationManager>();
+            var ended = new Dictionary<string, bool>();
+            Asker(ended, "shared", UWRType.GET, "echo/shared");
+            Host.Step();
+            var idle = new GameObject("idle").AddComponent<Holder>();
+            (idle.id, idle.url) = ("shared", baseUrl + "echo/shared");
+            idle.Hold();
+            idle.Stop();
+            Assert.True(Host.RunUntil(() => ended.Count == 1, 2000));
+            Assert.True(ended.Values.Single());
+        }
     }
 }

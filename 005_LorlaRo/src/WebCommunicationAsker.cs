@@ -95,7 +95,8 @@ public class WebCommunicationAsker : MonoBehaviour
     {
         // Status is set to None first; otherwise the guarded setter below would refuse to clear
         // the object.
-        AskStatus = WebCommunicationObjectAskerStatus.None;
+        if (AskStatus != WebCommunicationObjectAskerStatus.None)
+            AskStatus = WebCommunicationObjectAskerStatus.None;
         WebCommunicationObject = null;
     }
 
