@@ -145,8 +145,8 @@ public class WebCommunicationObject
     }
     
     /// <summary>
-    /// Runs until the last asker is removed, checking once per frame. When askers is empty it stops
-    /// the routine recorded in mainCoroutine.
+    /// Runs until the last asker is removed, checking once per frame. When askers is empty it clears
+    /// mainCoroutine and stops the routine that was recorded there.
     /// </summary>
     private IEnumerator CommunicationMainCoroutine()
     {
@@ -155,7 +155,9 @@ public class WebCommunicationObject
             yield return null;
         }
 
-        MonobehaviourExtensionForNestedCoroutine.StopNestableCoroutine(WebCommunicationManager.main, mainCoroutine);
+        NestableCoroutine finishedCoroutine = mainCoroutine;
+        mainCoroutine = null;
+        MonobehaviourExtensionForNestedCoroutine.StopNestableCoroutine(WebCommunicationManager.main, finishedCoroutine);
     }
 
     public NestableCoroutine MainCoroutine => mainCoroutine;
