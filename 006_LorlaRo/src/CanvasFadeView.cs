@@ -100,6 +100,7 @@ public class CanvasFadeView : CanvasView
     {
         if (mustActivateOnEnable)
         {
+            mustActivateOnEnable = false;
             Activate();
         }
     }
