@@ -16,11 +16,11 @@ public class CopyTextOnLateUpdate : MonoBehaviour
         {
             thisText = GetComponent<Text>();
         }
-        if(textToCopy  == null)
+        if(textToCopy  == null && transform.parent != null)
         {
-            // GetComponentInParent checks this object first, so it may pick thisText itself when
-            // one exists here.
-            textToCopy = GetComponentInParent<Text>();
+            // Search starts at the parent, since GetComponentInParent checks its own object first
+            // and would otherwise pick thisText itself.
+            textToCopy = transform.parent.GetComponentInParent<Text>();
         }
     }
 
