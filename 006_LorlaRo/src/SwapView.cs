@@ -305,6 +305,15 @@ public class SwapView : MonoBehaviour
 
         Vector3 targetLocalPos = rectTrans.localPosition + (centerTransform.localPosition - rectTrans.parent.InverseTransformPoint(childrenToSwap[childNum].position));
 
+        if (orientation == Orientation.Horizontal)
+        {
+            targetLocalPos = new Vector3(targetLocalPos.x, startLocalPos.y, startLocalPos.z);
+        }
+        else if (orientation == Orientation.Vertical)
+        {
+            targetLocalPos = new Vector3(startLocalPos.x, targetLocalPos.y, startLocalPos.z);
+        }
+
         float magnitude = (rectTrans.localPosition - targetLocalPos).magnitude;
 
         // Only the moving axis follows SmoothDamp; the other axes are pinned to their start values
