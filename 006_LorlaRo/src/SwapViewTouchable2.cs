@@ -123,11 +123,15 @@ public class SwapViewTouchable2 : SwapView
 
 	private IEnumerator WaitAndMoveColosest()
 	{
-		// touchVelocity is not updated inside the loop, and a negative value passes straight
-		// through to the snap.
-		while(touchVelocity > minScrollVelocity)
+		// touchVelocity is refreshed from the ScrollRect each frame until its magnitude drops
+		// below the minimum, then the snap runs.
+		while(Mathf.Abs(touchVelocity) > minScrollVelocity)
 		{
 			yield return null;
+			if(orientation == Orientation.Horizontal)
+				touchVelocity = sr.velocity.x;
+			else if(orientation == Orientation.Vertical)
+				touchVelocity = sr.velocity.y;
 		}
 
 		MoveToClosestChild(false);
