@@ -77,11 +77,13 @@ public class NFTControllerManager : MonoBehaviour
             if (objectToControl != null &&
                 MainPlaneManager.main != null &&
                 MainPlaneManager.main.Status == MainPlaneStatus.Setted &&
-                IsJoystickInstantiated &&
-                JoystickInstantiated.InputsHandler != lastObjectToControl.Input)
+                IsJoystickInstantiated)
             {
-                JoystickInstantiated.InputsHandler = objectToControl.Input;
-                OnJoystickInstantiated?.Invoke(JoystickInstantiated);
+                if (JoystickInstantiated.InputsHandler != objectToControl.Input)
+                {
+                    JoystickInstantiated.InputsHandler = objectToControl.Input;
+                    OnJoystickInstantiated?.Invoke(JoystickInstantiated);
+                }
                 return;
             }
 
