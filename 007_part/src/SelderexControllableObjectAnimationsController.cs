@@ -56,6 +56,7 @@ public class SelderexControllableObjectAnimationsController : MonoBehaviour
         if (this.controllableObjectReference != null)
         {
             this.controllableObjectReference.OnObjectAnimationIsPlayed -= StopAnimationChecker;
+            this.controllableObjectReference = null;
             
         }
 
@@ -68,7 +69,7 @@ public class SelderexControllableObjectAnimationsController : MonoBehaviour
             }
         }
 
-        if (GameObjects.TryGetComponentInChildren(this.controllableObjectReference.gameObject, out controllableObjectAnimation))
+        if (this.controllableObjectReference != null && GameObjects.TryGetComponentInChildren(this.controllableObjectReference.gameObject, out controllableObjectAnimation))
         {
             // Looking for new animations
             lastAnimationsList.Clear();
