@@ -65,6 +65,7 @@ public class SelderexObjectControlIndicator : MonoBehaviour
     }
     public void ToggleSelection(bool selected)
     {
+        StopAllCoroutines();
         if (selected)
         {
             selectedAnimation = true;
