@@ -563,5 +563,24 @@ namespace Tests
             Assert.InRange(moved.magnitude, 0.0001f, teleporter.randomDefaultRadius);
             Assert.Empty(Host.Exceptions);
         }
+
+        [Fact]
+        public void APointWithItsTeleporterSetBeforeAwakeIsDestroyedAfterUse()
+        {
+            SelderexTeleportPoint point = null;
+            BuildScene(OverLiveControllerMode.ControllerFollowInputToMove_AndATargetToRotate, InputType.External, ar =>
+            {
+                SelderexTeleporter teleporter = new GameObject("Teleporter").AddComponent<SelderexTeleporter>();
+                GameObject prefab = Host.NewPrefab("Point", typeof(SelderexTeleportPoint));
+                prefab.GetComponent<SelderexTeleportPoint>().destroyAfterTeleport = true;
+                Set(prefab.GetComponent<SelderexTeleportPoint>(), "_selderexTeleporter", teleporter);
+                point = Object.Instantiate(prefab).GetComponent<SelderexTeleportPoint>();
+            });
+            oim.CanTeleport = true;
+            point.SelderexTeleporter.TeleportTo(point, true, true);
+            Host.Step();
+            Assert.True(point == null);
+            Assert.Empty(Host.Exceptions);
+        }
     }
 }

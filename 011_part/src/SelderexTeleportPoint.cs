@@ -64,6 +64,10 @@ public class SelderexTeleportPoint : TouchListener
 
     protected void Awake()
     {
+        if (_selderexTeleporter != null)
+        {
+            _selderexTeleporter.TeleportEnded += OnTeleportEnded;
+        }
     }
 
     protected void OnDestroy()
