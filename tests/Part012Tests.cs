@@ -416,7 +416,7 @@ namespace Tests
             Assert.True(ArLightManager.Contains(arLight));
             ArLightManager.main.LastIntensity = 0.5f;
             Assert.Equal(0.6f, probe.intensity, 4);
-            Assert.Equal(1f, attached.intensity, 4);
+            Assert.Equal(0.25f, attached.intensity, 4);
             ArLightManager.main.LastIntensity = 1f;
             Assert.Equal(1f, probe.intensity, 4);
             Assert.Equal(0.5f, attached.intensity, 4);

@@ -62,11 +62,11 @@ public class ArLight : MonoBehaviour
     }
     protected void OnLastIntensityChanged(float value)
     {
-        // -1 means no correction. Otherwise the factor multiplies the current intensity, so it
-        // builds up on every event: 0.5 gives 1, then 0.5, then 0.25.
+        // -1 means no correction. Otherwise the factor scales the estimated intensity on every
+        // event.
         if (arLightCorrection != -1)
         {
-            light.intensity *= arLightCorrection;
+            light.intensity = value * arLightCorrection;
         }
     }
 }
