@@ -427,5 +427,23 @@ namespace Tests
             Assert.Empty(Host.Exceptions);
             Host.Reset();
         }
+
+        [Fact]
+        public void MouseLookKeepsTheCameraStartingRotation()
+        {
+            Host.Reset();
+            FakeArManager fake = null;
+            Host.Build(() =>
+            {
+                Managers();
+                fake = FakeRig(true);
+                fake.ArCamera.transform.localRotation = Quaternion.Euler(10f, 30f, 0f);
+                fake.fakeArCamera.FakeArCameraStatus = FakeArCameraStatus.MouseLooking;
+            });
+            Host.Step();
+            Assert.Equal(10f, fake.ArCamera.transform.localEulerAngles.x, 2);
+            Assert.Equal(30f, fake.ArCamera.transform.localEulerAngles.y, 2);
+            Host.Reset();
+        }
     }
 }

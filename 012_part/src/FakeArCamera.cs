@@ -36,8 +36,8 @@ public class FakeArCamera : MonoBehaviour
 
     private void Start()
     {
-        m_CameraTargetRot = transform.localRotation;
-        m_CameraParentTargetRot = transform.localRotation;
+        m_CameraTargetRot = Quaternion.Euler(transform.localEulerAngles.x, 0f, transform.localEulerAngles.z);
+        m_CameraParentTargetRot = Quaternion.Euler(0f, transform.localEulerAngles.y, 0f);
     }
 
     private void LateUpdate()
