@@ -94,6 +94,10 @@ public class OnlyGyroArCamera : MonoBehaviour
     {
         // Resets the shared material asset, which would otherwise stay black after a stop.
         quadMaterial.color = Color.white;
+        if (webCamTexture != null)
+        {
+            webCamTexture.Stop();
+        }
         OnlyGyroArSystem.SessionStatusChanged -= OnOnlyGyroArSystemChanged;
         OnlyGyroArSystem.PermissionUpdated -= OnPermissionUpdated;
     }
