@@ -81,15 +81,23 @@ public class FakeArManager : ArManager
     }
 
     /// <summary>
-    /// These getters assume FakeArSystem.main exists; unlike IsStarted, they do not check it.
+    /// These getters check FakeArSystem.main, like IsStarted.
     /// </summary>
     protected override ARTrackingStatus GetArTrackingStatus()
     {
+        if (FakeArSystem.main == null)
+        {
+            return default(ARTrackingStatus);
+        }
         return FakeArSystem.main.TrackingStatus;
     }
 
     protected override ARSessionStatus GetArSessionStatus()
     {
+        if (FakeArSystem.main == null)
+        {
+            return ARSessionStatus.Stoped;
+        }
         return FakeArSystem.main.SessionStatus;
     }
 

@@ -81,7 +81,11 @@ public class OnlyGyroArManager : ArManager
     }
     protected override ARTrackingStatus GetArTrackingStatus()
     {
-        // Not null-checked, unlike the session status getter.
+        // Null-checked, like the session status getter.
+        if (OnlyGyroArSystem.main == null)
+        {
+            return default(ARTrackingStatus);
+        }
         return OnlyGyroArSystem.main.TrackingStatus;
     }
     protected override ARSessionStatus GetArSessionStatus()
