@@ -289,6 +289,9 @@ namespace Tests
             Assert.True(Host.RunUntil(() => EnvironmentManager.main.Status == EventEnvironmentManagerStatus.Loaded, 100000));
             Assert.Equal("land-ipfs|old1|old2|old3", PlayerPrefs.GetString("LastGLBListPrefKey"));
             Assert.True(Host.RunUntil(() => server.IpfsReports.Count == 2, 300));
+            IpfsAsker ipfs = EnvironmentsProvider.main.GetComponent<IpfsAsker>();
+            Assert.True(Host.RunUntil(() => ipfs.LastData.message == "Reported file_selderex of env-builder-ipfs", 300));
+            Assert.True(ipfs.LastData.result);
             Assert.Equal(new[] { "env-builder-ipfs " + baseUrl + "ipfs/bafy0garden/builder_env.glb file_glb", "env-builder-ipfs " + baseUrl + "ipfs/bafy0garden/builder_env.glb file_selderex" },
                 server.IpfsReports.Select(r => string.Join(" ", r)));
 

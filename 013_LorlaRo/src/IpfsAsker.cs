@@ -42,6 +42,8 @@ public class IpfsAsker : BrandedWebComunicationAsker
             Debug.Log(WebCommunicationObject.UWRHelper.RequestDownloadedText);
         }
 
+        LastData = JsonUtility.FromJson<IpfsResponse>(WebCommunicationObject.UWRHelper.RequestDownloadedText);
+
         // Listeners are told before the communication object is released.
         LastDataChanged?.Invoke(true);
         WebCommunicationObjectNoLongerNeeded();
