@@ -587,6 +587,16 @@ namespace Tests
             Assert.Equal(new[] { false }, ends);
             Assert.Null(completed);
         }
+
+        [Fact]
+        public void BundleSpacePicksTheRunningPhonesFile()
+        {
+            var files = Data("env-sdk-lobby").filesData;
+            Host.Platform = RuntimePlatform.Android;
+            Assert.Equal("lobby_android.unity3d", files.GetPlatformCorrectFileData(false).fileName);
+            Host.Platform = RuntimePlatform.IPhonePlayer;
+            Assert.Equal("lobby_ios.unity3d", files.GetPlatformCorrectFileData(false).fileName);
+        }
     }
 
     public class EmptyBehaviour : MonoBehaviour { }

@@ -199,7 +199,7 @@ namespace LorlaRo
                             xplatform = env_glb;
                             break;
                         // Bundles are per platform and leave xplatform empty, so selection falls
-                        // through to the mac and windows entries.
+                        // through to the running platform's entry.
                         case EnvironmentType.UnitySDKBundle:
                             iphone = env_ios;
                             android = env_android;
@@ -262,8 +262,8 @@ namespace LorlaRo
 
 
         /// <summary>
-        /// Order: xPlatform, then mac, then windows. iphone, android and webgl are never returned,
-        /// and editorFallbackFlag has no effect. Windows is returned even if its URL is empty too.
+        /// Order: xPlatform, then iphone, android or webgl on those players, else mac, then windows.
+        /// editorFallbackFlag has no effect. Windows is returned even if its URL is empty too.
         /// </summary>
         public SelderexLiveWebComFileData GetPlatformCorrectFileData(bool editorFallbackFlag)
         {
@@ -274,11 +274,25 @@ namespace LorlaRo
             }
             else
             {
-                retVal = mac;
-                if (String.IsNullOrEmpty(retVal.downloadUrl))
+                switch (Application.platform)
                 {
-                    Debug.LogError("No Mac Data");
-                    retVal = windows;
+                    case RuntimePlatform.IPhonePlayer:
+                        retVal = iphone;
+                        break;
+                    case RuntimePlatform.Android:
+                        retVal = android;
+                        break;
+                    case RuntimePlatform.WebGLPlayer:
+                        retVal = webgl;
+                        break;
+                    default:
+                        retVal = mac;
+                        if (String.IsNullOrEmpty(retVal.downloadUrl))
+                        {
+                            Debug.LogError("No Mac Data");
+                            retVal = windows;
+                        }
+                        break;
                 }
             }
             return retVal;
