@@ -299,8 +299,8 @@ public class BuilderFileLoader : MonoBehaviour
                 renderTexturesCached.Add(rt);
             }
 
-            // For 360 video the frame is mapped onto a unit sphere instead of a quad. The same V
-            // scaling by the aspect ratio is applied.
+            // For 360 video the frame is mapped onto a unit sphere instead of a quad. The sphere's
+            // UVs already span 0..1, so the texture is not rescaled.
             if (projectionType == SelderexBuilderEntity.VideoProjectionType.Projection_360)
             {
                 float myTextureHeight = player.height;
@@ -310,7 +310,7 @@ public class BuilderFileLoader : MonoBehaviour
 
                 RenderTexture rt = RenderTexture.GetTemporary((int)player.width, (int)player.height, 0);
                 renderer.material.mainTexture = rt;
-                renderer.material.mainTextureScale = new Vector2(1, myTextureUnity);
+                renderer.material.mainTextureScale = Vector2.one;
                 player.targetTexture = rt;
                 renderTexturesCached.Add(rt);
             }
@@ -667,9 +667,9 @@ public class BuilderFileLoader : MonoBehaviour
                                
                                 var t = go.transform;
                                 // Position and rotation are set in world space before parenting,
-                                // and SetParent keeps the world pose. Rotation values are used as
-                                // degrees here, while ParseTransform converts them from radians.
-                                t.SetPositionAndRotation(new Vector3(posX, posY, posZ), Quaternion.Euler(rotX, rotY, rotZ));
+                                // and SetParent keeps the world pose. Rotation values are converted
+                                // from radians to degrees, as in ParseTransform.
+                                t.SetPositionAndRotation(new Vector3(posX, posY, posZ), Quaternion.Euler(rotX * Mathf.Rad2Deg, rotY * Mathf.Rad2Deg, rotZ * Mathf.Rad2Deg));
                                 t.localScale = new Vector3(scaX, scaY, scaZ);
                                 // Set parent of actual entity
                                 t.SetParent(builderFileLoader.BundleAttach.transform);
