@@ -258,6 +258,8 @@ public class EnvironmentSDKSettingsHandler : MonoBehaviour
     protected EnvironmentNFTItem_SDK[] PrepareAllExperienceNftItem(BriviNix.SelderexAsset selderexSdkAsset)
     {
         var items = selderexSdkAsset.GetComponentsInChildren<BriviNix.NftExperienceItem>(true);
+        if (items.Length == 0)
+            return selderexSdkAsset.GetComponentsInChildren<EnvironmentNFTItem_SDK>(true);
         
         var nftItems = new EnvironmentNFTItem_SDK[items.Length];
 
