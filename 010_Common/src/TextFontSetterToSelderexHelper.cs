@@ -5,9 +5,12 @@ using UnityEngine.UI;
 
 public class TextFontSetterToSelderexHelper : MonoBehaviour
 {
-    public string dsadsadsa;
-    public float fontsize;
-    public Color co = Color.white; 
+    [FormerlySerializedAs("dsadsadsa")]
+    public string savedText;
+    [FormerlySerializedAs("fontsize")]
+    public float savedFontSize;
+    [FormerlySerializedAs("co")]
+    public Color savedColor = Color.white; 
 
     public bool updateText = true;
 
@@ -19,20 +22,20 @@ public class TextFontSetterToSelderexHelper : MonoBehaviour
     /// Saves text, size and colour before removing the legacy Text, since the replacement TMP
     /// component needs them and both cannot share one object.
     /// </summary>
-    public void doitadssad324324234324()
+    public void ReplaceLegacyText()
     {
         Text text = GetComponent<Text>();
         if (text != null)
         {
-            dsadsadsa = text.text;
+            savedText = text.text;
             
-            fontsize = text.fontSize;
+            savedFontSize = text.fontSize;
 
-            co = text.color;
+            savedColor = text.color;
 
             DestroyImmediate(text);
 
-            doitadssad();
+            ConvertToTmpAndSelderexFont();
 
             DestroyImmediate(this);
 
@@ -43,7 +46,7 @@ public class TextFontSetterToSelderexHelper : MonoBehaviour
     /// Converts the legacy font setter into the Selderex one; a TextFontSetter must be present, as its
     /// fontName is read without a check.
     /// </summary>
-    public void doitadssad()
+    public void ConvertToTmpAndSelderexFont()
     {
         if (updateText)
         {
@@ -53,57 +56,57 @@ public class TextFontSetterToSelderexHelper : MonoBehaviour
             {
                 text = gameObject.AddComponent<TextMeshProUGUI>();
             }
-            text.text = dsadsadsa;
-            text.fontSize = fontsize;
-            text.color = co;
+            text.text = savedText;
+            text.fontSize = savedFontSize;
+            text.color = savedColor;
         }
 
 
         var txtFont = GetComponent<TextFontSetter>();
 
-        var tmtmt = GetComponent<SelderexTextFontSetter>();
-        if (tmtmt == null)
+        var selderexFontSetter = GetComponent<SelderexTextFontSetter>();
+        if (selderexFontSetter == null)
         {
-            tmtmt = gameObject.AddComponent<SelderexTextFontSetter>();
+            selderexFontSetter = gameObject.AddComponent<SelderexTextFontSetter>();
         }
 
         // Font names not listed leave the Selderex setter's fontName unchanged.
         switch (txtFont.fontName)
         {
             case FontName.Font1SemiBold:
-            tmtmt.fontName = SelderexFontName.Main_Shadow_Bold;
+            selderexFontSetter.fontName = SelderexFontName.Main_Shadow_Bold;
             break;
 
             case FontName.Font1Bold:
-            tmtmt.fontName = SelderexFontName.Main_Shadow_Bold;
+            selderexFontSetter.fontName = SelderexFontName.Main_Shadow_Bold;
             break;
 
             case FontName.Roboto:
-            tmtmt.fontName = SelderexFontName.Main_Shadow_Med;
+            selderexFontSetter.fontName = SelderexFontName.Main_Shadow_Med;
             break;
 
             case FontName.RobotoBold:
-            tmtmt.fontName = SelderexFontName.Main_Shadow_Bold;
+            selderexFontSetter.fontName = SelderexFontName.Main_Shadow_Bold;
             break;
 
             case FontName.RobotoReg:
-            tmtmt.fontName = SelderexFontName.Main_Shadow_Reg;
+            selderexFontSetter.fontName = SelderexFontName.Main_Shadow_Reg;
             break;
 
             case FontName.New_Main_Light:
-            tmtmt.fontName = SelderexFontName.Main_Shadow_Light;
+            selderexFontSetter.fontName = SelderexFontName.Main_Shadow_Light;
             break;
 
             case FontName.New_Main_Reg:
-            tmtmt.fontName = SelderexFontName.Main_Shadow_Reg;
+            selderexFontSetter.fontName = SelderexFontName.Main_Shadow_Reg;
             break;
 
             case FontName.New_Main_Med:
-            tmtmt.fontName = SelderexFontName.Main_Shadow_Med;
+            selderexFontSetter.fontName = SelderexFontName.Main_Shadow_Med;
             break;
 
             case FontName.New_Main_Bold:
-            tmtmt.fontName = SelderexFontName.Main_Shadow_Bold;
+            selderexFontSetter.fontName = SelderexFontName.Main_Shadow_Bold;
             break;
         }
 
