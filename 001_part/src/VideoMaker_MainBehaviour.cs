@@ -48,7 +48,7 @@ public class VideoMaker_MainBehaviour : MonoBehaviour
 	{
 		// The anonymous type serves as a template, so later { done, well } instances share its
 		// type and can be assigned to the same local.
-		var bool_true_on_done = new { done = false, well = false };
+		var pendingAnswer = new { done = false, well = false };
 
 		// In the editor a preset hexId skips argument parsing, and output goes under
 		// persistentDataPath.
@@ -231,20 +231,20 @@ public class VideoMaker_MainBehaviour : MonoBehaviour
 
 
 
-		bool retry = true;
+		bool succeeded = true;
 
 
-		var JL_getLandwell = bool_true_on_done;
+		var answer = pendingAnswer;
 
 		int retryCount = 0;
-		retry = false;
-		JL_getLandwell = bool_true_on_done;
+		succeeded = false;
+		answer = pendingAnswer;
 
-		// In this loop "retry" actually means success. It becomes true only once data has arrived,
-		// and later code reads it as the overall ok flag.
-		while (!retry)
+		// "succeeded" becomes true only once data has arrived, and later code reads it as the
+		// overall ok flag.
+		while (!succeeded)
 		{
-			JL_getLandwell = bool_true_on_done;
+			answer = pendingAnswer;
 
 			// A new asker component is added on every attempt. The handler unsubscribes itself so
 			// that only this attempt's callback updates the flag.
@@ -257,7 +257,7 @@ public class VideoMaker_MainBehaviour : MonoBehaviour
 			System.Action<bool> onLandInfoReceived = null;
 			onLandInfoReceived = (value) =>
 			{
-				JL_getLandwell = new { done = true, well = value };
+				answer = new { done = true, well = value };
 				landInfoAsker.LastDataRecivedChanged -= onLandInfoReceived;
 			};
 			landInfoAsker.LastDataRecivedChanged += onLandInfoReceived;
@@ -265,15 +265,15 @@ public class VideoMaker_MainBehaviour : MonoBehaviour
 			landInfoAsker.Download(hexId);
 
 
-			while (!JL_getLandwell.done)
+			while (!answer.done)
 			{
 				yield return null;
 			}
 
-			if (!JL_getLandwell.well || !landInfoAsker.lastDataRecived.result)
+			if (!answer.well || !landInfoAsker.lastDataRecived.result)
 			{
 				Debug.LogError("Get Info Error");
-				retry = false;
+				succeeded = false;
 				// With retryMaxTimes = 1, there are two attempts in total, 2 s apart.
 				if (retryCount < retryMaxTimes)
 				{
@@ -300,7 +300,7 @@ public class VideoMaker_MainBehaviour : MonoBehaviour
 
 			var landInfo = landInfoAsker.lastDataRecived;
 
-			retry = true;
+			succeeded = true;
 
 		}
 
@@ -312,13 +312,13 @@ public class VideoMaker_MainBehaviour : MonoBehaviour
 		ExperienceData expData = default;
 
 
-		retry = false;
-		JL_getLandwell = bool_true_on_done;
+		succeeded = false;
+		answer = pendingAnswer;
 
 
-		while (!retry)
+		while (!succeeded)
 		{
-			JL_getLandwell = bool_true_on_done;
+			answer = pendingAnswer;
 			
 			var selderexAssetInLandInfoAsker = gameObject.AddComponent<ExperieceInLandInfoAsker>();
 
@@ -327,7 +327,7 @@ public class VideoMaker_MainBehaviour : MonoBehaviour
 			System.Action<bool> onExperienceInfoReceived = null;
 			onExperienceInfoReceived = (value) =>
 			{
-				JL_getLandwell = new { done = true, well = value };
+				answer = new { done = true, well = value };
 				selderexAssetInLandInfoAsker.LastDataRecivedChanged -= onExperienceInfoReceived;
 			};
 			selderexAssetInLandInfoAsker.LastDataRecivedChanged += onExperienceInfoReceived;
@@ -337,12 +337,12 @@ public class VideoMaker_MainBehaviour : MonoBehaviour
 			selderexAssetInLandInfoAsker.Download(hexId);
 
 
-			while (!JL_getLandwell.done)
+			while (!answer.done)
 			{
 				yield return null;
 			}
 
-			if (!JL_getLandwell.well || !selderexAssetInLandInfoAsker.lastDataRecived.result)
+			if (!answer.well || !selderexAssetInLandInfoAsker.lastDataRecived.result)
 			{
 				Debug.LogError("Get Environment Info Error");
 
@@ -388,13 +388,13 @@ public class VideoMaker_MainBehaviour : MonoBehaviour
 					break;
 			}
 
-			retry = true;
+			succeeded = true;
 
 		}
 
 
 
-		if (retry)
+		if (succeeded)
 		{
 
 			ArSystemManager.main.EnableSecondaryArSystem(true, false, false);
@@ -433,12 +433,12 @@ public class VideoMaker_MainBehaviour : MonoBehaviour
 
 			if(EnvironmentManager.main.Status != EventEnvironmentManagerStatus.Loaded)
 			{
-				retry = false;
+				succeeded = false;
 			}
 
 			// The splat map is used only when the experience says one exists and a zip path was
 			// given. Otherwise a backdrop sphere is shown on a clear background.
-			if(retry && expData.ThereIsAnSELDEREXMap && expData.landMap.hasGaussianSplatting && !string.IsNullOrEmpty(inputMapPath))
+			if(succeeded && expData.ThereIsAnSELDEREXMap && expData.landMap.hasGaussianSplatting && !string.IsNullOrEmpty(inputMapPath))
 			{
 				try
 				{
@@ -485,14 +485,14 @@ public class VideoMaker_MainBehaviour : MonoBehaviour
 				catch (System.Exception ex)
 				{
 
-					retry = false;
+					succeeded = false;
 
 					Debug.LogError("Error Load Map: " + ex.Message);
 					System.Console.WriteLine("Error Load Map: " + ex.Message);
 				}
 
 			}
-			else if (retry)
+			else if (succeeded)
 			{
 				cameraObj.clearFlags = CameraClearFlags.SolidColor;
 				cameraObj.backgroundColor = Color.clear;
@@ -503,7 +503,7 @@ public class VideoMaker_MainBehaviour : MonoBehaviour
 			}
 		}
 
-		if (retry)
+		if (succeeded)
 		{
 
 			renderTexture = RenderTexture.GetTemporary(width, height, 24);
@@ -600,7 +600,7 @@ public class VideoMaker_MainBehaviour : MonoBehaviour
 			}
 			catch (System.Exception ex)
 			{
-				retry = false;
+				succeeded = false;
 
 				Debug.LogError("Error Save Frame: " + ex.Message);
 				System.Console.WriteLine("Error Save Frame: " + ex.Message);
@@ -625,7 +625,7 @@ public class VideoMaker_MainBehaviour : MonoBehaviour
 
 
 
-		if (!retry)
+		if (!succeeded)
 		{
 			try
 			{
