@@ -38,12 +38,12 @@ public class LightApp_MainBehaviour : MonoBehaviour
         EnvironmentData environmentData = default(EnvironmentData);
         // The download callback sets done so the wait loop below can end; the bool it passes is
         // stored in well, which is not read afterwards.
-        System.Action<bool> BrandedCaptureEndedCB = (bool value) => { done = true; well = value; };
+        System.Action<bool> onExperienceInfoReceived = (bool value) => { done = true; well = value; };
         if(envCreationType == EnvCreationType.ByApp)
         {
             ExperieceInLandInfoAsker selderexAssetInLandInfoAsker = gameObject.AddComponent<ExperieceInLandInfoAsker>();
             selderexAssetInLandInfoAsker.SetSelderexDefautUrlsMWS();
-            selderexAssetInLandInfoAsker.LastDataRecivedChanged += BrandedCaptureEndedCB;
+            selderexAssetInLandInfoAsker.LastDataRecivedChanged += onExperienceInfoReceived;
             selderexAssetInLandInfoAsker.Download(id);
             // Nothing here limits this loop, so it waits for as long as the download takes to
             // raise its callback.
