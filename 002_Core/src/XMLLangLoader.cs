@@ -270,10 +270,10 @@ public class XMLLangLoader : MonoBehaviour
                 }
             };
             langAssetDownloader.FileStatusChanged += fileStatusChangeCallback;
-            bool canDownload = realFileStatus == FileStatus.OnDownload;
+            bool alreadyDownloading = realFileStatus == FileStatus.OnDownload;
             // The argument is true when the status was DoesNotExist and false when a download was
             // already under way.
-            langAssetDownloader.Download(!canDownload);
+            langAssetDownloader.Download(!alreadyDownloading);
 
             while (doneDownload == false)
             {

@@ -198,11 +198,11 @@ public class EnvironmentsProvider : MonoBehaviour
 
                         lastSelderexLiveEnvironmentDownloader.FileStatusChanged += fileStatusChangeCallback;
 
-                        bool isReachable = fileStatusEnv == FileStatus.OnDownload;
+                        bool alreadyDownloading = fileStatusEnv == FileStatus.OnDownload;
 
                         // The argument is true only for a fresh download, when nothing is cached
                         // yet.
-                        lastSelderexLiveEnvironmentDownloader.Download(!isReachable);
+                        lastSelderexLiveEnvironmentDownloader.Download(!alreadyDownloading);
 
                         while (!doneDownload)
                         {
@@ -422,9 +422,9 @@ public class EnvironmentsProvider : MonoBehaviour
                         lastSelderexGLBContentDownloader.FileStatusChanged += fileStatusChangeCallback;
 
 
-                        bool isReachable = fileStatusGlb == FileStatus.OnDownload;
+                        bool alreadyDownloading = fileStatusGlb == FileStatus.OnDownload;
 
-                        lastSelderexGLBContentDownloader.Download(!isReachable);
+                        lastSelderexGLBContentDownloader.Download(!alreadyDownloading);
 
                         while (!doneDownload)
                         {

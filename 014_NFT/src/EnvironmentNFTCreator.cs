@@ -189,8 +189,8 @@ public class EnvironmentNFTCreator : MonoBehaviour
                 lastSelderexGLBContentDownloader.FileStatusChanged += fileStatusChangeCallback;
                 // A file that is already mid-download is resumed with Download(false). A missing
                 // file gets a fresh Download(true) after its id directory is cleared.
-                bool repair = fileStatus == FileStatus.OnDownload;
-                lastSelderexGLBContentDownloader.Download(!repair);
+                bool alreadyDownloading = fileStatus == FileStatus.OnDownload;
+                lastSelderexGLBContentDownloader.Download(!alreadyDownloading);
 
                 // Poll each frame until the status callback reports any status other than
                 // Downloading. That callback also overwrites fileStatus.
