@@ -333,14 +333,14 @@ public class SelderexControllableObject : MonoBehaviour
     /// </summary>
     private void ApplyGravity()
     {
-        var isGroundMesh = !isGrounded;
+        var shouldApplyGravity = !isGrounded;
 
         if (ApplyGravityOnlyIfArFoundationGroundCheck)
         {
-            isGroundMesh = isGroundMesh && existAnArMeshUnderFeet;
+            shouldApplyGravity = shouldApplyGravity && existAnArMeshUnderFeet;
         }
 
-        if (isGroundMesh)
+        if (shouldApplyGravity)
         {
             _verticalVelocity = Mathf.Lerp(MIN_GRAVITY_VALUE, MAX_GRAVITY_VALUE, gravityInterpolationValue);
             if (gravityInterpolationValue <= 1)
