@@ -343,14 +343,14 @@ public class SelderexControllableObject : MonoBehaviour
         if (shouldApplyGravity)
         {
             _verticalVelocity = Mathf.Lerp(MIN_GRAVITY_VALUE, MAX_GRAVITY_VALUE, gravityInterpolationValue);
-            if (gravityInterpolationValue <= 1)
+            if (gravityInterpolationValue <= INTERPOLATION_MAX_VALUE)
             {
                 gravityInterpolationValue += (INTERPOLATION_VALUE_MULTIPLIER * Time.deltaTime);
             }
         }
         else
         {
-            _verticalVelocity = INTERPOLATION_MIN_VALUE;
+            _verticalVelocity = MIN_GRAVITY_VALUE;
             gravityInterpolationValue = INTERPOLATION_MIN_VALUE;
         }
     }
