@@ -17,26 +17,26 @@ public class Map2EarnGroupStringKeyDataManager : GroupStringKeyData
         _groupStringKeyDataType = GroupStringKeyDataType.MapToEarn;
         if(updateNames)
         {
-			int i1 = 0;
-			foreach( Map2EarnStringKeyTextArea t1 in new List<Map2EarnStringKeyTextArea>( mapToEarnStringKeyTextArea ) )
+			int areaIndex = 0;
+			foreach( Map2EarnStringKeyTextArea area in new List<Map2EarnStringKeyTextArea>( mapToEarnStringKeyTextArea ) )
 			{
 				// The entry is written back by index after editing, which keeps the change whether
 				// the element type is a struct or a class.
-				Map2EarnStringKeyTextArea t2 = t1;
-				t2.name = t1.key.ToString();
+				Map2EarnStringKeyTextArea renamedArea = area;
+				renamedArea.name = area.key.ToString();
 				
-				List<StringTextAreaPerLanguage> list2 = new List<StringTextAreaPerLanguage>( t2.stringsTextAreasPerLanguage );
-				int i2 = 0;
-				foreach( StringTextAreaPerLanguage t3 in list2 )
+				List<StringTextAreaPerLanguage> languageTexts = new List<StringTextAreaPerLanguage>( renamedArea.stringsTextAreasPerLanguage );
+				int languageIndex = 0;
+				foreach( StringTextAreaPerLanguage languageText in languageTexts )
 				{
-					StringTextAreaPerLanguage t4 = t3;
-					t4.name = t4.language.ToString();
-					t2.stringsTextAreasPerLanguage[i2] = t4;
+					StringTextAreaPerLanguage renamedLanguageText = languageText;
+					renamedLanguageText.name = renamedLanguageText.language.ToString();
+					renamedArea.stringsTextAreasPerLanguage[languageIndex] = renamedLanguageText;
 					
-					i2++;
+					languageIndex++;
 				}
-				mapToEarnStringKeyTextArea[i1] = t2;
-				i1++;
+				mapToEarnStringKeyTextArea[areaIndex] = renamedArea;
+				areaIndex++;
 			}
             updateNames = false;
         }

@@ -18,26 +18,26 @@ public class SelderexLiveGroupStringKeyDataManager : GroupStringKeyData
         _groupStringKeyDataType = GroupStringKeyDataType.SelderexLive;
         if(updateNames)
         {
-			int i1 = 0;
-			foreach( SelderexLiveStringKeyTextArea t1 in new List<SelderexLiveStringKeyTextArea>( selderexLiveStringKeyTextArea ) )
+			int areaIndex = 0;
+			foreach( SelderexLiveStringKeyTextArea area in new List<SelderexLiveStringKeyTextArea>( selderexLiveStringKeyTextArea ) )
 			{
 				// Each entry is written back by index so the renaming persists even if the element
 				// is a struct.
-				SelderexLiveStringKeyTextArea t2 = t1;
-				t2.name = t1.key.ToString();
+				SelderexLiveStringKeyTextArea renamedArea = area;
+				renamedArea.name = area.key.ToString();
 				
-				List<StringTextAreaPerLanguage> list2 = new List<StringTextAreaPerLanguage>( t2.stringsTextAreasPerLanguage );
-				int i2 = 0;
-				foreach( StringTextAreaPerLanguage t3 in list2 )
+				List<StringTextAreaPerLanguage> languageTexts = new List<StringTextAreaPerLanguage>( renamedArea.stringsTextAreasPerLanguage );
+				int languageIndex = 0;
+				foreach( StringTextAreaPerLanguage languageText in languageTexts )
 				{
-					StringTextAreaPerLanguage t4 = t3;
-					t4.name = t4.language.ToString();
-					t2.stringsTextAreasPerLanguage[i2] = t4;
+					StringTextAreaPerLanguage renamedLanguageText = languageText;
+					renamedLanguageText.name = renamedLanguageText.language.ToString();
+					renamedArea.stringsTextAreasPerLanguage[languageIndex] = renamedLanguageText;
 					
-					i2++;
+					languageIndex++;
 				}
-				selderexLiveStringKeyTextArea[i1] = t2;
-				i1++;
+				selderexLiveStringKeyTextArea[areaIndex] = renamedArea;
+				areaIndex++;
 			}
             updateNames = false;
         }
