@@ -116,16 +116,16 @@ public class AssetBundlesManager : MonoBehaviour
     {
         // A wrapper is built even when the bundle is null, so waiting askers are still answered on
         // a failed load.
-        var abcbloaded = new AssetBundleHelpers.AssetBundleLoaded(assetBundleOnLoading, assetBundle);
+        var loadedBundle = new AssetBundleHelpers.AssetBundleLoaded(assetBundleOnLoading, assetBundle);
 
-        if (abcbloaded.Status != LiveStatus.Dead)
+        if (loadedBundle.Status != LiveStatus.Dead)
         {
             // Only a real bundle is registered as loaded; a failed load is not remembered, so the
             // next ask starts a fresh load.
             if (assetBundle != null)
-                _assetBundlesLoaded.Add(abcbloaded);
+                _assetBundlesLoaded.Add(loadedBundle);
             
-            abcbloaded.SetAssetBundleToAllAskers();
+            loadedBundle.SetAssetBundleToAllAskers();
         }
     }
 
@@ -223,10 +223,10 @@ public class AssetBundlesManager : MonoBehaviour
     {
         // A loading entry whose status is already Dead at construction is dropped, so nothing
         // tracks it.
-        var abcbLoading = new AssetBundleHelpers.AssetBundleOnLoading(asker, Mode);
+        var bundleOnLoading = new AssetBundleHelpers.AssetBundleOnLoading(asker, Mode);
         
-        if (abcbLoading.Status != LiveStatus.Dead)
-            _assetBundlesOnLoading.Add(abcbLoading);
+        if (bundleOnLoading.Status != LiveStatus.Dead)
+            _assetBundlesOnLoading.Add(bundleOnLoading);
     }
 
     /// <summary>
@@ -452,11 +452,11 @@ public class AssetBundlesManager : MonoBehaviour
     public float GetBundlesLoadingProgress(AssetBundleHelpers.AssetBundleAsker assetBundleAsker)
     {
         // Returns 0 once the bundle has finished loading, as well as for an unknown name.
-        var abob = GetAssetBundleOnLoading(assetBundleAsker.Name);
+        var bundleOnLoading = GetAssetBundleOnLoading(assetBundleAsker.Name);
         
-        if (abob != null)
+        if (bundleOnLoading != null)
         {
-            return abob.Progress;
+            return bundleOnLoading.Progress;
         }
 
         return 0;
