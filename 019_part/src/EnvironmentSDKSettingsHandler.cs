@@ -4,6 +4,7 @@ using LorlaRo;
 using LorlaRo.Environment.NFT;
 using LorlaRo.LightManager;
 using UnityEngine;
+using UnityEngine.Serialization;
 
 /// <summary>
 /// Reacts to environment changes by reading the environment's SelderexAsset and applying its lights,
@@ -19,7 +20,7 @@ public class EnvironmentSDKSettingsHandler : MonoBehaviour
     SDKOcclusionData_Old occlusionData;
 
     [Header("Last SelderexAsset")]
-    [ReadOnly] public Over.SelderexAsset selderexAssetOld2 = null;
+    [ReadOnly] [FormerlySerializedAs("selderexAssetOld2")] public Over.SelderexAsset legacySelderexAsset = null;
     [ReadOnly] public BriviNix.SelderexAsset selderexSDKAsset = null;
 
     [SerializeField] 
@@ -46,10 +47,10 @@ public class EnvironmentSDKSettingsHandler : MonoBehaviour
         {
             // Both asset kinds are looked up including inactive children; the light step prefers
             // the older kind when both exist.
-            selderexAssetOld2 = eventEnvironment.GetComponentInChildren<Over.SelderexAsset>(true);
+            legacySelderexAsset = eventEnvironment.GetComponentInChildren<Over.SelderexAsset>(true);
             selderexSDKAsset = eventEnvironment.GetComponentInChildren<BriviNix.SelderexAsset>(true);
 
-            // Order matters: the settings steps read selderexAssetOld2 and selderexSDKAsset, which are set
+            // Order matters: the settings steps read legacySelderexAsset and selderexSDKAsset, which are set
             // just above.
             ManageSettings(eventEnvironment);
             ManageLightSettings(eventEnvironment);
@@ -59,14 +60,14 @@ public class EnvironmentSDKSettingsHandler : MonoBehaviour
         else
         {
             occlusionData = new SDKOcclusionData_Old();
-            selderexAssetOld2 = null;
+            legacySelderexAsset = null;
             selderexSDKAsset = null;
         }
     }
 
     protected void ManageSettings(OverEnvironment eventEnvironment)
     {
-        if(selderexAssetOld2 != null && selderexAssetOld2.selderexGeneralSettings != null) 
+        if(legacySelderexAsset != null && legacySelderexAsset.selderexGeneralSettings != null) 
             return;
         
         if(selderexSDKAsset != null && selderexSDKAsset.selderexGeneralSettings != null) 
@@ -75,9 +76,9 @@ public class EnvironmentSDKSettingsHandler : MonoBehaviour
 
     protected void ManageLightSettings(OverEnvironment eventEnvironment)
     {
-        if (selderexAssetOld2 != null)
+        if (legacySelderexAsset != null)
         {
-            var lights = selderexAssetOld2.gameObject.GetComponentsInChildren<Light>(true);
+            var lights = legacySelderexAsset.gameObject.GetComponentsInChildren<Light>(true);
             if (lights != null && lights.Length > 0)
             {
                 foreach (var light in lights)
@@ -90,11 +91,11 @@ public class EnvironmentSDKSettingsHandler : MonoBehaviour
             
             // The GetComponent check keeps a repeat change from adding a second LightModifierAsker
             // to the same asset.
-            if (selderexAssetOld2.selderexLightModifierData != null &&
-                selderexAssetOld2.GetComponent<LightModifierAsker>() == null)
+            if (legacySelderexAsset.selderexLightModifierData != null &&
+                legacySelderexAsset.GetComponent<LightModifierAsker>() == null)
             {
-                var sdkLightSettings = selderexAssetOld2.selderexLightModifierData;
-                selderexAssetOld2.gameObject.AddComponent<LightModifierAsker>()
+                var sdkLightSettings = legacySelderexAsset.selderexLightModifierData;
+                legacySelderexAsset.gameObject.AddComponent<LightModifierAsker>()
                                                             .ParseFromSDKOld2(sdkLightSettings);
                 
             }
@@ -156,9 +157,9 @@ public class EnvironmentSDKSettingsHandler : MonoBehaviour
         
         occlusionData = new SDKOcclusionData_Old();
 
-        if (selderexAssetOld2 != null && selderexAssetOld2.selderexGeneralSettings != null)
+        if (legacySelderexAsset != null && legacySelderexAsset.selderexGeneralSettings != null)
         {
-            ParseOcclusionData_Deprecated(selderexAssetOld2.selderexGeneralSettings);
+            ParseOcclusionData_Deprecated(legacySelderexAsset.selderexGeneralSettings);
         }else if (selderexSDKAsset != null && selderexSDKAsset.selderexGeneralSettings != null)
         {
             ParseOcclusionData_Deprecated(selderexSDKAsset.selderexGeneralSettings);
