@@ -96,7 +96,7 @@ public class EnvironmentSDKSettingsHandler : MonoBehaviour
             {
                 var sdkLightSettings = legacySelderexAsset.selderexLightModifierData;
                 legacySelderexAsset.gameObject.AddComponent<LightModifierAsker>()
-                                                            .ParseFromSDKOld2(sdkLightSettings);
+                                                            .ParseFromLegacySDK(sdkLightSettings);
                 
             }
 

@@ -92,7 +92,7 @@ namespace LorlaRo.LightManager
         /// <summary>
         /// Settings of the older SDK: every value as it stands.
         /// </summary>
-        public void ParseFromSDKOld2(SelderexLightSettings settings)
+        public void ParseFromLegacySDK(SelderexLightSettings settings)
         {
             ParseFromSDK(settings);
         }
