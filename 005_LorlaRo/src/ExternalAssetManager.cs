@@ -55,9 +55,9 @@ public class ExternalAssetManager : MonoBehaviour
             return;
         }
         
-        var tAssetreloper = Resources.Load("ServerURL") as TextAsset;
+        var serverUrlAsset = Resources.Load("ServerURL") as TextAsset;
         // Whitespace is trimmed; a missing or blank resource leaves the previous URL in place.
-        var url = tAssetreloper != null ? tAssetreloper.text.Trim() : null;
+        var url = serverUrlAsset != null ? serverUrlAsset.text.Trim() : null;
 
         if (string.IsNullOrEmpty(url))
         {
