@@ -107,12 +107,12 @@ public class LoadableObjectsManager : MonoBehaviour
         if (!useQueue) return StartLoadLoadableObject(loadableObjectAsker);
         else
         {
-            LoadableObject lbo = null;
+            LoadableObject loadableObject = null;
             // With maxSimultaneousLoad at 0 or below, every new object is queued and none starts
             // from here.
-            if (LoadingObjectsCount < maxSimultaneousLoad) lbo = StartLoadLoadableObject(loadableObjectAsker);
-            else lbo = PutInQueue(loadableObjectAsker);
-            return lbo;
+            if (LoadingObjectsCount < maxSimultaneousLoad) loadableObject = StartLoadLoadableObject(loadableObjectAsker);
+            else loadableObject = PutInQueue(loadableObjectAsker);
+            return loadableObject;
         }
     }
     public void NotifyLoadableObjectDisuse(LoadableObjectAsker loadableObjectAsker)
