@@ -16,10 +16,10 @@ namespace LorlaRo
 
             if (!String.IsNullOrEmpty(project_provider))
             {
-                int pet = 0;
-                if (Int32.TryParse(project_provider, out pet))
+                int providerIndex = 0;
+                if (Int32.TryParse(project_provider, out providerIndex))
                 {
-                    switch (pet)
+                    switch (providerIndex)
                     {
                         case 0:
                             return EnvironmentType.BuilderFile;
