@@ -68,18 +68,18 @@ namespace LorlaRo
                     return;
                 }
 
-                var abs = eventEnvironment.GetComponentsInChildren<AudioSourceBehaviour>(true);
+                var audioSourceBehaviours = eventEnvironment.GetComponentsInChildren<AudioSourceBehaviour>(true);
 
-                if (abs != null && abs.Length > 0)
+                if (audioSourceBehaviours != null && audioSourceBehaviours.Length > 0)
                 {
                     // Overwrite clears previous audio, including video sources, before adding the
                     // new behaviours.
-                    AddEnvAudio(new List<AudioSourceBehaviour>(abs), true);
+                    AddEnvAudio(new List<AudioSourceBehaviour>(audioSourceBehaviours), true);
                 }
 
-                var ass = eventEnvironment.GetComponentsInChildren<AudioSource>(true);
+                var audioSources = eventEnvironment.GetComponentsInChildren<AudioSource>(true);
 
-                foreach (var audioSourceToAdd in ass)
+                foreach (var audioSourceToAdd in audioSources)
                 {
                     if (envAudio.Any((x) => x.audioSource == audioSourceToAdd))
                     {
