@@ -583,11 +583,11 @@ public class EnvironmentsProvider : MonoBehaviour
         string assetIdF = assetId;
         string identifierPathToControl = SelderexDownloader.GetSimulatedIdentifierPath(assetIdF, fileName_versionReference);
 
-        foreach (EnvironmentAssetsDownloader dow in selderexLiveEnvironmentAssetsDownloaders)
+        foreach (EnvironmentAssetsDownloader existingDownloader in selderexLiveEnvironmentAssetsDownloaders)
         {
-            if (dow.IdentifierPath == identifierPathToControl)
+            if (existingDownloader.IdentifierPath == identifierPathToControl)
             {
-                downloader = dow;
+                downloader = existingDownloader;
                 break;
             }
         }
@@ -626,11 +626,11 @@ public class EnvironmentsProvider : MonoBehaviour
         // GLB.
         bool gltf = !string.IsNullOrEmpty(fileExtension) && fileExtension.Replace(".", "") == "gltf";
 
-        foreach (SelderexGLBAssetDownloader dow in glbAssetDownloaders)
+        foreach (SelderexGLBAssetDownloader existingDownloader in glbAssetDownloaders)
         {
-            if (dow.IdentifierPath == identifierPathToControl)
+            if (existingDownloader.IdentifierPath == identifierPathToControl)
             {
-                downloader = dow;
+                downloader = existingDownloader;
                 break;
             }
         }
