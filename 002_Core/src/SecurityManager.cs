@@ -31,7 +31,7 @@ public class SecurityManager : MonoBehaviour
     protected void Start()
     {
 
-        BuildMode xBuildMode = AppSettingManager.Main.BuildMode;
+        BuildMode buildMode = AppSettingManager.Main.BuildMode;
 
     }
 
