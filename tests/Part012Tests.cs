@@ -291,8 +291,8 @@ namespace Tests
         public class MarkerMessages : MonoBehaviour
         {
             public readonly List<string> heard = new List<string>();
-            void OnMarkerFound(TrackableEventHandler teh) { heard.Add("found " + teh.name); }
-            void OnMarkerLost(TrackableEventHandler teh) { heard.Add("lost " + teh.name); }
+            void OnMarkerFound(TrackableEventHandler trackableEventHandler) { heard.Add("found " + trackableEventHandler.name); }
+            void OnMarkerLost(TrackableEventHandler trackableEventHandler) { heard.Add("lost " + trackableEventHandler.name); }
         }
 
         static bool Shown(GameObject go)

@@ -21,27 +21,27 @@ public abstract class MarkerListListener : MonoBehaviour
         MarkerManager.MarkerLost -= OnMarkerLostListener;
     }
 
-    protected void OnMarkerFoundListener(TrackableEventHandler teh)
+    protected void OnMarkerFoundListener(TrackableEventHandler trackableEventHandler)
     {
-        if (trackableEventHandlers.Contains(teh))
+        if (trackableEventHandlers.Contains(trackableEventHandler))
         {
-            OnMarkerFound(teh);
+            OnMarkerFound(trackableEventHandler);
         }
         else
         {
-            OnNotInListMarkerFound(teh);
+            OnNotInListMarkerFound(trackableEventHandler);
         }
     }
 
-    protected void OnMarkerLostListener(TrackableEventHandler teh)
+    protected void OnMarkerLostListener(TrackableEventHandler trackableEventHandler)
     {
-        if (trackableEventHandlers.Contains(teh))
+        if (trackableEventHandlers.Contains(trackableEventHandler))
         {
-            OnMarkerLost(teh);
+            OnMarkerLost(trackableEventHandler);
         }
     }
 
-    protected abstract void OnMarkerFound(TrackableEventHandler teh);
-    protected abstract void OnNotInListMarkerFound(TrackableEventHandler teh);
-    protected abstract void OnMarkerLost(TrackableEventHandler teh);
+    protected abstract void OnMarkerFound(TrackableEventHandler trackableEventHandler);
+    protected abstract void OnNotInListMarkerFound(TrackableEventHandler trackableEventHandler);
+    protected abstract void OnMarkerLost(TrackableEventHandler trackableEventHandler);
 }

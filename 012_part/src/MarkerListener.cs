@@ -38,9 +38,9 @@ public abstract class MarkerListener : MonoBehaviour
         MarkerManager.MarkerLost -= OnMarkerLostListener;
     }
 
-    protected virtual void OnMarkerFoundListener(TrackableEventHandler teh)
+    protected virtual void OnMarkerFoundListener(TrackableEventHandler handler)
     {
-        if (trackableEventHandler == teh)
+        if (trackableEventHandler == handler)
         {
             OnMarkerFound();
         }
@@ -50,9 +50,9 @@ public abstract class MarkerListener : MonoBehaviour
         }
     }
 
-    protected virtual void OnMarkerLostListener(TrackableEventHandler teh)
+    protected virtual void OnMarkerLostListener(TrackableEventHandler handler)
     {
-        if (trackableEventHandler == teh)
+        if (trackableEventHandler == handler)
         {
             OnMarkerLost();
         }

@@ -7,7 +7,7 @@ using System.Collections.Generic;
 /// </summary>
 public class MarkerManager : MonoBehaviour
 {
-    public delegate void OneMarkerEvent(TrackableEventHandler teh);
+    public delegate void OneMarkerEvent(TrackableEventHandler trackableEventHandler);
     public delegate void MarkerCountEvent();
     public static event OneMarkerEvent MarkerFound;
     public static event OneMarkerEvent MarkerLost;
@@ -111,10 +111,10 @@ public class MarkerManager : MonoBehaviour
     {
         ArManager.ArStart -= OnArStarted;
         // Throws if the array was never assigned.
-        foreach (TrackableEventHandler teh in trackableEvenHandlers)
+        foreach (TrackableEventHandler trackableEventHandler in trackableEvenHandlers)
         {
-            teh.TrackableFound -= OnMarkerFound;
-            teh.TrackableLost -= OnMarkerLost;
+            trackableEventHandler.TrackableFound -= OnMarkerFound;
+            trackableEventHandler.TrackableLost -= OnMarkerLost;
         }
     }
 
@@ -123,29 +123,29 @@ public class MarkerManager : MonoBehaviour
         UpdateTrackableEvenHandlers();
     }
 
-    protected void OnMarkerFound(TrackableEventHandler teh)
+    protected void OnMarkerFound(TrackableEventHandler trackableEventHandler)
     {
         // The list keeps each marker only once, but the count still rises on every found event, so
         // a repeated found leaves the count above the list size.
-        if (!MarkersFound.Contains(teh))
+        if (!MarkersFound.Contains(trackableEventHandler))
         {
-            MarkersFound.Add(teh);
+            MarkersFound.Add(trackableEventHandler);
         }
         MarkersFoundCount++;
         if (MarkerFound != null)
         {
-            MarkerFound(teh);
+            MarkerFound(trackableEventHandler);
         }
         // Updated after listeners run, so during MarkerFound they still see the previous last
         // marker.
-        LastMarkerFound = teh;
+        LastMarkerFound = trackableEventHandler;
     }
 
-    protected void OnMarkerLost(TrackableEventHandler teh)
+    protected void OnMarkerLost(TrackableEventHandler trackableEventHandler)
     {
-        if (MarkersFound.Contains(teh))
+        if (MarkersFound.Contains(trackableEventHandler))
         {
-            MarkersFound.Remove(teh);
+            MarkersFound.Remove(trackableEventHandler);
         }
         // The count never goes below zero, even when a marker is lost more than once.
         if (MarkersFoundCount > 0)
@@ -155,7 +155,7 @@ public class MarkerManager : MonoBehaviour
 
         if (MarkerLost != null)
         {
-            MarkerLost(teh);
+            MarkerLost(trackableEventHandler);
         }
     }
 
@@ -176,19 +176,19 @@ public class MarkerManager : MonoBehaviour
         // subscribed twice.
         if (trackableEvenHandlers.Length != 0)
         {
-            foreach (TrackableEventHandler teh in trackableEvenHandlers)
+            foreach (TrackableEventHandler trackableEventHandler in trackableEvenHandlers)
             {
-                teh.TrackableFound -= OnMarkerFound;
-                teh.TrackableLost -= OnMarkerLost;
+                trackableEventHandler.TrackableFound -= OnMarkerFound;
+                trackableEventHandler.TrackableLost -= OnMarkerLost;
             }
         }
         trackableEvenHandlers = FindObjectsOfType<TrackableEventHandler>();
         if (trackableEvenHandlers.Length != 0)
         {
-            foreach(TrackableEventHandler teh in trackableEvenHandlers)
+            foreach(TrackableEventHandler trackableEventHandler in trackableEvenHandlers)
             {
-                teh.TrackableFound += OnMarkerFound;
-                teh.TrackableLost += OnMarkerLost;
+                trackableEventHandler.TrackableFound += OnMarkerFound;
+                trackableEventHandler.TrackableLost += OnMarkerLost;
             }
         }
     }
