@@ -43,7 +43,7 @@ public class ChangeRenderQueue : MonoBehaviour
                     foreach(Graphic g in childrens){
                         // defaultMaterial is shared by every Graphic with no custom material, so
                         // this changes all such UI, not only these children.
-                        g.defaultMaterial.renderQueue = (int)renderQueue;
+                        g.defaultMaterial.renderQueue = renderQueue;
                     }
                 }else{
                     Renderer[] childrens = GetComponentsInChildren<Renderer>(true);
@@ -52,7 +52,7 @@ public class ChangeRenderQueue : MonoBehaviour
                         Material[] mats = r.sharedMaterials;
                         foreach (Material m in mats)
                         {
-                            m.renderQueue = (int)renderQueue;
+                            m.renderQueue = renderQueue;
                         }
                     }
                 }
@@ -61,7 +61,7 @@ public class ChangeRenderQueue : MonoBehaviour
                     Graphic[] childrens = GetComponentsInChildren<Graphic>();
                     foreach(Graphic g in childrens){
                         g.material = new Material(g.material);
-                        g.material.renderQueue = (int)renderQueue;
+                        g.material.renderQueue = renderQueue;
                     }
                 }else{
                     Renderer[] childrens = GetComponentsInChildren<Renderer>(true);
@@ -70,7 +70,7 @@ public class ChangeRenderQueue : MonoBehaviour
                         Material[] mats = r.materials;
                         foreach (Material m in mats)
                         {
-                            m.renderQueue = (int)renderQueue;
+                            m.renderQueue = renderQueue;
                         }
                     }
                 }
@@ -80,14 +80,14 @@ public class ChangeRenderQueue : MonoBehaviour
                 if(isUI){
                     Graphic[] childrens = GetComponents<Graphic>();
                     foreach(Graphic g in childrens){
-                        g.defaultMaterial.renderQueue = (int)renderQueue;
+                        g.defaultMaterial.renderQueue = renderQueue;
                     }
                 }else{
                     // Throws if this object has no Renderer, since the result is not checked for
                     // null.
                     Material[] mats = GetComponent<Renderer>().sharedMaterials;
                     foreach(Material m in mats){
-                        m.renderQueue=(int)renderQueue;
+                        m.renderQueue=renderQueue;
                     }
                 }
             }else{
@@ -95,12 +95,12 @@ public class ChangeRenderQueue : MonoBehaviour
                     Graphic[] childrens = GetComponents<Graphic>();
                     foreach(Graphic g in childrens){
                         g.material = new Material(g.material);
-                        g.material.renderQueue = (int)renderQueue;
+                        g.material.renderQueue = renderQueue;
                     }
                 }else{
                     Material[] mats = GetComponent<Renderer>().materials;
                     foreach(Material m in mats){
-                        m.renderQueue=(int)renderQueue;
+                        m.renderQueue=renderQueue;
                     }
                 }
             }
