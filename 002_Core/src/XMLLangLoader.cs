@@ -211,7 +211,7 @@ public class XMLLangLoader : MonoBehaviour
             {
                 // Reads the timestamp stored inside the downloaded file to compare it with the
                 // server's update time.
-                XmlElement newLanguagesElement = (XmlElement)xml.DocumentElement["timestamp"];
+                XmlElement newLanguagesElement = xml.DocumentElement["timestamp"];
 
 
                 // A file without a timestamp element is treated as stale and downloaded again.
@@ -311,7 +311,7 @@ public class XMLLangLoader : MonoBehaviour
         // The table is rebuilt on each apply, so keys from a previous language never remain.
         strings = new Hashtable();
 
-        XmlElement langElement = (XmlElement)xml.DocumentElement[language.ToString()];
+        XmlElement langElement = xml.DocumentElement[language.ToString()];
         if (langElement != null)
         {
             IEnumerator enumerator = langElement.GetEnumerator();
