@@ -318,7 +318,7 @@ namespace LorlaRo.Common
             }
 
             int count = quaternions.Length;
-            float weight = 1.0f / (float)count;
+            float weight = 1.0f / count;
             Quaternion average = Quaternion.identity;
             for (int index = 0; index < count; index++)
             {
