@@ -136,7 +136,7 @@ public class OnlyGyroArCamera : MonoBehaviour
                 rot = rot + 360;
             while (rot > 360)
                 rot = rot - 360;
-            float camRatio = (float)webCamTexture.width / (float)webCamTexture.height;
+            float camRatio = (float)webCamTexture.width / webCamTexture.height;
 
             if (rot == 0 || rot == 180)
             {
