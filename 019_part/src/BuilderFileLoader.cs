@@ -186,7 +186,7 @@ public class BuilderFileLoader : MonoBehaviour
             float myTextureHeight = myTexture.height;
             // Aspect ratio as width over height. A 1920x1080 texture gives 1.777, so the quad
             // built next is 1 wide and 1/1.777 = 0.5625 tall.
-            float myTextureUnity = ((float)myTexture.width) / myTextureHeight;
+            float myTextureUnity = myTexture.width / myTextureHeight;
            
             // Image quads always get width 1 and only the height follows the picture. The scale
             // parameter is ignored and Vector3.one is passed instead.
@@ -220,7 +220,7 @@ public class BuilderFileLoader : MonoBehaviour
         {
             Texture2D myTexture = ((DownloadHandlerTexture)www.downloadHandler).texture;
             float myTextureHeight = myTexture.height;
-            float myTextureUnity = ((float)myTexture.width) / myTextureHeight;
+            float myTextureUnity = myTexture.width / myTextureHeight;
             rectT.sizeDelta = new Vector2(myTextureUnity , 1 );
             rectT.gameObject.AddComponent<Image>().color = Color.black;
         }
@@ -1001,7 +1001,7 @@ public class BuilderFileLoader : MonoBehaviour
             g = int.Parse(hexString.Substring(2, 2), System.Globalization.NumberStyles.AllowHexSpecifier);
             b = int.Parse(hexString.Substring(4, 2), System.Globalization.NumberStyles.AllowHexSpecifier);
 
-            return new Color((float)r / 255.0f, (float)g / 255.0f, (float)b / 255.0f);
+            return new Color(r / 255.0f, g / 255.0f, b / 255.0f);
         }
         private void ParseAmbientLight(JSONNode node, GameObject obj)
         {
