@@ -165,7 +165,7 @@ public class SecurityManager : MonoBehaviour
             if ((hmac.HashSize & 7) != 0)
                 hashLength++;
             int keyLength = dklen / hashLength;
-            if ((long)dklen > (0xFFFFFFFFL * hashLength) || dklen < 0)
+            if (dklen > (0xFFFFFFFFL * hashLength) || dklen < 0)
                 throw new ArgumentOutOfRangeException("dklen");
             if (dklen % hashLength != 0)
                 keyLength++;
