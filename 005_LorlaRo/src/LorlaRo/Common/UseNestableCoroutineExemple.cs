@@ -24,7 +24,7 @@ namespace LorlaRo.Common
             {
                 if (_mainCoroutine != null)
                 {
-                    StopCoroutine(_mainCoroutine as NestableCoroutine);
+                    StopCoroutine(_mainCoroutine);
                 }
                 _mainCoroutine = value;
             }
