@@ -15,7 +15,7 @@ public class InstantiatePrefabInLayoutGroup : MonoBehaviour
     {
         if(buttonPrefab != null)
         {
-            newButton = GameObject.Instantiate(buttonPrefab, Vector3.zero, Quaternion.identity) as GameObject;
+            newButton = GameObject.Instantiate(buttonPrefab, Vector3.zero, Quaternion.identity);
             newButtonTrans = newButton.GetComponent<RectTransform>();
             newButtonTrans.SetParent(gameObject.transform);
             // Scale is reset because reparenting into a scaled canvas keeps world scale, leaving
