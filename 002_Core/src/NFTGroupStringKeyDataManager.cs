@@ -18,8 +18,7 @@ public class NFTGroupStringKeyDataManager : GroupStringKeyData
     public override string GetString(StringKeyData stringKeyData)
 	{
         NFTStringKeyData nftStringKeyData = stringKeyData as NFTStringKeyData;
-		string text = GetStringUni(nftStringKeyData.NFTStringKey);
-		return text;
+		return GetStringUni(nftStringKeyData.NFTStringKey);
 	}
 
     protected string GetStringUni(NFTStringKey stringText)

@@ -24,8 +24,7 @@ public class ParlAIGroupStringKeyDataManager : GroupStringKeyData
 		{
 			lang = LanguagesManager.main.ActualLanguage;
 		}
-		string text = GetStringUni( ParlAIStringKeyData.ParlAIStringKey, lang);
-		return text;
+		return GetStringUni( ParlAIStringKeyData.ParlAIStringKey, lang);
 	}
     protected string GetStringUni(ParlAIStringKey stringText, Language language)
 	{

@@ -24,8 +24,7 @@ public class ProfileGroupStringKeyDataManager : GroupStringKeyData
 		{
 			lang = LanguagesManager.main.ActualLanguage;
 		}
-		string text = GetStringUni( profileStringKeyData.profileStringKey);
-		return text;
+		return GetStringUni( profileStringKeyData.profileStringKey);
 	}
 
     private string GetStringUni(ProfileStringKey stringText)

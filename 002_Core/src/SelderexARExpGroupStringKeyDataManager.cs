@@ -25,8 +25,7 @@ public class SelderexARExpGroupStringKeyDataManager : GroupStringKeyData
 		{
 			lang = LanguagesManager.main.ActualLanguage;
 		}
-		string text = GetStringUni( selderexARExpStringKeyData.selderexARExpStringKey);
-		return text;
+		return GetStringUni( selderexARExpStringKeyData.selderexARExpStringKey);
 	}
 
     private string GetStringUni(SelderexARExpStringKey stringText)
@@ -36,8 +35,7 @@ public class SelderexARExpGroupStringKeyDataManager : GroupStringKeyData
 	
 	private string GetEnglishString( SelderexARExpStringKey stringText )
 	{
-		string result = null;
-		return result;
+		return null;
 	}		
 	
 	

@@ -25,8 +25,7 @@ public class SelderexExperiencesGroupStringKeyDataManager : GroupStringKeyData
 		{
 			lang = LanguagesManager.main.ActualLanguage;
 		}
-		string text = GetStringUni( selderexExperiencesStringKeyData.SelderexExperiencesStringKey, lang);
-		return text;
+		return GetStringUni( selderexExperiencesStringKeyData.SelderexExperiencesStringKey, lang);
 	}
 
     protected string GetStringUni(SelderexExperiencesStringKey stringText, Language language)

@@ -55,8 +55,7 @@ public class SelderexLiveGroupStringKeyDataManager : GroupStringKeyData
 		{
 			lang = LanguagesManager.main.ActualLanguage;
 		}
-		string text = GetStringUni( selderexLiveStringKeyData.selderexLiveStringKey, lang);
-		return text;
+		return GetStringUni( selderexLiveStringKeyData.selderexLiveStringKey, lang);
 	}
 
     private string GetStringUni(SelderexLiveStringKey stringText, Language language)

@@ -73,9 +73,7 @@ public class TooltipGroupStringKeyDataManager : GroupStringKeyData
         // The XML always holds only the loaded language, so any other language gives nothing here.
         if (language != LanguagesManager.main.ActualLanguage)
             return "";
-        string textR = XMLLangLoader.main.GetString(stringText.ToString());
-
-        return textR;
+        return XMLLangLoader.main.GetString(stringText.ToString());
     }
 
     protected string GetFromTextArea(TooltipStringKey tooltipStringKey, Language language)

@@ -34,15 +34,11 @@ public class TreasureGroupStringKeyDataManager : GroupStringKeyData
             language = LanguagesManager.main.ActualLanguage;
         }
 
-        string textR = GetStringUni(sd.genericStringKey);
-
-        return textR;
+        return GetStringUni(sd.genericStringKey);
     }
 
     string GetStringUni(TreasureStringKey stringText)
     {
-        string textR = XMLLangLoader.main.GetString(stringText.ToString());
-
-        return textR;
+        return XMLLangLoader.main.GetString(stringText.ToString());
     }
 }
