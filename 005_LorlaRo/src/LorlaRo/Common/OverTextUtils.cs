@@ -170,8 +170,7 @@ namespace LorlaRo.Common
         {
             string[] _splitName = name.Split(char.Parse("."));
             float _reduceFontSize = actualFontSize * reduceFontFactor;
-            string _name = _splitName[0] + "<size=" + _reduceFontSize + "><alpha=#" + alpha + ">.selderex.eth</size>";
-            return _name;
+            return _splitName[0] + "<size=" + _reduceFontSize + "><alpha=#" + alpha + ">.selderex.eth</size>";
 
         }
 
@@ -185,8 +184,7 @@ namespace LorlaRo.Common
             // characters throws ArgumentOutOfRangeException.
             string _firstPart = originString.Substring(0, 5);
             string _secondPart = originString.Substring(5);
-            string _split = _firstPart + "..." + _secondPart.Substring(_secondPart.Length - 4);
-            return _split;
+            return _firstPart + "..." + _secondPart.Substring(_secondPart.Length - 4);
         }
 
         /// <summary>
