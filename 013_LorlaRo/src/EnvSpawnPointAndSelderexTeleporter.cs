@@ -278,9 +278,7 @@ public class EnvSpawnPointAndSelderexTeleporter : SelderexTeleporter
 
             if (searchedSpawnPoint != null)
             {
-                SelderexTeleportPoint teleportPoint = searchedSpawnPoint.selderexTeleportPoint;
-
-                return teleportPoint;
+                return searchedSpawnPoint.selderexTeleportPoint;
             }
 
             Debug.LogWarning("Spawn point not found with name " + spawnPointId);
