@@ -135,8 +135,7 @@ public class MaintenanceAsker : WebCommunicationAsker
         string maintenanceTypeStr = n["maintenanceType"].Value;
         Int32.TryParse(maintenanceTypeStr, out int typeIndex);
         lastMaintenanceData.maintenanceType = (MaintenanceData.MaintenanceType)typeIndex;
-        string maintenanceText = n["text"].Value;
-        lastMaintenanceData.text = maintenanceText;
+        lastMaintenanceData.text = n["text"].Value;
         // Listeners run before the request object is released, so they can still read the
         // downloaded data.
         LastMaintenanceDataChanged(true);
