@@ -104,8 +104,7 @@ public class DataUpdater : MonoBehaviour
                     // serverTag of "NEWS".
                     if (tag == serverTag.ToUpper())
                     {
-                        JSONNode message = node["msg"];
-                        updateOldData.UpdateData(message);
+                        updateOldData.UpdateData(node["msg"]);
                     }
                 }
             }
