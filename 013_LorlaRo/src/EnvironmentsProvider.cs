@@ -718,9 +718,7 @@ public class EnvironmentsProvider : MonoBehaviour
             bld.Remove(bld.Length - 1, 1);
         }
 
-        string toSave = bld.ToString();
-
-        PlayerPrefs.SetString("LastGLBListPrefKey", toSave);
+        PlayerPrefs.SetString("LastGLBListPrefKey", bld.ToString());
         PlayerPrefs.Save();
     }
 
