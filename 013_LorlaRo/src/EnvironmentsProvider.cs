@@ -663,7 +663,7 @@ public class EnvironmentsProvider : MonoBehaviour
     protected void ReadPrefList()
     {
         // Empty entries from splitting an empty or '|'-ended string are skipped.
-        string[] prevListSaved = PlayerPrefs.GetString("LastGLBListPrefKey", "").Split('|');
+        string[] prevListSaved = PlayerPrefs.GetString(PrefKeys.LastGLBListPrefKey, "").Split(PrefKeys.ListKeySeparator);
 
         foreach (string element in prevListSaved)
         {
@@ -708,7 +708,7 @@ public class EnvironmentsProvider : MonoBehaviour
         {
             if (element != null && element != "")
             {
-                bld.Append(element).Append('|');
+                bld.Append(element).Append(PrefKeys.ListKeySeparator);
             }
         }
 
@@ -718,7 +718,7 @@ public class EnvironmentsProvider : MonoBehaviour
             bld.Remove(bld.Length - 1, 1);
         }
 
-        PlayerPrefs.SetString("LastGLBListPrefKey", bld.ToString());
+        PlayerPrefs.SetString(PrefKeys.LastGLBListPrefKey, bld.ToString());
         PlayerPrefs.Save();
     }
 
