@@ -167,7 +167,7 @@ public class ServerServiceCenterManager : MonoBehaviour
         set
         {
             _useStagingAPI = value;
-            PlayerPrefs.SetInt("UseStagingAPI", Convert.ToInt32(_useStagingAPI));
+            PlayerPrefs.SetInt(PrefKeys.UseStagingAPI, Convert.ToInt32(_useStagingAPI));
             PlayerPrefs.Save();
         }
     }
@@ -177,7 +177,7 @@ public class ServerServiceCenterManager : MonoBehaviour
         set
         {
             _useAlphaAPI = value;
-            PlayerPrefs.SetInt("UseAlphaAPI", Convert.ToInt32(_useAlphaAPI));
+            PlayerPrefs.SetInt(PrefKeys.UseAlphaAPI, Convert.ToInt32(_useAlphaAPI));
             PlayerPrefs.Save();
         }
     }
@@ -193,8 +193,8 @@ public class ServerServiceCenterManager : MonoBehaviour
         // values stay in effect otherwise.
         if (!Application.isEditor || useStagingPrefsInEditor)//Allows the staging configuration to work in editor
         {
-            UseStagingAPI = Convert.ToBoolean(PlayerPrefs.GetInt("UseStagingAPI", 0));
-            UseAlphaAPI = Convert.ToBoolean(PlayerPrefs.GetInt("UseAlphaAPI", 0));
+            UseStagingAPI = Convert.ToBoolean(PlayerPrefs.GetInt(PrefKeys.UseStagingAPI, 0));
+            UseAlphaAPI = Convert.ToBoolean(PlayerPrefs.GetInt(PrefKeys.UseAlphaAPI, 0));
         }
     }
 
