@@ -34,7 +34,7 @@ public class LanguagesManager : MonoBehaviour
         {
             LanguageWillChanged.Invoke(value);
             _language = value;
-            PlayerPrefs.SetString("Language", _language.ToString().ToLower().Trim());
+            PlayerPrefs.SetString(PrefKeys.Language, _language.ToString().ToLower().Trim());
             LanguageChanged.Invoke(_language);
         }
     }
@@ -79,12 +79,12 @@ public class LanguagesManager : MonoBehaviour
         if(automaticSelection && !Application.isEditor)
         {
             defaultLanguage = RetrieveSystemLanguage();
-            PlayerPrefs.SetString("Language", defaultLanguage.ToString().ToLower().Trim());
+            PlayerPrefs.SetString(PrefKeys.Language, defaultLanguage.ToString().ToLower().Trim());
             PlayerPrefs.Save();
         }
         else
         {
-            PlayerPrefs.SetString("Language", defaultLanguage.ToString().ToLower().Trim());
+            PlayerPrefs.SetString(PrefKeys.Language, defaultLanguage.ToString().ToLower().Trim());
             PlayerPrefs.Save();
         }
         SetSavedOrDefaultLanguage();
@@ -133,7 +133,7 @@ public class LanguagesManager : MonoBehaviour
     {
         // An empty or missing saved entry falls back to defaultLanguage; an unknown saved entry
         // gives En through StringToLanguage.
-        ActualLanguage = !string.IsNullOrEmpty(PlayerPrefs.GetString("Language")) ? StringToLanguage(PlayerPrefs.GetString("Language")) : defaultLanguage;
+        ActualLanguage = !string.IsNullOrEmpty(PlayerPrefs.GetString(PrefKeys.Language)) ? StringToLanguage(PlayerPrefs.GetString(PrefKeys.Language)) : defaultLanguage;
     }
 
     /// <summary>
