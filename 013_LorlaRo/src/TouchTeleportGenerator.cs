@@ -113,7 +113,7 @@ public class TouchTeleportGenerator : MonoBehaviour
         {
             // Only snaps if the navigation mesh lies within hitRadius (0.1) of the hit; area mask
             // -1 allows every area.
-            if (NavMesh.SamplePosition(raycastHit.point, out var navMeshHit, hitRadius, -1))
+            if (NavMesh.SamplePosition(raycastHit.point, out var navMeshHit, hitRadius, NavMesh.AllAreas))
             {
                 liveTeleport.TryTeleportToPoint(navMeshHit.position);
             }
