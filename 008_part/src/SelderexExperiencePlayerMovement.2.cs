@@ -1,2 +1,0 @@
-using LorlaRo.Common;
-using UnityEngine;
