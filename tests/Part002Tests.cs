@@ -450,13 +450,15 @@ namespace Tests
             Until(() => Users.IsLogged && !Users.UserData.isGuest);
             Assert.Equal("marco", Users.UserData.username);
 
-            // marco's log-in brings his linked studio profile: the selector picks it
+            // marco's log-in brings his linked studio profile: the selector picks it, with its picture
             var selector = new PickLast();
             Users.loginProfileSelector = selector;
             providers.Account = "marco.fb";
+            server.Json("users.json")["users"][2]["user_pic_url"] = "pics/anna.png";
             Users.Login(LoginType.Facebook);
             Until(() => selector.offered != null && Users.IsLogged);
             Assert.Equal(("marco,marco_studio", "marco_studio"), (selector.offered, Users.UserData.username));
+            Until(() => Users.UserData.userImage != null);
             Assert.Equal("e2c9a7b1-0d4f-4e6a-b8c3-5f1a2d3e4c03", (string)server.UserByToken(PlayerPrefs.GetString(UserKeys.LastSelderexLoginToken))["uuid"]);
         }
 

@@ -762,13 +762,12 @@ public class UserManager : MonoBehaviour
                             selderexUserDataLoadingStatus = SelderexUserDataLoadingStatus.Done;
                             Debug.LogWarning("profile image : " + newUserData.user_pic_url);
                             // The flag is reset so the picture is loaded again for the chosen
-                            // profile; it is then set true at once, before the image arrives.
+                            // profile; the load sets it true once the image arrives.
                             newUserData.isSelderexImangeLoaded = false;
 
                             if (!newUserData.isSelderexImangeLoaded && !string.IsNullOrEmpty(newUserData.user_pic_url) && !newUserData.isGuest)
                             {
                                 LoadUserImage(newUserData.user_pic_url);
-                                newUserData.isSelderexImangeLoaded = true;
                             }
                             UserData = newUserData;
 
@@ -802,7 +801,6 @@ public class UserManager : MonoBehaviour
                     if (!newUserData.isSelderexImangeLoaded && !string.IsNullOrEmpty(newUserData.user_pic_url) && !newUserData.isGuest)
                     {
                         LoadUserImage(newUserData.user_pic_url);
-                        newUserData.isSelderexImangeLoaded = true;
                     }
                     UserData = newUserData;
 
@@ -1507,8 +1505,7 @@ public class UserManager : MonoBehaviour
 
                     var toSet = UserData;
 
-                    // Skipped if the flag is already true. The login path sets it true right after
-                    // starting the load, which makes this check false.
+                    // Skipped if the flag is already true.
                     if (toSet.isSelderexImangeLoaded == false)
                     {
                         var texture = loadableObjectAsker.LoadableObject.Object as Texture2D;
