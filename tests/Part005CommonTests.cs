@@ -337,6 +337,13 @@ namespace Tests
             Assert.Equal(ActivationStatus.Activating, first.Status);
             RunFrames(() => first.Status == ActivationStatus.Active);
             Assert.Equal(ActivationStatus.Deactive, second.Status);
+
+            // Lists rebuilt from the children in the editor: deactivating the sequence deactivates them.
+            first.transform.SetParent(sequence.transform);
+            Set(sequence, "updateLists", true);
+            Validate(sequence);
+            sequence.Deactivate();
+            Assert.Equal(ActivationStatus.Deactivating, first.Status);
             Assert.Empty(Host.Exceptions);
         }
 

@@ -29,8 +29,8 @@ namespace LorlaRo.Common
 
             if (updateLists)
             {
-                // The rebuild puts the same entry object into both lists, so editing an entry in
-                // one list changes it in the other as well.
+                // The rebuild gives each list its own entry for every child: the activation list
+                // activates it and the deactivation list deactivates it.
                 animatedActivablesActivationSequenceList.Clear();
                 animatedActivablesDeactivationSequenceList.Clear();
                 activableObjects.Clear();
@@ -45,7 +45,7 @@ namespace LorlaRo.Common
                         animatedActivableSequenceListData.callActivationType = CallActivationType.Activate;
 
                         animatedActivablesActivationSequenceList.Add(animatedActivableSequenceListData);
-                        animatedActivablesDeactivationSequenceList.Add(animatedActivableSequenceListData);
+                        animatedActivablesDeactivationSequenceList.Add(new AnimatedActivableSequenceListData { enable = true, activableBehaviour = activableBehaviour, callActivationType = CallActivationType.Deactivate });
                         activableObjects.Add(activableBehaviour);
                     }
                 }
