@@ -541,6 +541,14 @@ namespace Tests
             Assert.Equal(new[] { "Going Far", "Started Far", "Ended Far" }, events);
             Near(far.transform.position, avatar.transform.position);
 
+            // A new request during a move ends that move first; the new one ends once.
+            events.Clear();
+            teleporter.TeleportTo(near);
+            Host.Step(8);
+            teleporter.TeleportTo(far);
+            Host.Step(30);
+            Assert.Equal(new[] { "Going Near", "Started Near", "Ended Near", "Going Far", "Started Far", "Ended Far" }, events);
+
             // TeleportTo, sudden and with the point's rotation: all in the same frame, the camera
             // space aligned to the new heading; a point to destroy after use goes.
             events.Clear();

@@ -71,6 +71,7 @@ public class SelderexTeleporter : MonoBehaviour
         if (OverInputAndControllerManager.main.IsTeleporting)
         {
             // Force end of current TP
+            OverInputAndControllerManager.ForcedPositionReached -= OnPositionReached;
             TeleportEnded(lastTeleportPoint);
         }
 
