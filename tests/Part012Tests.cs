@@ -356,11 +356,15 @@ namespace Tests
             Assert.Equal(new Vector3(1f, 2f, 3f), follower.transform.position);
             Assert.Equal(1, markers.MarkersFoundCount);
             Assert.DoesNotContain(marker, markers.MarkersFound);
+            // Lost again while not found: the plane still counts.
+            marker.setLost = true;
+            Validate(marker);
+            Assert.Equal(1, markers.MarkersFoundCount);
             session.defaultPlane.setLost = true;
             Validate(session.defaultPlane);
             Assert.Equal(0, markers.MarkersFoundCount);
             Assert.Equal(new[] { true, true, true, false }, amount.notZero);
-            Assert.Equal(new[] { "found Marker", "lost Marker" }, messages.heard);
+            Assert.Equal(new[] { "found Marker", "lost Marker", "lost Marker" }, messages.heard);
 
             // A re-run session puts a fresh default plane, and removing it puts another: one stays registered.
             TrackableEventHandler first = session.defaultPlane;

@@ -143,14 +143,14 @@ public class MarkerManager : MonoBehaviour
 
     protected void OnMarkerLost(TrackableEventHandler trackableEventHandler)
     {
+        // Only a marker in the found list lowers the count, and the count never goes below zero.
         if (MarkersFound.Contains(trackableEventHandler))
         {
             MarkersFound.Remove(trackableEventHandler);
-        }
-        // The count never goes below zero, even when a marker is lost more than once.
-        if (MarkersFoundCount > 0)
-        {
-            MarkersFoundCount--;
+            if (MarkersFoundCount > 0)
+            {
+                MarkersFoundCount--;
+            }
         }
 
         if (MarkerLost != null)
