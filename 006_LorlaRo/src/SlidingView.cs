@@ -134,24 +134,11 @@ public class SlidingView : CanvasView
 	}
 
 	/// <summary>
-	/// The full-screen out values are computed after the start status is applied, so a
-	/// start-suddenly Deactive uses the inspector's outAnchoredValue and not the full width or
-	/// height.
+	/// The full-screen out values are computed before the start status is applied, so a view
+	/// that starts Deactive is placed the full width or height away.
 	/// </summary>
 	protected void Start()
     {
-        if (firstActivation)
-        {
-            if (startStatus == SlidingViewStatus.Active)
-            {
-                Activate(suddenly: true);
-            }
-            else if (startStatus == SlidingViewStatus.Deactive)
-            {
-                Deactivate(suddenly: true);
-            }
-        }
-
         if (setOutFullScreenPositive)
         {
             if(orientation == Orientation.Vertical)
@@ -165,6 +152,18 @@ public class SlidingView : CanvasView
                 outAnchoredValue = -this.rectTrans.rect.height;
             if (orientation == Orientation.Horizontal)
                 outAnchoredValue = -this.rectTrans.rect.width;
+        }
+
+        if (firstActivation)
+        {
+            if (startStatus == SlidingViewStatus.Active)
+            {
+                Activate(suddenly: true);
+            }
+            else if (startStatus == SlidingViewStatus.Deactive)
+            {
+                Deactivate(suddenly: true);
+            }
         }
 	}
 
