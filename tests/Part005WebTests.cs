@@ -125,6 +125,12 @@ namespace Tests
             JsonNode echo = JsonNode.Parse(request.downloadHandlerText);
             Assert.Equal("v", (string)echo["form"]["k"]);
             Assert.Equal("yes", (string)echo["headers"]["X-Test"]);
+
+            // A JSON post sends its text as the body.
+            var json = HttpProxyUnityWebRequest.Post(baseUrl + "echo/proxy", "{\"k\":\"v\"}");
+            json.StartSendWebRequest();
+            Assert.True(Host.RunUntil(() => json.isDone, 2000));
+            Assert.Equal("{\"k\":\"v\"}", (string)JsonNode.Parse(json.downloadHandlerText)["body"]);
         }
 
         [Fact]

@@ -63,7 +63,7 @@ public class HttpProxyUnityWebRequest
     /// Creates a POST UnityWebRequest object intended for JSON POST REQUEST to a web server.
     /// </summary>
     /// <param name="url"> A string containing complete URL of the website with or without the HTTP ("http://" or "https://") prefix. If the HTTP prefix is missing, HTTP = default.
-    /// <param name="postData"> The data to send; currently not used.
+    /// <param name="postData"> The data to send, as the body in UTF-8.
     /// <returns>
     /// The UnityWebRequest object that is ready to be sent.
     /// </returns>
@@ -73,8 +73,7 @@ public class HttpProxyUnityWebRequest
         unityWebRequest.uwrType = UWRType.POST;
         unityWebRequest.url = url;
 
-        // postData is dropped; this overload sends a POST with no body.
-        Debug.LogError("NON SO CHE FARE DI postData ");
+        unityWebRequest.uploadRawData = System.Text.Encoding.UTF8.GetBytes(postData);
 
         return unityWebRequest;
     }
