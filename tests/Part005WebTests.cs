@@ -126,8 +126,9 @@ namespace Tests
             Assert.Equal("v", (string)echo["form"]["k"]);
             Assert.Equal("yes", (string)echo["headers"]["X-Test"]);
 
-            // A JSON post sends its text as the body.
+            // A JSON post, also with the JSON-body type, sends its text as the body.
             var json = HttpProxyUnityWebRequest.Post(baseUrl + "echo/proxy", "{\"k\":\"v\"}");
+            json.uwrType = UWRType.POSTCONBODYJSON;
             json.StartSendWebRequest();
             Assert.True(Host.RunUntil(() => json.isDone, 2000));
             Assert.Equal("{\"k\":\"v\"}", (string)JsonNode.Parse(json.downloadHandlerText)["body"]);

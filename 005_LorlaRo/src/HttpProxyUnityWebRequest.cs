@@ -129,6 +129,7 @@ public class HttpProxyUnityWebRequest
                 break;
 
             case UWRType.POST:
+            case UWRType.POSTCONBODYJSON:
                 byte[] postData = uploadRawData;
                 // Multipart sections take priority over form fields; when both lists are empty, the
                 // raw upload data (possibly null) is sent as the body.
